@@ -1,0 +1,9 @@
+namespace ELVIFEN.GeneralPhotometry.Enums
+{
+    public enum ValueDirections
+    {
+        Static,       
+        Increasing,
+        Decreasing
+    }
+}

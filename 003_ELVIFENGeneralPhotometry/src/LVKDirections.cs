@@ -1,0 +1,9 @@
+namespace ELVIFEN.GeneralPhotometry
+{
+    public enum LVKDirections
+    {
+        Down,
+        Up,
+        UpDn
+    }
+}

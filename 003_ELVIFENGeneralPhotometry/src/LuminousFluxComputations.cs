@@ -1,0 +1,8 @@
+namespace ELVIFEN.GeneralPhotometry
+{
+    public enum LuminousFluxComputations
+    {
+        DIN5032,
+        DINEN13032
+    }
+}

@@ -1,0 +1,10 @@
+namespace ELVIFEN.GeneralPhotometry
+{
+    public enum MaximumDefinition
+    {
+        BeamMaximum,
+        CenterBeamIntensity,
+        WithinEachPlane,
+        WithinOppositePlanes
+    }
+}

@@ -1,0 +1,10 @@
+namespace ELVIFEN.GeneralPhotometry
+{
+    public enum Rotations
+    {
+        Rotate90,
+        Rotate180,
+        RotateMinus90,
+        RotateCustom
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZALDEDEX.Data.Style
+{
+    public enum HorizontalAlignment
+    {
+        Left,    Center, Right
+    }
+}

@@ -1,0 +1,16 @@
+using log4net;
+
+namespace Measurement.Quantities
+{
+    /// <summary>
+    /// Abstract marker with no Symbol attributes; it is never instantiated.
+    /// </summary>
+    public abstract class Decimeter : IUnit
+    {
+        /// <summary>
+        /// Protected constructor keeps this a type-only marker, never a value.
+        /// </summary>
+        protected Decimeter()
+        { }
+    }
+}

@@ -1,0 +1,18 @@
+using log4net;
+
+namespace Measurement.Quantities
+{
+    /// <summary>
+    /// The symbol with the degree sign is for display; "degC" is the plain-text spelling.
+    /// </summary>
+    [Symbol("°C")]
+    [Symbol("degC", Asci = true)]
+    public abstract class DegreeCelsius : IUnit
+    {
+        /// <summary>
+        /// Protected constructor keeps this a type-only marker, never a value.
+        /// </summary>
+        protected DegreeCelsius()
+        { }
+    }
+}

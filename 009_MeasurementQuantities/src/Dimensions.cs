@@ -1,0 +1,9 @@
+namespace Measurement.Quantities
+{
+    /// <summary>
+    /// This type has no members and no shown code uses it.
+    /// </summary>
+    public class Dimensions
+    {
+    }
+}

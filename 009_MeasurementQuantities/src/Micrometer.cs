@@ -1,0 +1,18 @@
+using log4net;
+
+namespace Measurement.Quantities
+{
+    /// <summary>
+    /// The first symbol uses the micro sign; the Asci one is the plain-text spelling.
+    /// </summary>
+    [Symbol("µm")]
+    [Symbol("1E-6m", Asci = true)]
+    public abstract class Micrometer : IUnit
+    {
+        /// <summary>
+        /// Protected constructor keeps this a type-only marker, never a value.
+        /// </summary>
+        protected Micrometer()
+        { }
+    }
+}
