@@ -1,6 +1,6 @@
 using log4net;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Abstract marker with no Symbol attributes; it is never instantiated.

@@ -1,6 +1,6 @@
 using log4net;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// The degree sign is for display; "deg" is the plain-text spelling.

@@ -1,6 +1,6 @@
 using log4net;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Marker for unitless quantities; it carries a single Symbol attribute.

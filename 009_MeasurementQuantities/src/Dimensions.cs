@@ -1,4 +1,4 @@
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// This type has no members and no shown code uses it.

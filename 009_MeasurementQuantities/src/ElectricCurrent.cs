@@ -1,7 +1,7 @@
 using System;
 using Dict = System.Collections.Generic.Dictionary<System.Type, System.ValueTuple<System.Func<double, double>, System.Func<double, double>>>;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Value is kept in amperes, e.g. 0.002 A reads back as 2 mA or 2000 µA.

@@ -1,7 +1,7 @@
 using System;
 using Dict = System.Collections.Generic.Dictionary<System.Type, System.ValueTuple<System.Func<double, double>, System.Func<double, double>>>;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Humidity has a single unit, so the stored value is the relative humidity amount unchanged.

@@ -1,7 +1,7 @@
 using System;
 using Dict = System.Collections.Generic.Dictionary<System.Type, System.ValueTuple<System.Func<double, double>, System.Func<double, double>>>;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Value is stored in lux. mlx = lx × 1000 and klx = lx × 0.001, e.g. 2500 lx → 2.5 klx.

@@ -1,6 +1,6 @@
 using log4net;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// The double-prime symbol is for display; "in" is the plain-text spelling.

@@ -1,6 +1,6 @@
 using log4net;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// The first symbol uses the micro sign; the Asci one is the plain-text spelling.

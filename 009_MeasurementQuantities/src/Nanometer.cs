@@ -1,7 +1,7 @@
-using Measurement.Quantities;
+using ZALDEDEX.Quantities;
 using log4net;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Abstract marker with no Symbol attributes; it is never instantiated.

@@ -1,4 +1,4 @@
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     [Symbol("<i>I</i><sub>ph</sub>", Html = true)]
     [Symbol("Iph")]

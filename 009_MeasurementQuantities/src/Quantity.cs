@@ -5,7 +5,7 @@ using System.Linq;
 using System.Reflection;
 using log4net;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Value always holds the base-unit number. Unit only decides how Amount and ToString present

@@ -1,7 +1,7 @@
-using Measurement.Quantities;
+using ZALDEDEX.Quantities;
 using log4net;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Symbols listed are the accepted spellings; the one with Preferred = true is the plain-text

@@ -1,7 +1,7 @@
 using System;
 using Dict = System.Collections.Generic.Dictionary<System.Type, System.ValueTuple<System.Func<double, double>, System.Func<double, double>>>;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// The single unit W_sr_nm makes the stored value equal to the displayed amount.

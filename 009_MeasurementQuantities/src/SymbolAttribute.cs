@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Inherited = false means a unit's symbols come only from its own attributes.

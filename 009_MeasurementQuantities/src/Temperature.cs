@@ -1,7 +1,7 @@
 using System;
 using Dict = System.Collections.Generic.Dictionary<System.Type, System.ValueTuple<System.Func<double, double>, System.Func<double, double>>>;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Value is stored in °C, and Kelvin = °C + 273.15, e.g. 25 → 298.15. Differences survive the

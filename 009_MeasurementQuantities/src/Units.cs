@@ -1,7 +1,7 @@
 using log4net;
 using log4net.Config;
 
-namespace Measurement.Quantities
+namespace ZALDEDEX.Quantities
 {
     /// <summary>
     /// Units with no Symbol attribute display and parse by their type name, e.g. "lx".

@@ -1,0 +1,29 @@
+using System.Globalization;
+using ZALDEDEX.Quantities;
+using Xunit;
+
+namespace ZALDEDEX.Quantities.Tests
+{
+    public class QuantityTests
+    {
+        [Fact]
+        public void ParseConvertFormat()
+        {
+            Length l = Length.Parse("50 Millimeter");
+            Assert.Equal(0.05, l.Value, 12);
+            Assert.Equal(typeof(Millimeter), l.Unit);
+            Assert.Equal("5 Centimeter", l.GetIn<Centimeter>().ToString("0", CultureInfo.InvariantCulture));
+            Length sum = l + Length.New<Meter>(1);
+            Assert.Equal(1.05, sum.Value, 12);
+            Assert.Equal(typeof(Millimeter), sum.Unit);
+            Assert.Equal(0.002, Length.Parse("2 µm").GetIn<Millimeter>().Amount, 12);
+        }
+
+        [Fact]
+        public void BareNumberTakesDefaultUnitAndUnknownUnitGivesNull()
+        {
+            Assert.Equal(typeof(Meter), Length.Parse("2").Unit);
+            Assert.Null(Length.Parse("2 parsec"));
+        }
+    }
+}
