@@ -2,7 +2,6 @@ using log4net;
 using System;
 using System.Reflection;
 using Tools.LucidInterop;
-using Tools.LucidInterop.Display;
 using Tools.LucidInterop.LID;
 
 namespace SYREREX.BELVEDEX
@@ -73,13 +72,14 @@ namespace SYREREX.BELVEDEX
             LidDocument doc = new LidDocument();
             switch (dist.SystemId)
             {
-                case PlaneSystemId.NEMA:
+                // NEMA (floodlight) = B-beta, Eulumdat C-planes = C-gamma, CIE = A-alpha
+                case PlaneSystemId.BBeta:
                     doc.AngleType = LidAngleType.Horizontal90;
                     break;
-                case PlaneSystemId.EulumdatC:
+                case PlaneSystemId.CGamma:
                     doc.AngleType = LidAngleType.Horizontal;
                     break;
-                case PlaneSystemId.CIE:
+                case PlaneSystemId.AAlpha:
                     doc.AngleType = LidAngleType.Special;
                     break;
                 default:

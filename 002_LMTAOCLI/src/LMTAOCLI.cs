@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Security.Principal;
 using Microsoft.Win32;
-using NDesk.Options;
+using Mono.Options;
 
 using ZALDEDEX;
 using SYREREX;
@@ -32,9 +32,8 @@ namespace LMTAOCLI
       List<RegistryKey> typelibs = SYREREX.AOBase.GetRegisteredTypeLibs(oAOVersion);
       // The backspaces overwrite the trailing dots of the progress text written above.
       Console.WriteLine($"\b\b\b- found {typelibs.Count}");
-      // Listing runs for any user, but deletion requires the process owner to be the built-in
-      // Administrators group.
-      if (oDelete && !WindowsIdentity.GetCurrent().Owner.IsWellKnown(WellKnownSidType.BuiltinAdministratorsSid))
+      // Listing runs for any user, but deletion requires the process to run as an administrator.
+      if (oDelete && !new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole(WindowsBuiltInRole.Administrator))
       { 
         Console.WriteLine("delete not allowed - please run as Administrator !");
         return;
@@ -46,8 +45,8 @@ namespace LMTAOCLI
       {
         // The last segment of the typelib key path is the typelib GUID; it serves as the match
         // value and as the key name deleted later.
-        string filename = Path.GetFileName(key.Name);
-        Console.WriteLine($"[{filename}] {key.OpenSubKey(oAOVersion + "\\0\\" + "win32").GetValue(null)}");
+        string filename = key.Name.Substring(key.Name.LastIndexOf('\\') + 1);
+        Console.WriteLine($"[{filename}] {key.OpenSubKey(oAOVersion + "\\0\\" + "win32")?.GetValue(null)}");
         int errors = 0;
         foreach (string type in new string[] {"Interface","CLSID"})
         {

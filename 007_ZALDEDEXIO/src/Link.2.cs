@@ -2,7 +2,6 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using log4net;
-using ZALDEDEX.Exceptions;
 
 namespace ZALDEDEX.IO
 {

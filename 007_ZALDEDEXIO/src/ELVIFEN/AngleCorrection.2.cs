@@ -6,9 +6,6 @@ namespace ZALDEDEX.IO.ELVIFEN
 {
     public static partial class AngleCorrection
     {
-        private static readonly ILog Log;
-        private static readonly Dictionary<AngularEncoder, ValueTuple<double[,], double[,]>> encoderLookupDict;
-
         /// <summary>
         /// Non-throwing wrapper: returns false and hands back the exception instead of propagating
         /// it; on failure the array may already be partly corrected.
@@ -41,8 +38,8 @@ namespace ZALDEDEX.IO.ELVIFEN
                 Log.Warn(string.Format("No Lookup-tables for {0} defined", encoder));
                 return;
             }
-            var negativeTable = encoderLookupDict[encoder].Item1;
-            var positiveTable = encoderLookupDict[encoder].Item2;
+            var negativeTable = encoderLookupDict[encoder].neg;
+            var positiveTable = encoderLookupDict[encoder].pos;
             var previousIndex = int.MaxValue;
             var index = 0;
             // Direction +1 reads column 0 of a table, -1 reads column 1.

@@ -12,9 +12,10 @@ namespace ZALDEDEX.IO.ELVIFEN {
 
         /// <summary>
         /// Maps each encoder to its positive- and negative-rotation tables; the pair is keyed by
-        /// encoder so a reading is corrected with the table for its direction.
+        /// encoder so a reading is corrected with the table for its direction. The calibration
+        /// tables are not part of the code, so it starts empty.
         /// </summary>
-        private static readonly Dictionary<AngularEncoder, (double[,] pos, double[,] neg)> encoderLookupDict;
+        private static readonly Dictionary<AngularEncoder, (double[,] pos, double[,] neg)> encoderLookupDict = new Dictionary<AngularEncoder, (double[,] pos, double[,] neg)>();
 
         public static readonly double[,] A16pm180_Neg;
         public static readonly double[,] A16pm180_Pos;

@@ -3,7 +3,7 @@ using log4net;
 using System;
 using System.Text;
 using System.IO;
-using NDesk.Options;
+using Mono.Options;
 using ZALDEDEX.Quantities;
 using ZALDEDEX.IO.ELVIFEN;
 

@@ -135,7 +135,7 @@ namespace ZALDEDEX.IO.ELVIFEN
         /// Null until a move has read data; guData is only set inside MoveTo, so GetPosition does
         /// not update this value.
         /// </summary>
-        public (double a1, double a2)? LastPosition => (guData == null) ? (null as (double, double)?) : (guData.Angle1, guData.Angle2);
+        public (double A1, double A2)? LastPosition => (guData == null) ? (null as (double, double)?) : (guData.Angle1, guData.Angle2);
         public int OnPositionChangedIntervall { get; set; }
 
         /// <summary>
@@ -434,7 +434,18 @@ namespace ZALDEDEX.IO.ELVIFEN
             return (guData.Angle1, guData.Angle2);
         }
 
-        public event EventHandler<EventArgs<(double a1, double a2)>> OnPositionchanged;
+        /// <summary>
+        /// Reads the goniometer unit; the returned Response shows the angles of that reading.
+        /// </summary>
+        public IO.Response GetDataGeneric()
+        {
+            GUnit.GetData();
+            LastDataGeneric = new Response(this);
+            OnGetDataDone?.Invoke(this, new EventArgs<IO.Response>(LastDataGeneric));
+            return LastDataGeneric;
+        }
+
+        public event EventHandler<EventArgs<(double A1, double A2)>> OnPositionchanged;
 
         public event EventHandler<EventArgs<IO.Response>> OnGetDataDone;
 

@@ -1,6 +1,6 @@
 using System.Linq;
 using log4net;
-using NDesk.Options;
+using Mono.Options;
 using System;
 using System.IO.Ports;
 using System.IO;

@@ -45,7 +45,7 @@ namespace ZALDEDEX.IO.Mahr
                 // The unit comes from the position of the decimal point. "+0.1234" has '.' at
                 // index 2 and is read as inch, while "+12.345" is read as mm. A reply shorter than
                 // three characters throws here.
-                response.SetData(Quantity<Length, m>.New(strRecieved[2] == '.' ? typeof(inch) : typeof(mm), double.Parse(strRecieved)));
+                response.SetData(Quantity<Length, Meter>.New(strRecieved[2] == '.' ? typeof(Inch) : typeof(Millimeter), double.Parse(strRecieved, System.Globalization.CultureInfo.InvariantCulture)));
             }
         }
     }

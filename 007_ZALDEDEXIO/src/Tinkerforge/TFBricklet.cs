@@ -24,7 +24,7 @@ namespace ZALDEDEX.IO.Tinkerforge
             // Each bricklet type is built by reflection from the UID string and the daemon's
             // IPConnection, so BRICKLETTYPE needs a constructor with exactly that signature.
             bricklet = (BRICKLETTYPE)Activator.CreateInstance(typeof(BRICKLETTYPE),
-                tfConn.Address.Uid, tfConn.Adapter.IPConnection);
+                tfConn.Address.Uid, adapter.IPConnection);
         }
 
         protected override void OnAfterConnect(ITF adapter)

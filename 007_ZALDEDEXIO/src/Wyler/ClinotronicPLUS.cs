@@ -1,4 +1,4 @@
-using NDesk.Options;
+using Mono.Options;
 using ZALDEDEX.Quantities;
 using System;
 using System.IO;

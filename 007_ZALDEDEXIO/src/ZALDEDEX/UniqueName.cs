@@ -1,5 +1,4 @@
 using System;
-using Tinkerforge;
 using ZALDEDEX.Quantities;
 using System.Security.Permissions;
 

@@ -28,6 +28,7 @@ namespace Tools.Windows.Components
       DrawItem += OnDrawItem;
       DrawMode = DrawMode.OwnerDrawFixed;
       SelectedIndexChanged += OnSelectedIndexChanged;
+      EnabledChanged += EnableDisplayCombo_EnabledChanged;
       backColorBrush = new SolidBrush( Color.White );
       foreColorBrush = new SolidBrush( Color.Black );
       backColorBrushInverse = new SolidBrush( Color.DodgerBlue );

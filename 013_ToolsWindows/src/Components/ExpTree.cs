@@ -11,6 +11,7 @@ namespace Tools.Windows.Components {
             this.Sort();
             this.HotTracking = true;
             this.HideSelection = false;
+            this.PathSeparator = Path.DirectorySeparatorChar.ToString();
         }
 
         public void ShowTree() {

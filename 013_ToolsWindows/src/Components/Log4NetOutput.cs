@@ -81,9 +81,9 @@ namespace Tools.Windows.Components {
 
         void IAppender.DoAppend(log4net.Core.LoggingEvent loggingEvent) {
             if (loggingEvent.Level >= log4net.Core.Level.Error) {
-                DisplayError(loggingEvent.ToString());
+                DisplayError(loggingEvent.RenderedMessage);
             } else {
-                DisplayOutput(loggingEvent.ToString());
+                DisplayOutput(loggingEvent.RenderedMessage);
             }
         }
 

@@ -31,6 +31,9 @@ namespace Tools.Windows.Components
             // control's own events.
             textBox1.MouseDown += new MouseEventHandler(textBox1_MouseDown);
             textBox1.MouseDoubleClick += new MouseEventHandler(textBox1_MouseDoubleClick);
+            textBox1.TextChanged += new EventHandler(textBox1_TextChanged);
+            textBox1.DoubleClick += new EventHandler(textBox1_DoubleClick);
+            textBox1.KeyPress += new KeyPressEventHandler(textBox1_KeyPress);
             _toolTip = null;
             button1.Click += new EventHandler(button1_Click);
         }

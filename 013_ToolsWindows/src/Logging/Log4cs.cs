@@ -440,10 +440,10 @@ namespace Tools.Windows.Logging
 			    .Append("] ").Append(args.Message);
 		    if(args.StackDump != null)
 			    sb.Append('\n').Append(args.StackDump);
-		    Console.Out.WriteLine(sb.ToString());
 		    // The file name is expanded on every message, so macros such as Date are taken from
 		    // the exemplar's table each time.
-		    Console.Out.WriteLine("   File : {0}", getExemplar().createFilename(filename));
+		    lock(SyncObject)
+			    File.AppendAllText(getExemplar().createFilename(filename), sb.ToString() + Environment.NewLine);
 	    }
 
 	    #endregion

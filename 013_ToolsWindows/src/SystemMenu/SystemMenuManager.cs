@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Windows;
 using System.Windows.Forms;
-using System.Windows.Interop;
 using Tools.Windows.Win32;
 
 namespace Tools.Windows.SystemMenu
@@ -29,51 +27,12 @@ namespace Tools.Windows.SystemMenu
         private const int MaxItemID = 0xF000 - 1; // SC_SIZE - 1 = 61439
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="SystemMenuManager"/> class.
+        /// For a subclass that supplies the window handle and the SYSCOMMAND messages itself (see
+        /// <see cref="WpfSystemMenuManager"/>).
         /// </summary>
-        /// <param name="window">The window whose system menu should be managed.</param>
-        public SystemMenuManager(Window window)
+        protected SystemMenuManager(IntPtr windowHandle)
         {
-            var helper = new WindowInteropHelper(window);
-            // The window's native window must already exist here. Before that, the handle is zero
-            // and no presentation source is available.
-            _windowHandle = helper.Handle;
-
-            AddWin32MessageHook(window);
-        }
-
-        /// <summary>
-        /// Adds a message hook on the given window to catch Windows messages circumventing the managed
-        /// interface (e.g. SYSCOMMAND).
-        /// </summary>
-        /// <param name="window">The window.</param>
-        private void AddWin32MessageHook(Window window)
-        {
-            var source = PresentationSource.FromVisual(window) as HwndSource;
-            source.AddHook(HandleMessages);
-        }
-
-        /// <summary>
-        /// Handles Windows messages circumventing the managed interface (e.g. SYSCOMMAND).
-        /// </summary>
-        /// <param name="windowHandle">The window handle.</param>
-        /// <param name="message">The message.</param>
-        /// <param name="wParam">The value of the wParam parameter.</param>
-        /// <param name="lParam">The value of the lParam parameter.</param>
-        /// <param name="handled">Whether the message was handled or not.</param>
-        /// <returns></returns>
-        private IntPtr HandleMessages(IntPtr windowHandle, int message, IntPtr wParam, IntPtr lParam, ref bool handled)
-        {
-            const int WM_SYSCOMMAND = 0x0112;
-
-            // The hook sees every message, but only WM_SYSCOMMAND is inspected. Setting handled to
-            // true stops WPF from passing the message on.
-            if (message == WM_SYSCOMMAND)
-            {
-                handled = HandleSysCommand(wParam);
-            }
-            // Zero is the conventional result for a processed WM_SYSCOMMAND.
-            return IntPtr.Zero;
+            _windowHandle = windowHandle;
         }
 
         /// <summary>
@@ -137,7 +96,7 @@ namespace Tools.Windows.SystemMenu
         /// <summary>
         /// Handles a SYSCOMMAND message received.
         /// </summary>
-        private bool HandleSysCommand(IntPtr wParam)
+        protected bool HandleSysCommand(IntPtr wParam)
         {
             // The chosen command ID arrives in wParam. Built-in system commands find no entry here
             // and fall through.

@@ -6,6 +6,7 @@ namespace ELVIFEN.Tools.Math.Enums {
     public enum SmoothingShape {
         Rectangle,
         Triangle,
-        Gauss
+        Gauss,
+        Flat
     }
 }

@@ -14,6 +14,10 @@ namespace ELVIFEN.Tools.Math.Interpolations {
         Lagrange,
         CubicSpline,
         AkimaSpline,
-        Logarithmic
+        Logarithmic,
+        flat,
+        linear,
+        quadratic,
+        Direct
     }
 }

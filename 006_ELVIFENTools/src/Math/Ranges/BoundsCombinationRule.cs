@@ -1,5 +1,4 @@
 using ELVIFEN.Tools.Common.Enumerables;
-using ELVIFEN.Tools.Exceptions;
 using System;
 
 namespace ELVIFEN.Tools.Math.Ranges {

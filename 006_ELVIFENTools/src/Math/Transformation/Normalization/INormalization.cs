@@ -1,0 +1,7 @@
+namespace ELVIFEN.Tools.Math.Transformation.Normalization {
+    /// <summary>
+    /// Describes a normalization function.
+    /// </summary>
+    public interface INormalization : ITransformation {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZALDEDEX.IO
+{
+	[IsAdapterTypeInterface(typeof(IO.TCP))]
+	public interface ITCP : IAdapterDirect<ITCP>
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace ZALDEDEX.IO
+{
+	[IsAdapterTypeInterface(typeof(IO.UDP))]
+	public interface IUDP : IAdapterDirect<IUDP>
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace ZALDEDEX.IO
+{
+	[IsAdapterTypeInterface(typeof(IO.VISA))]
+	public interface IVISA : IAdapterBus<IVISA, VISAResource>
+	{
+	}
+}
