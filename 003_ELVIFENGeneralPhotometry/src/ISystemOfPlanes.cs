@@ -1,6 +1,5 @@
 using System;
 using ELVIFEN.Tools.Math.Geometry;
-using ELVIFEN.Tools.Math.Statistics;
 using MathNet.Numerics.LinearAlgebra;
 using MathNet.Spatial.Euclidean;
 

@@ -2164,7 +2164,7 @@ namespace ELVIFEN.GeneralPhotometry
             {
                 double oldflux = TotalFlux;
                 double newflux = result.TotalFlux;
-                var zw = newflux / oldflux;
+                var zw = oldflux / newflux;
 
                 double[,] cintensities = intensities.ScaleArray(zw);
                 result = new IntensityDistribution(targetsystem, targetazimuthangles, targetpolarangles, cintensities);
@@ -2307,7 +2307,7 @@ namespace ELVIFEN.GeneralPhotometry
             {
                 double oldflux = this.TotalFlux;
                 double newflux = result.TotalFlux;
-                double zw = newflux / oldflux;
+                double zw = oldflux / newflux;
 
                 double[,] cintensities = intensities.ScaleArray(zw);
                 result = new IntensityDistribution(targetsystem, targetazimuthangles, targetpolarangles, cintensities);
@@ -2425,11 +2425,11 @@ namespace ELVIFEN.GeneralPhotometry
             // grid. Its steps are the least common multiple of both step sizes, for example 5° and
             // 15° give 15°. The result takes the coordinate system of the first operand; the
             // second is not converted.
-            if (distribution1.Symmetry != Symmetries.c360s0)
+            if (distribution1.Symmetry != Symmetries.NoSymmetry)
             {
                 distribution1 = SymmetryOperators.Unsymmetrize(distribution1);
             }
-            if (distribution2.Symmetry != Symmetries.c360s0)
+            if (distribution2.Symmetry != Symmetries.NoSymmetry)
             {
                 distribution2 = SymmetryOperators.Unsymmetrize(distribution2);
             }
@@ -2453,11 +2453,11 @@ namespace ELVIFEN.GeneralPhotometry
         /// </summary>
         public static IntensityDistribution operator +(IntensityDistribution distribution1, IntensityDistribution distribution2)
         {
-            if (distribution1.Symmetry != Symmetries.c360s0)
+            if (distribution1.Symmetry != Symmetries.NoSymmetry)
             {
                 distribution1 = SymmetryOperators.Unsymmetrize(distribution1);
             }
-            if (distribution2.Symmetry != Symmetries.c360s0)
+            if (distribution2.Symmetry != Symmetries.NoSymmetry)
             {
                 distribution2 = SymmetryOperators.Unsymmetrize(distribution2);
             }
@@ -3699,7 +3699,7 @@ namespace ELVIFEN.GeneralPhotometry
 
                 if (coordinatesystem == null)
                 {
-                    Log.Warn($"Could not extract the correct coordinatesystem from cellcontent [{lines_cells[0, 0]}], taking A/alpha");
+                    Log.Warn($"Could not extract the correct coordinatesystem from cellcontent [{lines_cells[0, 0]}], taking C/gamma");
                     // Fallback when no name matched: C-gamma.
                     coordinatesystem = new CGammaSystem();
                 }

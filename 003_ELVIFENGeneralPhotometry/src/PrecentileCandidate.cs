@@ -1,4 +1,3 @@
-using ELVIFEN.Tools.Calculations;
 using ELVIFEN.GeneralPhotometry.Enums;
 
 namespace ELVIFEN.GeneralPhotometry

@@ -1,6 +1,5 @@
 using System;
 using ELVIFEN.Tools.Data;
-using ELVIFEN.Tools.Calculations;
 
 namespace ELVIFEN.GeneralPhotometry
 {

@@ -3,7 +3,6 @@ using MathNet.Numerics;
 using System;
 using System.Diagnostics;
 using ELVIFEN.Tools.Data;
-using ELVIFEN.Tools.Calculations;
 
 
 namespace ELVIFEN.GeneralPhotometry

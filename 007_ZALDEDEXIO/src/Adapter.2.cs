@@ -32,6 +32,7 @@ namespace ZALDEDEX.IO
 		public abstract int WriteTimeout { get; set; }
 		public abstract bool DataAvailable { get; }
 		internal abstract void ConnectDevice(Device dev, string addr);
+		internal abstract void DisconnectDevice(Device dev);
 
 		/* ========================================================================================= */
 		public Uri Uri => uri;
@@ -189,9 +190,8 @@ namespace ZALDEDEX.IO
 		~Adapter()
 		{
 			Log.Debug("Finalizer " + GetType().Name + "(" + Name + ")");
-			// Removes by Name, not by the AdapterId key used on insertion.
 			if(Name != GetType().Name) {
-				inUse.Remove(Name);
+				inUse.Remove(AdapterId(Uri));
 			}
 		}
 
@@ -215,8 +215,8 @@ namespace ZALDEDEX.IO
 			byte[] b1Buffer = new byte[1];
 			byte[] b2Buffer = new byte[2];
 			try {
-				// The cast overflows on negative values only in a checked context.
-				b1Buffer[0] = (byte)readByte();
+				// The checked cast overflows on negative values (-1 = no data).
+				b1Buffer[0] = checked((byte)readByte());
 			} catch(OverflowException) {
 				throw new IOException("No data.");
 			}
@@ -224,7 +224,7 @@ namespace ZALDEDEX.IO
 				c = encoding.GetChars(b1Buffer);
 			} catch(DecoderFallbackException) {
 				try {
-					b2Buffer[1] = (byte)readByte();
+					b2Buffer[1] = checked((byte)readByte());
 				} catch(OverflowException) {
 					throw new IOException("No data.");
 				}

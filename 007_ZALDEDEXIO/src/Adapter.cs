@@ -77,6 +77,10 @@ namespace ZALDEDEX.IO
 		{
 			Detach(device, ((LinkBus<ADAPTERTYPE, ADDRESSTYPE>)device.Link).Address);
 		}
+		internal override void DisconnectDevice(Device device)
+		{
+			Disconnect((IDevice<ADAPTERTYPE>)device);
+		}
 		protected virtual void Attach(IDevice<ADAPTERTYPE> device, ADDRESSTYPE address)
 		{
 		}
@@ -159,6 +163,12 @@ namespace ZALDEDEX.IO
 			Log.Debug("AdapterDirect<>.Disconnect(" + device.GetType().Name);
 			Close();
 			device.Link = null;
+		}
+
+		// The adapter serves this device alone, so it is closed.
+		internal override void DisconnectDevice(Device dev)
+		{
+			Close();
 		}
 
 		// for using in Adapter.GetAdapter<T>

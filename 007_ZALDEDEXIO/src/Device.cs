@@ -267,8 +267,10 @@ namespace ZALDEDEX.IO
 				return;
 			}
 			// The hooks run around clearing Link, so subclasses still see the old link in
-			// OnBeforeDisconnect.
+			// OnBeforeDisconnect; the adapter detaches (bus) or closes (direct) before the link
+			// is cleared.
 			OnBeforeDisconnect(Link);
+			(Link.Adapter as Adapter)?.DisconnectDevice(this);
 			Link = null;
 			OnAfterDisconnect();
 		}

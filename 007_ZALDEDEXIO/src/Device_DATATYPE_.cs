@@ -244,12 +244,6 @@ namespace ZALDEDEX.IO
 						? (T)Convert.ChangeType(true, typeof(T))
 						: (T)Convert.ChangeType(false, typeof(T));
 					break;
-				// Int32 answers are read as flags: "1" or "+1" gives 1, anything else 0.
-				case TypeCode.Int32:
-					rtn = ((rtnString == "1") || (rtnString == "+1"))
-						? (T)Convert.ChangeType(true, typeof(T))
-						: (T)Convert.ChangeType(false, typeof(T));
-					break;
 				default:
 					rtn = (T)Util.ChangeType(rtnString, typeof(T));
 					break;

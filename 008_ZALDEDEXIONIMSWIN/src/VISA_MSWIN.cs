@@ -1,10 +1,9 @@
-using ELVIFEN;
 using NationalInstruments.Visa;
 using System;
 
 namespace ZALDEDEX.IO.NI.MSWIN
 {
-    public sealed class VISA_MSWIN : ZALDEDEX.IO.NI.VISA
+    public sealed class VISA_MSWIN : ZALDEDEX.IO.VISA
     {
 
         private static readonly log4net.ILog Log = log4net.LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
@@ -28,7 +27,7 @@ namespace ZALDEDEX.IO.NI.MSWIN
         /// </summary>
         /// <param name="address">VISAResource to attach to device</param>
         /// <returns>Message based session encapsulated into this resource</returns>
-        private static MessageBasedSession MBS(VISAResource address) => address.mbs;
+        private static MessageBasedSession MBS(VISAResource address) => (MessageBasedSession)address.mbs;
 
         /// <summary>
         /// Resolves given URI and constructs VISA
@@ -80,11 +79,11 @@ namespace ZALDEDEX.IO.NI.MSWIN
             }
             catch (Exception exception)
             {
-                // Every failure is logged here and turned into a ELVIFEN.IOException naming the
+                // Every failure is logged here and turned into a ZALDEDEX.IO.IOException naming the
                 // resource. The original exception is not attached to it, so this log line is the
                 // only record of the cause.
                 Log.Error(exception is System.InvalidCastException ? "Resource must be a message-based session" : exception.Message);
-                throw new ELVIFEN.IOException($"Can't attach VISA resource {resource}");
+                throw new IOException($"Can't attach VISA resource {resource}");
             }
         }
 
@@ -139,6 +138,24 @@ namespace ZALDEDEX.IO.NI.MSWIN
             // The whole buffer is handed to the raw write in one call.
             MBS(resource).RawIO.Write(buffer);
         }
+
+        #endregion
+
+        #region Timeouts / state
+
+        /// <summary>
+        /// Adapter-wide values; each session keeps its own timeout (one for reading and writing).
+        /// </summary>
+        public override int ReadTimeout { get; set; } = 2000;
+        public override int WriteTimeout { get; set; } = 2000;
+        public override int GetReadTimeout(VISAResource resource) => MBS(resource).TimeoutMilliseconds;
+        public override void SetReadTimeout(VISAResource resource, int milliseconds) => MBS(resource).TimeoutMilliseconds = milliseconds;
+        public override int GetWriteTimeout(VISAResource resource) => MBS(resource).TimeoutMilliseconds;
+        public override void SetWriteTimeout(VISAResource resource, int milliseconds) => MBS(resource).TimeoutMilliseconds = milliseconds;
+
+        /// <remarks>A message-based session reports no count of waiting bytes.</remarks>
+        public override int BytesToRead(VISAResource resource) => throw new NotSupportedException("VISA reports no byte count");
+        public override bool DataAvailable => true;
 
         #endregion
     }

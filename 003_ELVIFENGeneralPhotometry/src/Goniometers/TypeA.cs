@@ -4,6 +4,7 @@ using MathNet.Spatial.Units;
 using MathNet.Numerics.LinearAlgebra;
 using ELVIFEN.Mathnet.Spatial;
 using MathNet.Spatial;
+using VectorExtensions = ELVIFEN.Mathnet.Spatial.VectorExtensions;
 
 namespace ELVIFEN.GeneralPhotometry.Goniometers
 {

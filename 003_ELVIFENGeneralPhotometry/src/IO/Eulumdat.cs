@@ -151,11 +151,8 @@ namespace ELVIFEN.GeneralPhotometry.IO
                 this.LuminaireName = lines[8].TrimStart(charsToTrim2).TrimEnd(charsToTrim2);
                 //Zeile 10
                 this.LuminaireNumber = lines[9].TrimStart(charsToTrim2).TrimEnd(charsToTrim2);
-                //Zeile 11
-                this.Filename = lines[10].TrimStart(charsToTrim2).TrimEnd(charsToTrim2);
-                // The second trim also strips spaces, which the first trim of quotes alone leaves
-                // in place.
-                this.Filename = this.Filename.TrimStart(charsToTrim).TrimEnd(charsToTrim);
+                //Zeile 11: the file name item; Filename keeps the path of the file read
+                this.Filename = filename;
                 //Zeile 12
                 this.UserDate = lines[11];
                 //Zeile 13
@@ -1387,11 +1384,15 @@ namespace ELVIFEN.GeneralPhotometry.IO
             {
                 if (this._intensityDistribution != value)
                 {
-                    // Only C-gamma distributions are stored. Any other coordinate system leaves
-                    // the previous distribution, but the cached intensities are still cleared.
+                    // Only C-gamma distributions are stored; any other coordinate system throws,
+                    // so SetIntensityDistribution returns false.
+                    if (!(value.CoordinateSystem is CGammaSystem))
+                    {
+                        throw new ArgumentException("LDT holds C-gamma distributions only, not " + value.CoordinateSystem.Name);
+                    }
                     if (value.CoordinateSystem is CGammaSystem)
                     {
-                        if (value is ScaledIntensityDistribution)
+                        if (value is ScaledIntensityDistribution || value is RelativeIntensityDistribution)
                         {
                             this._intensityDistribution = value;
                         }

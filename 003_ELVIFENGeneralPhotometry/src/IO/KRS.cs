@@ -185,6 +185,15 @@ namespace ELVIFEN.GeneralPhotometry.IO
                     header.Distance = br.ReadSingle();
                     Distance = header.Distance;
 
+                    // WriteFile stores the Y limits and step in thousandths of a degree unless a
+                    // range is symmetric about zero; values beyond a full circle can only be those.
+                    if (Math.Abs(header.Ylow) > 360 || Math.Abs(header.Yupp) > 360)
+                    {
+                        header.Ylow /= 1000f;
+                        header.Yupp /= 1000f;
+                        header.Ystep /= 1000f;
+                    }
+
                     // Converts illuminance to intensity by the inverse square law: 2 lx at 25
                     // gives 2 × 625 = 1250.
                     float distancesquare = header.Distance * header.Distance;
@@ -281,8 +290,8 @@ namespace ELVIFEN.GeneralPhotometry.IO
                         header.Xlow = (float)IntensityDistribution.AzimuthAngles.Min;
                         header.Xupp = (float)IntensityDistribution.AzimuthAngles.Max;
 
-                        // Polar limits and step are written multiplied by 1000, whereas the read
-                        // path takes Y values as they are.
+                        // Polar limits and step are written multiplied by 1000; ReadFile scales
+                        // them back.
                         header.Ylow = (float)IntensityDistribution.PolarAngles.Min * 1000f;
                         header.Yupp = (float)IntensityDistribution.PolarAngles.Max * 1000f;
 
@@ -290,6 +299,11 @@ namespace ELVIFEN.GeneralPhotometry.IO
                         header.Ystep = (float)IntensityDistribution.PolarAngles.StepSize * 1000f;
 
                         header.Distance = Distance;
+                    }
+                    else
+                    {
+                        // Only VH and A-alpha grids have a KRS layout.
+                        return false;
                     }
 
                     bw.Write(header.Version);
@@ -312,11 +326,14 @@ namespace ELVIFEN.GeneralPhotometry.IO
                         for (int x = 0; x < header.Xnos; x++)
                         {
                             double d = 0;
-                            // Only VHSystem distributions have their values written; for any other
-                            // system every cell is written as 0.
+                            // VH rows run over the planes; A-alpha rows over the polar angles.
                             if (IntensityDistribution.CoordinateSystem is VHSystem)
                             {
                                 d = IntensityDistribution[y,x];
+                            }
+                            else
+                            {
+                                d = IntensityDistribution[x, y];
                             }
 
                             float value = (float)d;

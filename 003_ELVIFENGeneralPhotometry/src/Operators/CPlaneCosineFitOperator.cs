@@ -1,4 +1,3 @@
-using ELVIFEN.GeneralPhotometry.Helpers.DataStructures;
 using ELVIFEN.Tools.Data;
 using ELVIFEN.Tools.Math.Geometry;
 using MathNet.Numerics.LinearAlgebra.Double;

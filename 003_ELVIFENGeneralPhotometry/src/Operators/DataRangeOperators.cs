@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using ELVIFEN.GeneralPhotometry.Helpers.DataStructures;
 
 namespace ELVIFEN.GeneralPhotometry.Operators
 {
@@ -19,7 +18,7 @@ namespace ELVIFEN.GeneralPhotometry.Operators
             {
                 // Only distributions with no symmetry are accepted, because a symmetric one does
                 // not cover the full angle range.
-                if (intensityDistribution.Symmetry != CoordinateSystemSymmetry.NoSymmetry)
+                if (intensityDistribution.Symmetry != Symmetries.NoSymmetry)
                 {
                     OperatorBase.Log.Error(string.Format("NoSymmetry expected, but is: {0}", intensityDistribution.Symmetry));
                     return null;

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using Helpers;
-using Helpers.Data.IO;
 using Helpers.Fit;
 using ELVIFEN.Tools.Data;
 using MathNet.Numerics.LinearAlgebra.Double;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using ELVIFEN.GeneralPhotometry.Enums;
-using ELVIFEN.GeneralPhotometry.Extensions;
 using ELVIFEN.Tools;
 using ELVIFEN.Tools.Data;
 using ELVIFEN.Tools.Math.Interpolations;

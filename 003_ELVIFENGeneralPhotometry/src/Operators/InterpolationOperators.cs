@@ -1,4 +1,3 @@
-using ELVIFEN.GeneralPhotometry.Extensions;
 using ELVIFEN.Tools.Math.Interpolations;
 
 namespace ELVIFEN.GeneralPhotometry.Operators

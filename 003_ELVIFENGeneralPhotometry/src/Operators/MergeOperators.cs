@@ -71,8 +71,8 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                 IntensityDistribution lower_corrected = null;
                 // Both halves are expanded to full azimuth coverage first, so the resolution and
                 // direction checks below see complete angle lists.
-                if (lower.Symmetry != Symmetry.NONE) { lower = SymmetryOperators.Unsymmetrize(lower); }
-                if (upper.Symmetry != Symmetry.NONE) { upper = SymmetryOperators.Unsymmetrize(upper); }
+                if (lower.Symmetry != Symmetries.NoSymmetry) { lower = SymmetryOperators.Unsymmetrize(lower); }
+                if (upper.Symmetry != Symmetries.NoSymmetry) { upper = SymmetryOperators.Unsymmetrize(upper); }
                 // Step sizes and the least common multiple below only make sense for evenly spaced
                 // azimuth angles; otherwise the merge gives up with null.
                 if (!lower.AzimuthAngles.Equidistant || !upper.AzimuthAngles.Equidistant)

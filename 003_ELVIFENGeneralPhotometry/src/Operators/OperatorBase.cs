@@ -1,7 +1,6 @@
 using System.Reflection;
 using log4net;
 using MathNet.Spatial.Euclidean;
-using MathNet.Spatial.Trigonometry;
 
 namespace ELVIFEN.GeneralPhotometry.Operators
 {

@@ -26,11 +26,12 @@ namespace ELVIFEN.Tools.IO
         {
             //Create directory
             //dirty, but effective method of creating missing folders. Including server paths...
-            var pathseparator = @"\";
-            // Splits on backslash only. The last part is taken as the file name, and the first
-            // part (drive or empty UNC prefix) is never created. "C:\a\b\f.txt" creates C:\a and
-            // C:\a\b.
-            var pathparts = filename.Split(new [] { pathseparator }, StringSplitOptions.None);
+            var pathseparator = Path.DirectorySeparatorChar.ToString();
+            // Splits on backslash and slash and joins with this system's separator. The last part
+            // is taken as the file name, and the first part (drive, root or empty UNC prefix) is
+            // never created. "C:\a\b\f.txt" creates C:\a and C:\a\b; "/tmp/a/f.txt" creates /tmp
+            // and /tmp/a.
+            var pathparts = filename.Split(new [] { "\\", "/" }, StringSplitOptions.None);
             var currentpath = pathparts[0];
             for (int p = 1; p < pathparts.Length -1; p++)
             {

@@ -51,7 +51,7 @@ namespace ZALDEDEX.IO.BelektroniG
 				{
 					if (response[0] != 1) // There appeared sometimes an NACK
 					{
-						Log.Error("Oh je - HAT Control Answer=" + len);
+						Log.Error("Oh je - HAT Control Answer=" + response[0]);
 					}
 				}
 				else throw new IOException("HAT Control - nix answer");
@@ -69,8 +69,8 @@ namespace ZALDEDEX.IO.BelektroniG
 		}
 		/// <summary>
 		/// The identification must be read in this order, since each answer follows its own
-		/// command. The version integer is formatted with grouping, e.g. 1002003 becomes
-		/// "01.002.003".
+		/// command. The version integer holds major, minor and patch in groups of three decimal
+		/// digits, e.g. 1002003 becomes "01.002.003".
 		/// </summary>
 		protected override void OnAfterConnect(ISERIAL adapter)
 		{
@@ -79,7 +79,8 @@ namespace ZALDEDEX.IO.BelektroniG
 			WriteCommand("N2"); // Serial number
 			SerialNumber = ReceiveInt32().ToString();
 			WriteCommand("N3"); // Major Version Number
-			Version = string.Format("{0:00.000.000}", ReceiveInt32());
+			var version = ReceiveInt32();
+			Version = string.Format("{0:00}.{1:000}.{2:000}", version / 1000000, version / 1000 % 1000, version % 1000);
 		}
 		protected override void GetData(ISERIAL adapter, ResponseData<Temperature> data)
 		{

@@ -60,7 +60,8 @@ namespace ZALDEDEX.IO.ELVIFEN
             // Hundredths of a degree rounded half-up for positives: 12.345° gives 1235. Negatives
             // truncate toward zero.
             var target = new int[] { (int)(A1 * 100 + 0.5), (int)(A2 * 100 + 0.5) };
-            var maxAttemps = new int[] { attemptsA1, attemptsA2 };
+            // -1 attempts means no limit.
+            var maxAttemps = new int[] { attemptsA1 < 0 ? int.MaxValue : attemptsA1, attemptsA2 < 0 ? int.MaxValue : attemptsA2 };
             var maxSpeed = new int[] { maxSpeed1, maxSpeed2 };
             var stop = new bool[] { stopA1, stopA2 };
             for (int axis = 0; axis <= 1; axis++)
@@ -184,7 +185,7 @@ namespace ZALDEDEX.IO.ELVIFEN
                     posReached = (attemptsA1 == 0 || curr[0].Pos == target[0]) && (attemptsA2 == 0 || curr[1].Pos == target[1]);
                     if (ct != null && ct.Value.IsCancellationRequested)
                         break;
-                } while (!posReached && (curr[0].Attempt < attemptsA1 || curr[1].Attempt < attemptsA2));
+                } while (!posReached && (curr[0].Attempt < maxAttemps[0] || curr[1].Attempt < maxAttemps[1]));
 
                 FirePositionchangedEvent(true);
                 var duration = (DateTime.Now - beginTime).ToString("hh':'mm':'ss'.'fff");

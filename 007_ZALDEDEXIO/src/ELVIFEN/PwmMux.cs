@@ -91,7 +91,7 @@ namespace ZALDEDEX.IO.ELVIFEN
             if (!id.StartsWith("PMS:IDN:ELVIFEN,PMS,"))
                 throw new IOException("No PwmMux on specified port");
             Model = "PMS";
-            Version = id.Substring(16);
+            Version = id.Substring(20);
         }
 
         protected override void GetData(ISERIAL adapter, ResponseData<Data> data)

@@ -9,7 +9,7 @@ namespace ZALDEDEX.IO.Keithley
     {
         public override bool GetStatus()
         {
-            WriteCommand(string.Concat("*STB?", EOL));
+            WriteCommand("*STB?");
             var resp = ReadLine();
             int parsed = 0;
             // Any integer reply counts as success, whatever bits it holds. Only a non-numeric
@@ -61,8 +61,9 @@ namespace ZALDEDEX.IO.Keithley
                 ret = this.Device.Query<double>("FETCh");
                 this.Device.GetStatus();
                 // The over-range check queries the device range, which costs an extra round trip
-                // after each fetch.
-                IsOverRange(ret);
+                // after each fetch; an over-range reading is returned as NaN.
+                if (IsOverRange(ret))
+                    ret = double.NaN;
             }
             return ret;
         }

@@ -131,10 +131,11 @@ namespace ZALDEDEX.IO.Tinkerforge
 
         public int Receive(byte[] buffer, int count)
         {
-            // Whatever the bricklet returns is not copied into buffer; only the received length
-            // reaches the caller.
+            // The received characters go back through the adapter's Encoding into buffer.
             bricklet.Read(out var chars, out var len);
-            return len;
+            var bytes = Encoding.GetBytes(chars, 0, len);
+            Array.Copy(bytes, buffer, bytes.Length);
+            return bytes.Length;
         }
 
         public int BytesToRead()

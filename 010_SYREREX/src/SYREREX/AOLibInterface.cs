@@ -3,7 +3,6 @@ using System.ServiceProcess;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 using System.Security;
-using ZALDEDEX.Units;
 using ZALDEDEX;
 using ZALDEDEX.WinForms;
 using ZALDEDEX.IO;

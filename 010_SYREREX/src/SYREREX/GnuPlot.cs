@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
-using ZALDEDEX.Util;
+using static ZALDEDEX.Util;
 
 namespace SYREREX
 {
@@ -25,9 +25,10 @@ namespace SYREREX
         public GnuPlot()
         {
             // Takes the first uninstall entry whose display name matches gnuplot 5 and has an
-            // install path. If none is found, WinBinary stays empty and plotting fails when the
-            // process starts.
-            var keys = WinRegistry.FindByDisplayName(Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall"), @"^gnuplot 5.*");
+            // install path. If none is found (or there is no Uninstall key at all), WinBinary
+            // stays empty and plotting fails when the process starts.
+            var uninstall = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall");
+            var keys = uninstall == null ? new RegistryKey[0] : WinRegistry.FindByDisplayName(uninstall, @"^gnuplot 5.*");
             foreach (var key in keys)
             {
                 try
@@ -55,7 +56,7 @@ namespace SYREREX
         {
             get {
                 if (string.IsNullOrEmpty(pltOutFile))
-                    return SpecialFolder.Temp + @"\LMTgp_" + Guid.NewGuid() + ".plt";
+                    return Path.Combine(SpecialFolder.Temp, "LMTgp_" + Guid.NewGuid() + ".plt");
                 return pltOutFile;
             }
             set => pltOutFile = value;

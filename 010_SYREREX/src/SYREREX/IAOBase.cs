@@ -1,8 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using ZALDEDEX.Units;
-using ZALDEDEX.Geometry;
-using Colorimetry;
 using ZALDEDEX.WinForms;
 
 namespace SYREREX

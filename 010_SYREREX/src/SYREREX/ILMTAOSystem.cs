@@ -4,31 +4,20 @@ using System.Text;
 using ELVIFEN;
 using System.Net.Mail;
 using log4net;
-using ELVIFEN.GeneralPhotometrics;
 using System.Data;
 using log4net.Repository.Hierarchy;
 using log4net.Core;
 using System.Runtime.InteropServices;
 using log4net.Appender;
-using Linearmeasurement.SW.aolibcore;
-using SYREREX.COM;
-using ELVIFEN.Utilities;
 using System.Globalization;
 using log4net.Layout;
 using log4net.Filter;
-using ELVIFEN.Math_LM;
 using System.Security;
 using System.IO;
 using Microsoft.Win32;
 using System.ServiceProcess;
 using System.Diagnostics;
-using ZALDEDEX.Quantities.SpectroPhotometric;
-using ELVIFEN.Tools.DeviceInterfaces;
-using SYREREX.Spectral;
-using static SYREREX.Spectral.CRI;
 using System.Security.Cryptography;
-using ELVIFEN.Lighting;
-using ELVIFEN.Tools.Lighting;
 
 namespace SYREREX
 {

@@ -2,8 +2,7 @@ using System;
 using log4net;
 using System.Runtime.InteropServices;
 using ZALDEDEX.IO;
-using ZALDEDEX.Network;
-using ZALDEDEX.Util;
+using static ZALDEDEX.Util;
 using ELVIFENConv = ELVIFEN.GeneralPhotometry;
 
 namespace SYREREX

@@ -3,7 +3,7 @@ using System;
 using System.Runtime.InteropServices;
 using ZALDEDEX.IO;
 using ZALDEDEX.Quantities;
-using ZALDEDEX.Util;
+using static ZALDEDEX.Util;
 
 namespace SYREREX
 {

@@ -16,6 +16,8 @@ namespace SYREREX
 
         public Sensor(string typeName) : base(ZALDEDEX.IO.Device.Parse(typeName)) { }
 
+        internal Sensor(ZALDEDEX.IO.IDevice device) : base(device) { }
+
         /// <summary>
         /// The driver's OpenCircuit state (No = -1, Unknown = 0, Yes = 1); 0 for drivers without one.
         /// </summary>

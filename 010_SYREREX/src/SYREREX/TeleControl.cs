@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using ZALDEDEX.Units;
 using ZALDEDEX.IO.ELVIFEN;
 using ZALDEDEX.WinForms;
 

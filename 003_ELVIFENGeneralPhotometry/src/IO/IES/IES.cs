@@ -171,8 +171,9 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 			bool ok = false;
 			try
 			{
-				// Requires a CRLF after the first line; without one, IndexOf returns -1 and
-				// Substring throws, which ends in a TypematchException.
+				// Line ends are brought to CRLF first, which the parsers split on, so LF and CR
+				// files read as well.
+				allines = allines.Replace("\r\n", "\n").Replace("\r", "\n").Replace("\n", "\r\n");
 				string version = allines.Substring(0, allines.IndexOf(ieslinedelimiters[0]));
 				if (string.IsNullOrEmpty(version))
 				{

@@ -405,10 +405,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
             // enum's order and not in the order the properties are declared. Each keyword is kept
             // only for the first property found with it.
             SortedDictionary<IESKeyword, PropertyInfo> dic = new SortedDictionary<IESKeyword, PropertyInfo>();
-            // The properties are taken from the IESKeyword type and not from this class. So the
-            // attributes on the properties here are only found if that type exposes matching
-            // properties.
-            foreach (PropertyInfo npi in typeof(IESKeyword).GetProperties())
+            foreach (PropertyInfo npi in typeof(IES1995).GetProperties())
             {
                 foreach (var nattr in npi.GetCustomAttributes(typeof(IESKeywordAttribute), false))
                 {
@@ -442,9 +439,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                 // sequence, indexstart is -1 and this call throws. The catch block below then
                 // turns that into a false result.
                 int indexend = alllines.IndexOf(IES.ieslinedelimiters[0], indexstart);//end of TILT line is the first line delimiter
-                // The +2 steps over a two-character line break such as CR LF. With a bare LF the
-                // keyword section takes one extra character and the payload loses its first
-                // character.
+                // The +2 steps over the CR LF that IES.ReadString gives every line end.
                 int indexendofkeywordsection = indexend + 2;
                 string keywordsection = alllines.Substring(0, indexendofkeywordsection);
                 // Each keyword is looked up by its property name within the keyword section only.
@@ -655,6 +650,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
             try
             {
                 List<string> lines = new List<string>();
+                lines.Add("IESNA:LM-63-1995");
                 #region Keywords
                 // The keyword lines are written in the sorted order returned by
                 // GetPropertyAttributes.
@@ -673,6 +669,16 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                     }
                 }
                 #endregion
+
+                // TILT, the lamp and electrical lines, the vertical and horizontal angles (type B:
+                // planes, then polar angles) and the candela lines, as ReadString expects them.
+                bool b = IntensityDistribution.CoordinateSystem is BBetaSystem;
+                lines.Add(tiltnone);
+                lines.Add(IESHandler.GetPhotometryString(this));
+                lines.Add(IESHandler.GetElectricalString(this));
+                lines.Add(IESHandler.GetAnglesString(b ? IntensityDistribution.AzimuthAngles : IntensityDistribution.PolarAngles, " "));
+                lines.Add(IESHandler.GetAnglesString(b ? IntensityDistribution.PolarAngles : IntensityDistribution.AzimuthAngles, " "));
+                lines.Add(IESHandler.GetDistributionStrings(IntensityDistribution, 1.0, " "));
 
                 // The lines are joined with Environment.NewLine, and there is no line break after
                 // the last line.

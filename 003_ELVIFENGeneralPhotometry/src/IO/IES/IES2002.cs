@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using ELVIFEN.Tools;
 using ELVIFEN.Tools.Data;
-using ELVIFEN.Tools.Reflection;
 
 namespace ELVIFEN.GeneralPhotometry.IO.IES
 {
@@ -491,8 +490,9 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                 sb.AppendLine(tiltstring);
                 sb.AppendLine(photomtryparams);
                 sb.AppendLine(electricalparams);
-                // Type A writes the polar angles first. B and C systems write the azimuth angles
-                // first. Any other system falls back to the type A order.
+                // LM-63 puts the vertical angles first: the polar angles for types A and C
+                // (LVSystem included), the planes for type B. Any other system falls back to the
+                // type A order.
                 switch (this.IntensityDistribution.CoordinateSystem)
                 {
                     case AAlphaSystem _:
@@ -506,8 +506,8 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                         sb.AppendLine(distribution);
                         break;
                     case CGammaSystem _:
-                        sb.AppendLine(danglestring);
                         sb.AppendLine(tanglestring);
+                        sb.AppendLine(danglestring);
                         sb.AppendLine(distribution);
                         break;
                     default:

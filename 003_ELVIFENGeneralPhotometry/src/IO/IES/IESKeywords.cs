@@ -19,7 +19,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
     /// IESKeyword attribute, so lookups should go through the attribute rather than the member
     /// name.
     /// </summary>
-    public enum IESKeywords
+    public enum IESKeyword
     {
         [IESKeyword("TEST", IESKeywordContain.Required, "Test report number")]
         TEST,

@@ -14,5 +14,9 @@ namespace ELVIFEN.GeneralPhotometry.Spatial.Metadata
         HighDynPic = 3,
         ColorHighDynPic = 4,
         ColorMultiPic = 8,
+        // The names the camera wrapper and the data processor use.
+        HighDyn = HighDynPic,
+        ColorHighDyn = ColorHighDynPic,
+        NORMAL = SinglePic,
     }
 }

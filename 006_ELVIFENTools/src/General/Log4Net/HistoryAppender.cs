@@ -23,9 +23,9 @@ namespace ELVIFEN.Tools.General.Log4Net
         public Func<LoggingEvent, bool> Ignore { get; }
 
         private long _totalEventCount;
-        readonly object _historyLock;
+        readonly object _historyLock = new object();
 
-        private readonly Queue<HistoryItem> _history;
+        private readonly Queue<HistoryItem> _history = new Queue<HistoryItem>();
 
         public IEnumerable<HistoryItem> GetCurrentHistory()
         {

@@ -1,4 +1,3 @@
-using ELVIFEN.GP.ReadingData;
 using System;
 using System.Runtime.InteropServices;
 

@@ -13,6 +13,10 @@ namespace ZALDEDEX.WinForms
         /// </summary>
         OneDigitWithSign = 17,
         TwoDigits = 2,
-        TwoDigitsWithSign = 18
+        TwoDigitsWithSign = 18,
+        /// <summary>
+        /// The "with sign" bit: values from here on may show a negative exponent.
+        /// </summary>
+        MM = 16
     }
 }

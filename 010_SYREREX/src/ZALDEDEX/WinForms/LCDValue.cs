@@ -322,7 +322,7 @@ namespace ZALDEDEX.WinForms
                         if (fixedDecimal >= 0)
                         {
                             String formatStr = "#." + new String('0', fixedDecimal);
-                            str = StringExtensions.Parse<float>(str).ToStringIC(formatStr);
+                            str = Util.Parse<float>(str).ToStringIC(formatStr);
                             if (fixedDecimal == 0) str = str + ".";
                         }
                     }

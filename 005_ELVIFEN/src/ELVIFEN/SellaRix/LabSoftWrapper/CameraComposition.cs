@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using System.IO;
 
-using ELVIFEN.Tools.Extentions;
 
 namespace ELVIFEN.SellaRix.LabSoftWrapper
 {

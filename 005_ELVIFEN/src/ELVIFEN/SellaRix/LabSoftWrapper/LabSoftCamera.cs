@@ -16,7 +16,6 @@ using System.Globalization;
 using System.Text.RegularExpressions;
 using ELVIFEN.Tools.Time;
 using ELVIFEN.GeneralPhotometry.Spatial.IO.Formats;
-using ELVIFEN.GeneralPhotometry.Colorimetry;
 using ELVIFEN.Tools.Events;
 
 namespace ELVIFEN.SellaRix.LabSoftWrapper
@@ -390,9 +389,9 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
                 _path = value;
                 if (!string.IsNullOrEmpty(_path))
                 {
-                    // Only backslash separators are split. The last folder is the lens and the one
+                    // Backslash and slash separators are split. The last folder is the lens and the one
                     // before it is the camera, as in ...\Camera\Lens.
-                    var names = _path.Split(new[] { "\\" }, StringSplitOptions.None);
+                    var names = _path.Split(new[] { "\\", "/" }, StringSplitOptions.None);
                     if (names.Length > 1)
                     {
                         CameraName = names[names.Length - 2];
@@ -1102,9 +1101,9 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             {
                 if (this.CameraImageBounds != null)
                 {
-                    // The bounds are indices (left, top, right, bottom), and the extra -1 turns
-                    // them back into a size. For example, left 0 and right 1379 give 1378.
-                    return this.CameraImageBounds[2] - this.CameraImageBounds[0] - 1; // LabsoftServer.iGetRecorderSize2(ref top, ref bottom, ref left, ref right); delivers bounds as indices, this must be converted back here
+                    // The bounds are indices (left, top, right, bottom), and the extra +1 turns
+                    // them back into a size. For example, left 0 and right 1379 give 1380.
+                    return this.CameraImageBounds[2] - this.CameraImageBounds[0] + 1; // LabsoftServer.iGetRecorderSize2(ref top, ref bottom, ref left, ref right); delivers bounds as indices, this must be converted back here
                 }
                 return 0;
             }
@@ -1115,7 +1114,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             {
                 if (this.CameraImageBounds != null)
                 {
-                    return this.CameraImageBounds[3] - this.CameraImageBounds[1] - 1; // LabsoftServer.iGetRecorderSize2(ref top, ref bottom, ref left, ref right); delivers bounds as indices, this must be converted back here
+                    return this.CameraImageBounds[3] - this.CameraImageBounds[1] + 1; // LabsoftServer.iGetRecorderSize2(ref top, ref bottom, ref left, ref right); delivers bounds as indices, this must be converted back here
                 }
                 return 0;
             }
@@ -1533,8 +1532,8 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
                 else if (inifile == this.ObjectivFile)
                 {
                     var section = "Objectiv";
-                    var type = this.ReadValue<string>(profile, section, "Typ");
-                    var number = this.ReadValue<string>(profile, section, "No");
+                    var type = this.ReadValue(profile, section, "Typ");
+                    var number = this.ReadValue(profile, section, "No");
                     var aperture = this.ReadValue<int>(profile, section, "Apertur");
 
                     var focall = ReadValue(profile, section, "FocalLength");
@@ -1905,6 +1904,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
                 }
                 else
                 {
+                    result = true;
                     this.ImageTaken = true;
                     if (AutoGetLastCaptureInfo)
                     {
@@ -1927,7 +1927,6 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
                 {
                     OnNewImage(this, null);
                 }
-                result = true;
             }
             else
             {
@@ -2158,7 +2157,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             if (IsConnected)
             {
                 int enable = 0; int top = 0, bottom = 0, left = 0, right = 0;
-                if (LabSoftServer.CheckPossibleError(LabsoftServer.iCamera_GetOverdriveRegion(ref enable, ref left, ref top, ref right, ref bottom)))
+                if (LabSoftServer.CheckPossibleError(LabsoftServer.iCamera_GetOverdriveRegion(ref enable, ref top, ref bottom, ref left, ref right)))
                 {
                     if (enable == 1)
                     {
@@ -2186,8 +2185,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             {
                 int enable = 1;
                 // The enable flag is always 1 here, so this setter can only turn the overdrive
-                // region on. The argument order is top, bottom, left, right, while the getter
-                // takes left, top, right, bottom.
+                // region on. The argument order is top, bottom, left, right, as in the getter.
                 LabSoftServer.CheckPossibleError(LabsoftServer.iCamera_SetOverdriveRegion(enable, (int)region.Top, (int)region.Bottom, (int)region.Left, (int)region.Right));
             }
         }
@@ -2260,7 +2258,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             {
                 var name = camera.InternalGetLIDParameterName(index);
                 var color = name.ToLower().Contains("xy");
-                var unit = LIDResultUnit.LuminousIntensity;
+                var unit = LIDResultUnit.Luminance;
                 // "i" is tested before "e". A name that contains both letters is taken as luminous
                 // intensity.
                 if (name.ToLower().Contains("i"))
@@ -2897,10 +2895,10 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
                 log.Debug($"Starting capture");
                 var taskWork = Task.Run(() => this.Capture());
 
-                // The wait blocks the caller's thread for up to 300000 ms, which is 5 minutes, not
-                // the 3 the note says. On a timeout, waitres is false and null is returned while
-                // the capture may still be running.
-                bool waitres = asyncMRE.WaitOne(300000); //max capturetime should be 3 minutes
+                // The wait ends when the capture ends, successful or not, or after 300000 ms
+                // (5 minutes). Without a new image, waitres is false and null is returned.
+                await Task.WhenAny(taskWork, Task.Delay(300000)); //max capturetime should be 5 minutes
+                bool waitres = asyncMRE.WaitOne(0);
 
                 await Task.Delay(100); //wait until LabSoft calms down a bit
 
@@ -3969,10 +3967,10 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             bool result = false;
             if (IsConnected && HasControllableLens)
             {
-                if (!LabSoftServer.CheckPossibleError(LabSoftServer.LabSoft.iSetAperture(aperture)))
+                result = LabSoftServer.CheckPossibleError(LabSoftServer.LabSoft.iSetAperture(aperture));
+                if (!result)
                 {
-                    // One failure turns off settability for the life of this object, and
-                    // SetAperture returns false even when it succeeds.
+                    // One failure turns off settability for the life of this object.
                     CanSetAperture = false;
                 }
             }
@@ -4386,6 +4384,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             }
 
             scannedcameras = result;
+            lastcalibrationfolder = calibrationfolder;
             return result;
         }
         public LabSoftCamera(string cameraname, string lensname)

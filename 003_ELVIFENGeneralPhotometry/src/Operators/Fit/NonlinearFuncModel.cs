@@ -1,0 +1,25 @@
+using System;
+using MathNet.Numerics.LinearAlgebra;
+
+namespace Helpers.Fit
+{
+    /// <summary>
+    /// Two-parameter model y = f(a, b, x) with the derivatives ∂f/∂a and ∂f/∂b.
+    /// </summary>
+    public class NonlinearFuncModel : NonlinearModel
+    {
+        readonly Func<double, double, double, double>[] _partialDerivatives;
+
+        public NonlinearFuncModel(string formula, string[] paramNames, Func<double, double, double, double> f, Func<double, double, double, double>[] partialDerivatives)
+            : base(formula, paramNames)
+        {
+            ModelFunction = f;
+            _partialDerivatives = partialDerivatives;
+        }
+
+        public Func<double, double, double, double> ModelFunction { get; }
+
+        public override double Value(Vector<double> p, double x) => ModelFunction(p[0], p[1], x);
+        public override double Derivative(int parameter, Vector<double> p, double x) => _partialDerivatives[parameter](p[0], p[1], x);
+    }
+}

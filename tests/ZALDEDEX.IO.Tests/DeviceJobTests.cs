@@ -1,0 +1,146 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using GpibSim;
+using Xunit;
+using ZALDEDEX.IO;
+using ZALDEDEX.IO.BelektroniG;
+using ZALDEDEX.IO.ELVIFEN;
+using ZALDEDEX.IO.Tinkerforge;
+using ZALDEDEX.Quantities;
+
+namespace ZALDEDEX.IO.Tests
+{
+    /// <summary>The device jobs, each through the drivers the way SYREREX calls them.</summary>
+    public class DeviceJobTests
+    {
+        internal static string Data(string file) => Path.Combine(Path.GetDirectoryName(new Uri(typeof(DeviceJobTests).Assembly.CodeBase).LocalPath), "data", file);
+
+        /// <summary>Copies a replay file so that each test gets its own TEXT adapter.</summary>
+        internal static string Replay(string file)
+        {
+            var copy = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + "_" + file);
+            File.Copy(Data(file), copy);
+            return "TEXT:?Path=" + copy;
+        }
+
+        [Fact]
+        public void AdapterFromUriAndDeviceFactory()
+        {
+            var fngen = (FNGEN)Adapter.Parse("FNGEN:?Form=Triangle&Amplitude=2.5&Period=4");
+            Assert.Equal(FNGEN.FnForm.Triangle, fngen.Form);
+            Assert.Equal(2.5f, fngen.Amplitude);
+            Assert.Same(fngen, Adapter.Parse("FNGEN:?Form=Triangle&Amplitude=2.5&Period=4"));
+            Assert.Contains("TEXT", Adapter.GetAvailable("TEXT"));
+
+            Assert.Contains("U1000", Device.TypeNames);
+            Assert.Contains("FUGTEST", Device.TypeNames);
+            Assert.Equal(new[] { "FNGEN", "TF" }, Device.GetSupportedAdaptertypeNames(typeof(TFTemperature)));
+            var device = Device.Parse("TFTemperature?OnGetDataDoneDelay=7");
+            Assert.IsType<TFTemperature>(device);
+            Assert.Equal("?OnGetDataDoneDelay=7", device.DefaultProperties);
+        }
+
+        [Fact]
+        public void GenericDeviceOnFngenAndText()
+        {
+            var gen = new GenericDevice();
+            gen.Connect("FNGEN:?Form=Constant&Amplitude=4.5");
+            Assert.Equal(ConnectionState.Connected, gen.ConnectionState);
+            Assert.Equal(4.5f, float.Parse((string)gen.GetDataGeneric().DataObj, System.Globalization.CultureInfo.InvariantCulture));
+
+            var text = new GenericDevice();
+            text.Connect(Replay("query.txt"));
+            text.WriteCommand("*RST");            // TEXT is read-only: commands are dropped
+            Assert.Equal(7, text.Query<int>("VAL?"));
+            text.Disconnect();
+            Assert.Equal(ConnectionState.Disconnected, text.ConnectionState);
+        }
+
+        [Fact]
+        public void SerialDriversOnTextReplay()
+        {
+            var hat = (HATControl)Device.Parse("HATControl");
+            hat.Connect(Replay("hatcontrol.txt"));
+            Assert.Equal(21.5, hat.GetData().Data.Value, 6);
+
+            var tele = (TeleControl)Device.Parse("TeleControl");
+            tele.Connect(Replay("telecontrol.txt"));
+            Assert.Equal("MCU2 READY", tele.GetValidReading().DataObj);
+        }
+
+        [Fact]
+        public async Task C1210OverTcpSimulator()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            var simulator = Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                using (var stream = client.GetStream())
+                {
+                    var reader = new StreamReader(stream, Encoding.ASCII);
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        var reply = line == "*IDN?" ? "ELVIFEN,IB1ETH_C1210,0,1.0\n"
+                            : line == "*TRG" ? "01,0,00,1,3,0,00,00,  1.23E+01,  2.50E+01,  3.00E+00,0.3127,0.3290,\n" : null;
+                        if (reply != null) { var b = Encoding.ASCII.GetBytes(reply); stream.Write(b, 0, b.Length); }
+                    }
+                }
+            });
+
+            var c1210 = new C1210();
+            c1210.Connect("TCP://127.0.0.1:" + port);
+            Assert.Equal("C1210_ETH", c1210.Model);
+            var data = c1210.GetData();
+            Assert.Equal(25.0f, data.Y, 3);
+            Assert.Equal(0.3127f, data.x, 4);
+            Assert.Equal(3, c1210.Range);
+            c1210.Disconnect();
+            await simulator;
+            listener.Stop();
+        }
+
+        [Fact]
+        public void U1000OnGpibStandIn()
+        {
+            var triggers = 0;
+            GpibSimBoard.Instruments[5] = new SimInstrument { OnTrigger = () => $"+1.234{triggers++}E-03\n" };
+            var u1000 = new U1000();
+            u1000.Connect("GPIB0:5");
+            Assert.Equal(ConnectionState.Connected, u1000.ConnectionState);
+            Assert.Equal(1.2341e-3f, u1000.GetData().Value, 7);
+            Assert.Equal(2, triggers);
+            u1000.Disconnect();
+        }
+
+        [Fact]
+        public void TinkerforgeTemperatureOnFngen()
+        {
+            var tf = (TFTemperature)Device.Parse("TFTemperature");
+            tf.Connect("FNGEN:?Form=Constant&Amplitude=21.5&Offset=0.25");
+            var reading = (ResponseData<Temperature>)tf.GetValidReading();
+            Assert.Equal(21.75, reading.Data.Value, 5);
+            Assert.True(Device.IsSensor(typeof(TFTemperature)));
+        }
+
+        [Fact]
+        public void ReadingsCarryUnits()
+        {
+            var hat = (HATControl)Device.Parse("HATControl");
+            hat.Connect(Replay("hatcontrol.txt"));
+            var first = hat.GetData().Data;
+            var second = hat.GetData().Data;
+            Assert.Equal(typeof(DegreeCelsius), first.Unit);
+            Assert.Equal("21.5 °C", first.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture));
+            Assert.Equal(22.25, second.Value, 6);
+            Assert.Equal(295.4, second.GetIn<Kelvin>().Amount, 6);
+        }
+    }
+}
