@@ -2274,6 +2274,8 @@ namespace ELVIFEN.GeneralPhotometry
                                         int indexpolar = this.PolarAngles.GetIndex(origanalgles.Item2);
 
                                         qintensities[iaa, ipa] = this.QIntensities[indexazimuth, indexpolar];
+                                        // continue skips the copy at the end of the loop body, so it is done here.
+                                        intensities[iaa, ipa] = qintensities[iaa, ipa].Real;
                                         continue;
                                     }
                                 }

@@ -8,7 +8,6 @@ using ELVIFEN.GeneralPhotometry.Spatial;
 using ELVIFEN.GeneralPhotometry.Spatial.IO.Formats;
 using ELVIFEN.GeneralPhotometry.Spatial.Metadata;
 using ELVIFEN.OpenCVSharp;
-using ELVIFEN.Tools.Bit;
 using ELVIFEN.Tools.Data;
 using ELVIFEN.Tools.IO;
 using ELVIFEN.Tools.Math;

@@ -1,6 +1,5 @@
 using Tools.Lighting;
 using Tools.Lighting.Colorimetry;
-using Tools.Lighting.IO;
 
 namespace TELRALIO {
 	/// <summary>

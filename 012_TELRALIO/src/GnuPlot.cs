@@ -17,9 +17,11 @@ namespace TELRALIO {
 			// Takes the first uninstall entry whose DisplayName starts with "gnuplot 5" and that
 			// has an App Path value. If none matches, WinBinary stays empty.
 			Microsoft.Win32.RegistryKey uninstallKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall");
+			if (uninstallKey == null)
+				return;
 			foreach (Microsoft.Win32.RegistryKey subKey in WinRegistry.FindByDisplayName(uninstallKey, @"^gnuplot 5.*")) {
 				try {
-					winBinary = subKey.GetValue("Inno Setup: App Path").ToString() + @"\bin\wgnuplot.exe";
+					winBinary = System.IO.Path.Combine(subKey.GetValue("Inno Setup: App Path").ToString(), "bin", "wgnuplot.exe");
 				} catch {
 					continue;
 				}
@@ -36,7 +38,7 @@ namespace TELRALIO {
 			get {
 				// While unset, every read yields a new temp file name, so one plot must read it
 				// only once.
-				return String.IsNullOrEmpty(pltOutFile) ? ZALDEDEX.Util.SpecialFolder.Temp + @"\LMTgp_" + Guid.NewGuid().ToString() + ".plt" : pltOutFile;
+				return String.IsNullOrEmpty(pltOutFile) ? System.IO.Path.Combine(ZALDEDEX.Util.SpecialFolder.Temp, "LMTgp_" + Guid.NewGuid().ToString() + ".plt") : pltOutFile;
 			}
 			set { pltOutFile = value; }
 		}

@@ -97,6 +97,8 @@ namespace LabSoftAxServer
             greyFilterSelected = new bool[greyFilterNames.Length];
             focusFactorNames = ReadFactorNames(Path.Combine(lensPath, "FocusFactor.ini"), out _) ?? new[] { "1" };
             filter = Array.IndexOf(SimulatedSensor.WheelFilters, "VL");
+            modulationFrequency = 0;
+            smear = autoscan = 0;
             luminanceResult = colorResult = null;
             images.Clear();
             return 0;

@@ -1,6 +1,6 @@
-// Stands in for a serial port with a device behind it (tests only): the adapter named by the URI
-// scheme (e.g. "SIMPWM:") passes what a driver sends to the device function registered under that
-// name and queues its answer for the driver to read.
+// Stands in for a serial port / a GPIB bus with a device behind it (tests only): the adapter named
+// by the URI scheme (e.g. "SIMPWM:") passes what a driver sends to the device function registered
+// under that name and queues its answer for the driver to read; on GPIB a trigger sends "*TRG".
 using System;
 using System.Collections.Generic;
 using System.IO.Ports;
@@ -80,5 +80,44 @@ namespace SYREREX.Tests
             var buffer = new byte[BytesToRead()];
             return Latin1.GetString(buffer, 0, Receive(buffer, buffer.Length));
         }
+    }
+
+    [IsAdapterType]
+    public class SIMGPIB : GPIB
+    {
+        internal static Func<string, string> Device;
+        private readonly Queue<byte> input = new Queue<byte>();
+
+        public SIMGPIB(Uri uri) : base(uri) { }
+
+        public static string[] Available => new[] { "SIMGPIB" };
+
+        private void Write(string text)
+        {
+            var answer = Device(text);
+            if (answer != null) foreach (var b in SIM.Latin1.GetBytes(answer)) input.Enqueue(b);
+        }
+
+        public override void Open() => address.Ud = 0;
+        public override void Close() => address.Ud = -1;
+        public override int ReadTimeout { get; set; }
+        public override int WriteTimeout { get; set; }
+        public override bool DataAvailable => input.Count > 0;
+        public override void Send(GpibAddr address, byte[] buffer) => Write(SIM.Latin1.GetString(buffer));
+        public override int Receive(GpibAddr address, byte[] buffer, int size)
+        {
+            int n = 0;
+            while (n < size && input.Count > 0) buffer[n++] = input.Dequeue();
+            return n;
+        }
+        public override int BytesToRead(GpibAddr address) => input.Count;
+        public override int GetReadTimeout(GpibAddr address) => ReadTimeout;
+        public override void SetReadTimeout(GpibAddr address, int milliseconds) => ReadTimeout = milliseconds;
+        public override int GetWriteTimeout(GpibAddr address) => WriteTimeout;
+        public override void SetWriteTimeout(GpibAddr address, int milliseconds) => WriteTimeout = milliseconds;
+        public override void Trigger(GpibAddr address) => Write("*TRG");
+        public override void Clear(GpibAddr address) { }
+        public override void Remote(GpibAddr address) { }
+        public override void Local(GpibAddr address) { }
     }
 }

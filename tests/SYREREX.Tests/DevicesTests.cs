@@ -180,5 +180,28 @@ namespace SYREREX.Tests
             Assert.Equal(0.012345, gauge.GetReading().Value, 6);
             Assert.Equal(0.0127, gauge.GetMeasurement().Value, 6);
         }
+    
+        [Fact]
+        public void S1000MuxSelectsChannelAndReadsIt()
+        {
+            int group = 0, input = 0;
+            SIMGPIB.Device = text =>
+            {
+                var b = text[0];
+                if (b >= 32 && b <= 37) group = b - 32;
+                else if (b >= 16 && b <= 23) input = b - 16;
+                // A reading: 11 characters value, then status 0, group and input.
+                return text == "*TRG" ? string.Format("+{0}.0000E+00, 000{1}{2}", group, group, input) : null;
+            };
+            var mux = new S1000Mux();
+            mux.Connect("SIMGPIB://localhost/5");
+            mux.Channel = 19;
+            var reading = (IS1000MuxReading)mux.GetReading();
+            Assert.Equal(2, reading.Group);
+            Assert.Equal(3, reading.Input);
+            Assert.Equal(0, reading.Status);
+            Assert.Equal(2f, reading.Value);
+            Assert.Throws<ArgumentOutOfRangeException>(() => mux.Channel = 48);
+        }
     }
 }

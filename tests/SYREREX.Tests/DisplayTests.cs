@@ -7,6 +7,9 @@ using SYREREX.Forms;
 using Xunit;
 using ZALDEDEX.WinForms;
 
+// GDI+ text layout (libgdiplus/pango) is not thread-safe, so no two tests may draw at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace SYREREX.Tests
 {
     public class DisplayTests

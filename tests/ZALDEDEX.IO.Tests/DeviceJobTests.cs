@@ -13,6 +13,9 @@ using ZALDEDEX.IO.ELVIFEN;
 using ZALDEDEX.IO.Tinkerforge;
 using ZALDEDEX.Quantities;
 
+// Adapters are shared per URI in a static cache, so the tests run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ZALDEDEX.IO.Tests
 {
     /// <summary>The device jobs, each through the drivers the way SYREREX calls them.</summary>

@@ -6,8 +6,6 @@ using System.Globalization;
 using System.Reflection;
 using System.IO;
 
-using ELVIFEN.GeneralPhotometry.Distribution;
-using ELVIFEN.GeneralPhotometry.Structs;
 using ELVIFEN.GeneralPhotometry.Standards;
 using log4net;
 
@@ -459,7 +457,7 @@ namespace ELVIFEN.GeneralPhotometry.IO
                             }
                             s += sb.ToString();
                             break;
-                        case "Photometry.Distribution.IO.LampData[]":
+                        case "ELVIFEN.GeneralPhotometry.IO.LampData[]":
                             LampData[] ldarr = (LampData[])wert;
                             for (int i1 = 0; i1 < ldarr.Length; i1++)
                             {

@@ -1,12 +1,8 @@
 using ELVIFEN;
 using ELVIFEN.GeneralPhotometry;
-using ELVIFEN.GeneralPhotometry.Standards.CIE171;
 using ELVIFEN.Mathnet;
 using ELVIFEN.Mathnet.Numerics;
-using ELVIFEN.Mathnet.QuantitySpace;
-using ELVIFEN.Mathnet.UnitSpace;
 using ELVIFEN.Tools;
-using ELVIFEN.Tools.Diagnostics;
 using ELVIFEN.Tools.Math.Interpolations;
 using MathNet.Numerics;
 using MathNet.Numerics.LinearAlgebra;

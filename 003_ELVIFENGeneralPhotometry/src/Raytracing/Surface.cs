@@ -1,4 +1,3 @@
-using ELVIFEN.Quantities;
 using ELVIFEN.Tools.Math;
 using Pir = MathNet.Spatial.Euclidean.Plane;
 using Plane = MathNet.Spatial.Euclidean.Plane;

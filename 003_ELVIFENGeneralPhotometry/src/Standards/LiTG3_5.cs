@@ -1,6 +1,5 @@
 using ELVIFEN.GeneralPhotometry.IO;
 using ELVIFEN.GeneralPhotometry.Raytracing;
-using ELVIFEN.GeneralPhotometry.Standards.LiTGArrangements;
 using MathNet.Numerics;
 using MathNet.Numerics.Integration;
 using MathNet.Numerics.LinearAlgebra;

@@ -1,5 +1,6 @@
 using System.Runtime.InteropServices;
 using Tools.Lighting.Colorimetry;
+using Tools.Lighting.Colorimetry.ColorFidelity;
 
 namespace SYREREX
 {

@@ -8,21 +8,23 @@ namespace TELRALIO.IO {
 	[Guid(GUIDs.COMC_Adapter)]
 	public abstract class Adapter : Base {
 		/// <summary>
-		/// Name, IsOpen, Open and Close return fixed values regardless of the adapter.
+		/// The ZALDEDEX.IO adapter that Name, IsOpen, Open and Close work on.
 		/// </summary>
-		public string Name { get { return "iuiu"; } }
+		internal abstract ZALDEDEX.IO.IAdapter WrappedAdapter { get; }
+		public string Name { get { return WrappedAdapter.Name; } }
 
 		public bool IsOpen {
 			get {
-				return false;
+				return WrappedAdapter.IsOpen;
 			}
 		}
 
 		public void Open() {
+			WrappedAdapter.Open();
 		}
 
 		public void Close() {
-
+			WrappedAdapter.Close();
 		}
 	}
 }

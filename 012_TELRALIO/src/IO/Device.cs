@@ -16,21 +16,22 @@ namespace TELRALIO.IO {
 		#region IAOObject
 		public string[] Properties {
 			get {
-				return new string[] { };
+				return Array.ConvertAll(this.device.GetType().GetProperties(), p => p.Name);
 			}
 		}
 
 		public object GetProperty(string propertyName) {
-			return 12.4f;
+			return this.device.GetType().GetProperty(propertyName).GetValue(this.device, null);
 		}
 
 		public void SetProperty(string propertyName, object propertyValue) {
-
+			System.Reflection.PropertyInfo p = this.device.GetType().GetProperty(propertyName);
+			p.SetValue(this.device, Convert.ChangeType(propertyValue, p.PropertyType, System.Globalization.CultureInfo.InvariantCulture), null);
 		}
 		#endregion IAOObject
 
 		public void Disconnect() {
-
+			this.device.Disconnect();
 		}
 
 		public void Connect(string uriString) {

@@ -7,6 +7,7 @@ namespace TELRALIO.IO {
 	[Guid(GUIDs.COMC_SerialAdapter)]
 	public class SerialAdapter : Adapter {
 		internal ZALDEDEX.IO.IAdapter serialAdapter;
+		internal override ZALDEDEX.IO.IAdapter WrappedAdapter { get { return serialAdapter; } }
 
 		/// <summary>
 		/// Throws if the parsed adapter does not implement ISERIAL.

@@ -11,6 +11,7 @@ namespace TELRALIO.IO {
 	[Guid(GUIDs.COMC_TF)]
 	public class TF : Adapter {
 		internal ZALDEDEX.IO.Tinkerforge.TF tf;
+		internal override ZALDEDEX.IO.IAdapter WrappedAdapter { get { return tf; } }
 
 		/// <summary>
 		/// The cast throws if the name parses to an adapter of another type.

@@ -9,7 +9,7 @@ namespace SYREREX {
 	/// </summary>
 	[ComVisible(true)]
 	[InterfaceType(ComInterfaceType.InterfaceIsDual)]
-	[Guid(GUIDs.COMI_SYREREX)]
+	[Guid(TELRALIO.GUIDs.COMI_SYREREX)]
 	public interface IGenericObj {
 		[DispId(1)]
 		string[] Properties { get; }
@@ -29,7 +29,7 @@ namespace SYREREX {
 
 	[ComVisible(true)]
 	[InterfaceType(ComInterfaceType.InterfaceIsDual)]
-	[Guid(GUIDs.COMI_SYREREXEvents)]
+	[Guid(TELRALIO.GUIDs.COMI_SYREREXEvents)]
 	public interface IGenericObjEvents {
 		[DispId(1)]
 		void GenericEvent(short id, string txt, object info);
@@ -38,7 +38,7 @@ namespace SYREREX {
 	[ClassInterface(ClassInterfaceType.None)]
 	[ComSourceInterfaces(typeof(IGenericObj), typeof(IGenericObjEvents))]
 	[ComVisible(true)]
-	[Guid(GUIDs.COMC_SYREREX)]
+	[Guid(TELRALIO.GUIDs.COMC_SYREREX)]
 	public partial class GenericObj : IGenericObj {
 		#region events
 		/// <summary>

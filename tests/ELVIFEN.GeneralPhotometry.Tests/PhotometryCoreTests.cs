@@ -1,0 +1,222 @@
+using System;
+using System.Linq;
+using ELVIFEN.GeneralPhotometry;
+using ELVIFEN.GeneralPhotometry.Generators;
+using ELVIFEN.GeneralPhotometry.Goniometers;
+using ELVIFEN.GeneralPhotometry.Operators;
+using Xunit;
+
+namespace ELVIFEN.GeneralPhotometry.Tests
+{
+    /// <summary>
+    /// The jobs of the photometry core (issue 4), through the library as its callers use it.
+    /// </summary>
+    public class PhotometryCoreTests
+    {
+        /// <summary>C-γ distribution I = 1000·cos(angle to a beam tilted by tilt° towards C0), clipped at 0.</summary>
+        static IntensityDistribution Tilted(double tilt, double delta = 5)
+        {
+            var cg = new CGammaSystem();
+            var az = new CircularAngleList(0, 360 - delta, delta);
+            var pol = new AngleList(0, 180, delta);
+            var beam = cg.GetVector(0, tilt);
+            var values = new double[az.FullCount, pol.Count];
+            for (int a = 0; a < az.FullCount; a++)
+                for (int p = 0; p < pol.Count; p++)
+                    values[a, p] = Math.Max(0, 1000 * cg.GetVector(az.FullAngles[a], pol[p]).DotProduct(beam));
+            return new IntensityDistribution(cg, az, pol, values);
+        }
+
+        [Fact]
+        public void Evaluate_LambertDistribution()
+        {
+            var d = LambertGenerator.GetDistribution(15, 5, 1000);
+
+            Assert.InRange(d.TotalFlux, 990, 1010);
+            Assert.Equal(1, d.DownwardFluxFraction, 2);
+            Assert.Equal(0, d.UpwardFluxFraction, 2);
+            Assert.Equal(1000 / Math.PI, d.Maximum, 6);
+            Assert.Equal(0, d.MaxAngles.Item2, 6);
+            Assert.Equal(1000 / Math.PI, d.CenterBeamIntensity, 6);
+            Assert.InRange(d.PartialFluxes.Last(), 995, 1005);
+            Assert.InRange(d.ZonalFluxes.Sum(), 985, 1010);
+            Assert.Equal(120, d.FWHMAngles[0], 0);         // cos γ = 0.5 at ±60°
+            Assert.InRange(d.FWTMAngles[0], 165, 170);      // cos γ = 0.1 at ±84.3°
+            Assert.Equal(0, d.CentroidAngles.Item2, 6);
+
+            // EN 13032-2 direct ratios (the default): rising with the room index, up to ~1
+            var dr = d.DirectRatios;
+            Assert.Equal(10, dr.Length);
+            Assert.True(dr.Zip(dr.Skip(1), (a, b) => b >= a).All(x => x));
+            Assert.InRange(dr[0], 0.3, 0.7);
+            Assert.InRange(dr[9], 0.9, 1.05);
+            d.DirectRatioComputation = DirectRatioComputations.LiTG3_5_ZoneMultiplicator;
+            Assert.Equal(10, d.DirectRatios.Length);
+
+            // half-maximum isoline lies on γ = 60°
+            var iso = d.GetIsoline(d.Maximum / 2);
+            Assert.NotEmpty(iso);
+            Assert.All(iso, p => Assert.Equal(60, p.Y, 0));
+
+            string table = d.GetTableString();
+            Assert.StartsWith("C/γ\t0\t15", table);
+            var back = IntensityDistribution.FromTableString(table);
+            Assert.IsType<CGammaSystem>(back.CoordinateSystem);
+            Assert.Equal(d.TotalFlux, back.TotalFlux, 6);
+        }
+
+        [Fact]
+        public void Convert_LambertKeepsItsFluxInEverySystem()
+        {
+            var lambert = LambertGenerator.GetDistribution(5, 5, 1000);
+
+            foreach (ISystemOfPlanes target in new ISystemOfPlanes[] { new AAlphaSystem(), new BBetaSystem(), new LVSystem() })
+            {
+                var converted = lambert.ConvertTo(target, false);
+                Assert.Same(target, converted.CoordinateSystem);
+                Assert.Equal(lambert.TotalFlux, converted.TotalFlux, 0);   // within 0.5 lm of 1000
+                // nadir is the pole α = -90° (A-α) / β... the maximum stays at the nadir direction
+                var nadir = target.GetVector(converted.MaxAngles.Item1, converted.MaxAngles.Item2);
+                Assert.Equal(-1, nadir[1], 6);
+            }
+
+            // SYREREX's static entry points
+            var cg = new CGammaSystem();
+            double[,] aa = IntensityDistribution.Convert(lambert.DIntensities, cg, lambert.AzimuthAngles.ToArray(), lambert.PolarAngles.ToArray(), new AAlphaSystem(), 5, 5, true);
+            Assert.Equal(72, aa.GetLength(0));
+            Assert.Equal(37, aa.GetLength(1));
+            var lv = IntensityDistribution.RawConvertIntensityDistribution(lambert.DIntensities, cg, lambert.AzimuthAngles.ToArray(), lambert.PolarAngles.ToArray(), new LVSystem());
+            Assert.IsType<LVSystem>(lv.CoordinateSystem);
+            Assert.Equal(lambert.DIntensities.Cast<double>(), lv.DIntensities.Cast<double>(), (x, y) => Math.Abs(x - y) < 1e-9);
+        }
+
+        [Fact]
+        public void Operators_ChangeTheDistributionAsExpected()
+        {
+            var tilted = Tilted(20);
+            double flux = tilted.TotalFlux;
+
+            // rotation: turning the C-planes by 90° moves the beam from C0 to C90; RotateCIE70 tilts
+            // by the polar delta towards the given C-plane, so -20° brings the beam back to the nadir
+            var rotated = RotationOperators.RotateC(tilted, 90);
+            Assert.Equal(90, rotated.MaxAngles.Item1, 0);
+            var upright = RotationOperators.RotateCIE70(tilted, 0, -20);
+            Assert.Equal(0, upright.MaxAngles.Item2, 0);
+            Assert.InRange(upright.TotalFlux, 0.95 * flux, 1.05 * flux);
+
+            // flip about C90-C270 sends C0 to C180
+            var flipped = FlipOperators.Flip(tilted, FlipTypes.C90_C270);
+            Assert.Equal(180, flipped.MaxAngles.Item1, 0);
+
+            // symmetrize C0-C180 keeps half of the planes, unsymmetrize restores the grid
+            var sym = SymmetryOperators.Symmetrize(tilted, Symmetries.C0_C180);
+            Assert.Equal(Symmetries.C0_C180, sym.Symmetry);
+            Assert.Equal(tilted.DIntensities.GetLength(0), SymmetryOperators.Unsymmetrize(sym).DIntensities.GetLength(0));
+
+            // crop to γ ≤ 90 keeps the downward flux
+            var cropped = CropOperators.CropPolar(tilted, 90);
+            Assert.Equal(90, cropped.PolarAngles.Max);
+
+            // smoothing keeps the flux, merge of a lower and an upper half gives the whole
+            var smooth = SmoothingOperators.Smooth(tilted, 3);
+            Assert.InRange(smooth.TotalFlux, 0.95 * flux, 1.05 * flux);
+
+            // arithmetic
+            Assert.Equal(2 * flux, (tilted * 2).TotalFlux, 6);
+            Assert.Equal(flux / 4, (tilted / 4).TotalFlux, 6);
+            Assert.Equal(2 * flux, (tilted + tilted).TotalFlux, 3);
+            Assert.Equal(0, (tilted - tilted).DIntensities.Cast<double>().Max(), 9);
+
+            // fits: a cos^1 plane, an ellipse with semi-axes 30/10
+            var lambert = LambertGenerator.GetDistribution(15, 5, 1000);
+            var fits = CPlaneCosineFitOperator.CPlaneCosineFit(lambert);
+            Assert.Equal(1, fits[0].Item2, 2);
+            Assert.Equal(120, fits[0].Item3, 0);
+            double[] angles = Enumerable.Range(0, 24).Select(i => i * 15.0).ToArray();
+            double[] radii = angles.Select(x => EllipseFitOperator.Function_deg(30, 10, x)).ToArray();
+            var ellipse = EllipseFitOperator.EllipseFitDegrees(angles, radii, out var diffs);
+            Assert.Equal(30, Math.Max(ellipse[0], ellipse[1]), 3);
+            Assert.Equal(10, Math.Min(ellipse[0], ellipse[1]), 3);
+        }
+
+        [Fact]
+        public void Generators_BuildTheirDistributions()
+        {
+            var constant = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 15, 5, 100);
+            Assert.Equal(400 * Math.PI, constant.TotalFlux, 6);      // 100 cd over 4π sr
+
+            var cosine = CosineGenerator.GenerateIntensityDistribution(15, 5, 1, 1, 1000);
+            Assert.Equal(1000, cosine.Maximum, 6);
+
+            var linear = LinearGenerator.GenerateIntensityDistribution(15, 5, 100, 0, 0, 90);
+            Assert.Equal(50, linear.PolarAngles.Angles.Zip(linear.GetAllPolarIntensities(0), (p, i) => p == 45 ? i : double.NaN).First(x => !double.IsNaN(x)), 6);
+
+            var lambert = LambertGenerator.GetDistribution(15, 5, 2000);
+            Assert.Equal(2000 / Math.PI, lambert.Maximum, 6);
+
+            var grid = GridGenerator.GetDistribution(new AAlphaSystem(), 5, 5, 15, 15, 0, 1000);
+            Assert.Equal(1000, grid[grid.AzimuthAngles.GetIndex(-180), grid.PolarAngles.GetIndex(10)], 6);
+            Assert.Equal(0, grid[grid.AzimuthAngles.GetIndex(-175), grid.PolarAngles.GetIndex(10)], 6);
+        }
+
+        [Fact]
+        public void DSGoniometer_ComputesHVAndBack()
+        {
+            double a = 2.75, b = 0.8, c = 0.5, d = 25, u = -14.29, r = 25;
+            var hv = DSSystem.ComputeHVFromDS(10, 3, d, a, b, c, u, r, 0, 0, out double angle, out double distance);
+            Assert.False(double.IsNaN(hv.Item1) || double.IsNaN(hv.Item2));
+            Assert.True(distance > 0);
+
+            var gonio = new VeLASGoniometer();
+            gonio.SetDS(10, 3);
+            Assert.False(double.IsNaN(gonio.H) || double.IsNaN(gonio.V));
+
+            // TypeA: with H = V = 0 the object's optical axis (z) lies along the world y axis
+            var typeA = new TypeA();
+            var axis = typeA.OpticalAxisVector;
+            Assert.Equal(1, Math.Abs(axis.Y), 9);
+            typeA.H = 90;
+            Assert.Equal(1, Math.Abs(typeA.OpticalAxisVector.X), 9);
+        }
+
+        [Fact]
+        public void Faults_ConversionAndRanges()
+        {
+            var lambert = LambertGenerator.GetDistribution(5, 5, 1000);
+            var cg = new CGammaSystem();
+
+            // a raw conversion across families is refused (null), within a family allowed
+            Assert.Null(IntensityDistribution.RawConvert(lambert.DIntensities, cg, lambert.AzimuthAngles.ToArray(), lambert.PolarAngles.ToArray(), new AAlphaSystem()));
+            Assert.True(new VHSystem().CanDoRawConvert(new BBetaSystem()));
+            Assert.False(new XYSystem().CanDoRawConvert(new VHSystem()));
+
+            // flux correction restores the source flux (it used to scale the wrong way round)
+            var coarse = lambert.ConvertTo(new AAlphaSystem(), 15f, 15f, true);
+            Assert.Equal(lambert.TotalFlux, coarse.TotalFlux, 6);
+
+            // angles beyond a pole fold back; azimuth wraps into the system's range
+            double az = 370, pol = -30;
+            cg.EnsureRange(ref az, ref pol);
+            Assert.Equal(190, az, 9);
+            Assert.Equal(30, pol, 9);
+            double A = 100, alpha = 120;
+            new AAlphaSystem().EnsureRange(ref A, ref alpha);
+            Assert.Equal(-80, A, 9);
+            Assert.Equal(60, alpha, 9);
+
+            // deltas that do not divide the range are invalid
+            Assert.True(cg.IsValidDelta(15, 5, true));
+            Assert.False(cg.IsValidDelta(7, 5));
+            Assert.False(cg.IsValidDelta(15, 40, true));
+
+            // a table whose corner names no system is read as C-γ
+            var t = IntensityDistribution.FromTableString(lambert.GetTableString().Replace("C/γ", "??"));
+            Assert.IsType<CGammaSystem>(t.CoordinateSystem);
+
+            // a raw azimuth thinning needs a whole multiple of the step
+            Assert.False(ResolutionOperators.CanChangeRawAzimuthResolution(lambert, 7.5));
+            Assert.Throws<ArgumentException>(() => ResolutionOperators.ChangeRawAzimuthResolution(lambert, 7.5, false));
+            Assert.Equal(24, ResolutionOperators.ChangeRawAzimuthResolution(lambert, 15, false).AzimuthAngles.FullCount);
+        }
+    }
+}

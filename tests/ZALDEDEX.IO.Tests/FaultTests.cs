@@ -1,0 +1,121 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using GpibSim;
+using Xunit;
+using ZALDEDEX.IO.BelektroniG;
+using ZALDEDEX.IO.ELVIFEN;
+using ZALDEDEX.IO.Keithley;
+using ZALDEDEX.IO.Tinkerforge;
+
+namespace ZALDEDEX.IO.Tests
+{
+    /// <summary>Rules, branches and error paths of the drivers and the adapter layer.</summary>
+    public class FaultTests
+    {
+        [Fact]
+        public void TextReplayEndsWithNoDataAndDisconnectClosesTheAdapter()
+        {
+            var uri = DeviceJobTests.Replay("query.txt");
+            var text = new GenericDevice();
+            text.Connect(uri);
+            Assert.Equal(7, text.Query<int>("VAL"));
+            var read = Task.Run(() => text.ReadLine());
+            Assert.True(((IAsyncResult)read).AsyncWaitHandle.WaitOne(5000), "ReadLine at the end of data does not return");
+            Assert.IsType<IOException>(read.Exception.InnerException);
+
+            var adapter = Adapter.Parse(uri);
+            text.Disconnect();
+            Assert.False(adapter.IsOpen);
+            text.Connect(uri);                     // reopens the file from its start
+            Assert.Equal(7, text.Query<int>("VAL"));
+        }
+
+        [Fact]
+        public void SerialIdentificationAndReadings()
+        {
+            SimulatedSerialLine.Add("SIMPWM", "\r", cmd =>
+                cmd == "PMS:IDN?" ? "PMS:IDN:ELVIFEN,PMS,1.2\r"
+                : cmd == "PMS:DAT?" ? "PMS:DAT:50.0,10.0;60.0,20.0;70.0,30.0;80.0,40.0;90.0,50.0;100.0,60.0;31.5\r" : null);
+            var mux = (PwmMux)Device.Parse("PwmMux");
+            mux.Connect("SIMPWM:");
+            Assert.Equal("1.2", mux.Version);
+            var data = mux.GetData().Data;
+            Assert.Equal(new[] { 10f, 20f, 30f, 40f, 50f, 60f }, data.Dutycycles);
+            Assert.Equal(31.5f, data.Temperature);
+
+            Func<int, byte[]> int32 = v => new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v };
+            var hatCommands = new List<string>();
+            SimulatedSerialLine.Instruments["SIMHAT"] = cmd =>
+            {
+                var c = Encoding.ASCII.GetString(cmd, 0, 2);
+                hatCommands.Add(c);
+                return c == "N1" ? Encoding.ASCII.GetBytes("HAT1") : c == "N2" ? int32(4711) : c == "N3" ? int32(1002003)
+                    : c == "T1" ? int32(-1250) : c == "s1" && cmd.Length == 7 && cmd[5] == 0xD0 ? new byte[] { 1 } : new byte[0];
+            };
+            var hat = (HATControl)Device.Parse("HATControl");
+            hat.Connect("SIMHAT:");
+            Assert.Equal("01.002.003", hat.Version);
+            Assert.Equal("4711", hat.SerialNumber);
+            Assert.Equal(-1.25, hat.GetData().Data.Value, 6);
+            hat.SetPointTemperature = 2.0f;           // 2000 = 0x07D0, acknowledged with 1
+            hat.Disconnect();
+            Assert.Throws<IOException>(() => hat.SetPointTemperature = 2.0f);
+        }
+
+        [Fact]
+        public void KeithleyOverRangeIsNaNAndCommandsEndOnce()
+        {
+            var commands = new List<string>();
+            GpibSimBoard.Instruments[16] = new SimInstrument
+            {
+                OnCommand = cmd =>
+                {
+                    commands.Add(cmd);
+                    switch (cmd.TrimEnd('\n'))
+                    {
+                        case "FETCh?": return "9.9E37\n";
+                        case "READ?": return "1.5\n";
+                        case "SENS:VOLT:DC:RANG?": return "10\n";
+                        case "*STB?": return "0\n";
+                        default: return null;
+                    }
+                }
+            };
+            var dmm = new KeithleyDMM6500();
+            dmm.Connect("GPIB0:16");
+            Assert.Equal(1.5, (double)dmm.GetDataGeneric().DataObj);
+            Assert.True(double.IsNaN(dmm.Measurement.Fetch(1000)));
+            Assert.Contains("*STB?\n", commands);
+            Assert.All(commands, c => Assert.False(c.EndsWith("\n\n"), c));
+            dmm.Disconnect();
+        }
+
+        [Fact]
+        public void TinkerforgeRs232ReceivesWhatTheBrickletRead()
+        {
+            var rs232 = new TFRS232();
+            rs232.Connect("TF://localhost:4223/rs1");
+            Assert.Equal("RS232 Bricklet", rs232.Model);
+            rs232.BaudRate = 9600;
+            Assert.Equal(9600, rs232.BaudRate);
+            rs232.Send(Encoding.ASCII.GetBytes("PING"));   // the stand-in loops TX back to RX
+            var buffer = new byte[60];
+            var count = rs232.Receive(buffer, buffer.Length);
+            Assert.Equal("PING", Encoding.ASCII.GetString(buffer, 0, count));
+        }
+
+        [Fact]
+        public void AngleCorrectionWithoutTablesLeavesAngles()
+        {
+            var angles = new[] { -12.5, 0, 45.25 };
+            Assert.True(AngleCorrection.CorrectAngles(ref angles, 1, AngularEncoder.A13pm180, out var error));
+            Assert.Null(error);
+            Assert.Equal(new[] { -12.5, 0, 45.25 }, angles);
+            Assert.False(AngleCorrection.CorrectAngles(ref angles, 0, AngularEncoder.A13pm180, out error));
+            Assert.IsType<ArgumentException>(error);
+        }
+    }
+}
