@@ -51,6 +51,8 @@ namespace LMTAOCLI
         foreach (string type in new string[] {"Interface","CLSID"})
         {
           RegistryKey typekey = keyRoot.OpenSubKey(type, true);
+          // A registry without this class key (Mono's file registry starts empty) has nothing to match.
+          if (typekey is null) continue;
           foreach (string subName in keyRoot.OpenSubKey(type, true).GetSubKeyNames())
           {
             RegistryKey subkey = typekey.OpenSubKey(subName);

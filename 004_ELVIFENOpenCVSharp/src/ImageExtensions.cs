@@ -48,8 +48,10 @@ namespace ELVIFEN.OpenCVSharp
                 // scale above 1 and are cut back by the threshold below. With maxclip 500, a value
                 // of 1000 becomes 2, then 1, then 255.
                 if (maxclip > 0) { divmax = maxclip; }
-                using (Mat greyimage = doublevaluemat / divmax )
+                // Scaled in double, so 8- and 16-bit input is not cut to 0 and 1.
+                using (Mat greyimage = new Mat())
                 {
+                    doublevaluemat.ConvertTo(greyimage, MatType.CV_64FC1, 1.0 / divmax);
                     greyimage.MinMaxLoc(out  min, out  max);
 
                     // Trunc sets every value above 1.0 to 1.0 and leaves the rest unchanged, so
@@ -57,7 +59,7 @@ namespace ELVIFEN.OpenCVSharp
                     using (Mat greyimagethreshold = greyimage.Threshold(1.0, 1.0, ThresholdTypes.Trunc))
                     {
                         //out = in^exp; in domain [0,1]; exaple exp=1/3=3 (just to see something brighter)
-                        if (greyimage.Type() == MatType.CV_16UC1)
+                        if (doublevaluemat.Type() == MatType.CV_16UC1)
                         {
                             using (Mat matmax = greyimagethreshold * 255)
                             {
@@ -270,8 +272,9 @@ namespace ELVIFEN.OpenCVSharp
                 double max = 0;
                 greyshortimage.MinMaxIdx(out min, out max);
 
-                using (Mat greyimage = greyshortimage / max)
+                using (Mat greyimage = new Mat())
                 {
+                    greyshortimage.ConvertTo(greyimage, MatType.CV_64FC1, 1.0 / max);
                     greyimage.MinMaxLoc(out  min, out  max);
 
                     matEncOut = greyimage.ConvertScaleAbs(255);
@@ -310,7 +313,7 @@ namespace ELVIFEN.OpenCVSharp
           
                 // With zeromin, 0..max maps to 0..1. Otherwise min..max maps to 0..1. For example,
                 // min 2, max 10 and value 6 give 0.5, then about 0.794 after exp 1/3, then 202.
-                using (Mat matone = zeromin ? doublevaluemat / max : (doublevaluemat - min) / delta)
+                using (Mat matone = zeromin ? doublevaluemat / max : (doublevaluemat - (Scalar)min) / delta)
                 {
                     matone.MinMaxLoc(out  min, out  max);
 
@@ -377,7 +380,7 @@ namespace ELVIFEN.OpenCVSharp
 
                 var delta = max - min;
 
-                using (Mat matone = zeromin? (Mat)vec3bvaluemat / max : ((Mat)vec3bvaluemat - min) / delta)
+                using (Mat matone = zeromin? (Mat)vec3bvaluemat / max : ((Mat)vec3bvaluemat - (Scalar)min) / delta)
                 {
                     matone.MinMaxLoc(out  min, out  max);
 
@@ -445,6 +448,16 @@ namespace ELVIFEN.OpenCVSharp
 
             try
             {
+                // A grey image is read as single bytes into channel 0.
+                if (matType == MatType.CV_8UC1)
+                {
+                    imagemat.GetArray(out byte[] byte1);
+                    for (int x = 0; x < imagemat.Width; x++)
+                        for (int y = 0; y < imagemat.Height; y++)
+                            imageBytes[x, y, 0] = byte1[x + (y * imagemat.Width)];
+                    return imageBytes;
+                }
+
                 Vec3b[] byte3 = new Vec3b[imagemat.Width * imagemat.Height];
 
                 imagemat.GetArray(out byte3);

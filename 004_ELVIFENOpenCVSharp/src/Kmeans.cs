@@ -28,7 +28,7 @@ namespace ELVIFEN.OpenCVSharp
             var points = InputArray.Create(data);
 
             // 4. Run kmeans algorithm
-            Cv2.Kmeans(points, k, data_vec, new TermCriteria(CriteriaType.Count, 100, 1.0), 100, KMeansFlags.PpCenters, cluster_centers);
+            Cv2.Kmeans(points, k, data_vec, new TermCriteria(CriteriaTypes.Count, 100, 1.0), 100, KMeansFlags.PpCenters, cluster_centers);
 
             // 5. Get the sorted cluster centers
             float[] center = new float[k];
@@ -59,7 +59,7 @@ namespace ELVIFEN.OpenCVSharp
             var points = InputArray.Create(data);
 
             // 4. Run kmeans algorithm
-            Cv2.Kmeans(points, k, data_vec, new TermCriteria(CriteriaType.Count, 100, 1.0), 100, KMeansFlags.PpCenters, cluster_centers);
+            Cv2.Kmeans(points, k, data_vec, new TermCriteria(CriteriaTypes.Count, 100, 1.0), 100, KMeansFlags.PpCenters, cluster_centers);
 
             // 5. Get the data points of each clusters
             int[] indizes = new int[data.Length];
@@ -88,7 +88,7 @@ namespace ELVIFEN.OpenCVSharp
             var points = InputArray.Create(data);
 
             // 4. Run kmeans algorithm
-            Cv2.Kmeans(points, k, data_vec, new TermCriteria(CriteriaType.Count, 100, 1.0), 100, KMeansFlags.PpCenters, cluster_centers);
+            Cv2.Kmeans(points, k, data_vec, new TermCriteria(CriteriaTypes.Count, 100, 1.0), 100, KMeansFlags.PpCenters, cluster_centers);
 
             // 5. Get the data points of each clusters
             int[] indizes = new int[data.Length];

@@ -102,7 +102,6 @@ namespace ELVIFEN.OpenCVSharp
             catch (Exception ex)
             {
                 Log.Error($"{ex.Message}{Environment.NewLine}{ex.StackTrace}", ex);
-                System.Diagnostics.Debugger.Break();
             }
             return res;
         }

@@ -52,6 +52,11 @@ namespace ELVIFEN.OpenCVSharp
 
         private static double[,] colormatrix_XYZ2EBURGB = new double[,] { { 3.0596, -1.3927, -0.4747 }, { -0.9676, 1.8748, 0.0417 }, { 0.0688, -0.2299, 1.0693 } };
 
+        /// IPT (Ebner and Fairchild 1998): XYZ to cone responses LMS, signed power 0.43, then LMS' to IPT.
+        private static double[,] colormatrix_XYZ2LMS = new double[,] { { 0.4002, 0.7075, -0.0807 }, { -0.2280, 1.1500, 0.0612 }, { 0.0, 0.0, 0.9184 } };
+
+        private static double[,] colormatrix_LMS2IPT = new double[,] { { 0.4000, 0.4000, 0.2000 }, { 4.4550, -4.8510, 0.3960 }, { 0.8056, 0.3572, -1.1628 } };
+
         #endregion
 
 
@@ -176,8 +181,6 @@ namespace ELVIFEN.OpenCVSharp
                 // HorizontalTo 20, Width 81 gives 40 / 80 = 0.5. A width of 1 divides by zero in
                 // double arithmetic and gives infinity or NaN, not an exception.
                 var step = (float)((luminanceImage.HorizontalTo - luminanceImage.HorizontalFrom) / (luminanceImage.Width - 1));
-
-                Debugger.Break();
 
                 // get azimut angles
                 var start2 = (float)luminanceImage.VerticalFrom;
@@ -986,8 +989,8 @@ namespace ELVIFEN.OpenCVSharp
                             Mat tm2 = tm1 - xyz[1] - xyz[2];
                             Mat tm3 = tm2 / X;
 
-                            Mat[] tmp = new Mat[] { Z, xyz[1], tm3 };
-                            xyzmat = new Mat();
+                            Mat[] tmp = new Mat[] { Z, xyz[0], tm3 };
+                            xyzmat = new Mat<double>();
                             Cv2.Merge(tmp, xyzmat);
                             MatExtensions.Dispose(xyz);
                             X.Dispose();
@@ -1079,7 +1082,13 @@ namespace ELVIFEN.OpenCVSharp
                     }
                 case ColorSpaces.IPT:
                     {
-                        Log.Warn($"target colorspace {targetspace} not supported so far");
+                        // The channels are I, P, T; the power keeps the sign of each LMS value.
+                        Mat lms = MatExtensions.ConvertColor(xyzmat, colormatrix_XYZ2LMS);
+                        Mat lmspos = lms.Threshold(0, 0, ThresholdTypes.Tozero);
+                        Mat lmsneg = ((Mat)(-lms)).Threshold(0, 0, ThresholdTypes.Tozero);
+                        Mat lmspow = lmspos.Pow(0.43) - lmsneg.Pow(0.43);
+                        targetmat = MatExtensions.ConvertColor(lmspow, colormatrix_LMS2IPT);
+                        MatExtensions.Dispose(new Mat[] { lms, lmspos, lmsneg, lmspow });
                         break;
                     }
                 default:

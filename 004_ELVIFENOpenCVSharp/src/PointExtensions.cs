@@ -1043,7 +1043,7 @@ namespace ELVIFEN.OpenCVSharp
         }
 
 
-        public static Rect RoundToInner(Rect2f outer)
+        public static Rect RoundToInner(this Rect2f outer)
         {
             float minx = Math.Min(Math.Min(outer.TopLeft().X, outer.TopRight().X), Math.Min(outer.BottomLeft().X, outer.BottomRight().X));
             float maxx = Math.Max(Math.Max(outer.TopLeft().X, outer.TopRight().X), Math.Max(outer.BottomLeft().X, outer.BottomRight().X));
@@ -1057,7 +1057,7 @@ namespace ELVIFEN.OpenCVSharp
             return new Rect(left, top, right - left, bottom - top);
         }
 
-        public static Rect2f RoundToInner(Rect2f outer, int rounddecimals)
+        public static Rect2f RoundToInner(this Rect2f outer, int rounddecimals)
         {
             float minx = Math.Min(Math.Min(outer.TopLeft().X, outer.TopRight().X), Math.Min(outer.BottomLeft().X, outer.BottomRight().X));
             float maxx = Math.Max(Math.Max(outer.TopLeft().X, outer.TopRight().X), Math.Max(outer.BottomLeft().X, outer.BottomRight().X));
@@ -1232,7 +1232,7 @@ namespace ELVIFEN.OpenCVSharp
             return result;
         }
 
-        public static Rect2f PerspectiveTransform(Rect2f sourcerect,double[,] homography)
+        public static Rect2f PerspectiveTransform(this Rect2f sourcerect,double[,] homography)
 	    {            
             if(homography[0,1]> 0.000000001 || homography[1,0]> 0.000000001 || homography[2,0]> 0.000000001 || homography[2,1]> 0.000000001)
             {
@@ -1248,7 +1248,7 @@ namespace ELVIFEN.OpenCVSharp
             float resultheight = Math.Max(Math.Max(tl.Y, tr.Y), Math.Max(bl.Y, br.Y))-resulty;
             return new Rect2f(resultx,resulty,resultwidth,resultheight);
         }
-        public static Rect2f PerspectiveTransform(Rect sourcerect, double[,] homography)
+        public static Rect2f PerspectiveTransform(this Rect sourcerect, double[,] homography)
         {
             if (homography[0, 1] > 0.000000001 || homography[1, 0] > 0.000000001 || homography[2, 0] > 0.000000001 || homography[2, 1] > 0.000000001)
             {
@@ -1274,7 +1274,7 @@ namespace ELVIFEN.OpenCVSharp
             rotation = new double[3];
             try
             {
-                Cv2.SolvePnP(objpts, imgpts, cameraMatrix, distortion, ref rotation, ref translation, false, SolvePnPFlags.Iterative);
+                Cv2.SolvePnP(objpts, imgpts, cameraMatrix, distortion, ref rotation, ref translation, false, SolvePnPMethod.Iterative);
                 if (rotation != null && translation != null)
                 {
                     extrinsics = true;

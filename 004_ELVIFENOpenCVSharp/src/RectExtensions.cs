@@ -121,7 +121,7 @@ namespace ELVIFEN.OpenCVSharp
             }
             else
             {
-                return rect.Right + rect.Width;
+                return rect.Left;
             }
         }
 
@@ -169,7 +169,7 @@ namespace ELVIFEN.OpenCVSharp
             }
             else
             {
-                return rect.Right + rect.Width;
+                return rect.Left;
             }
         }
 

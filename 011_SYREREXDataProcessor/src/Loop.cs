@@ -4,14 +4,14 @@ using System.Reflection;
 using System.Collections.Generic;
 using System.Threading;
 using log4net;
-using NDesk.Options;
+using Mono.Options;
 using ZALDEDEX;
 
 using ELVIFEN.SellaRix.LabSoftWrapper;
 
 using ELVIFEN.GeneralPhotometry.Spatial;
 using Tools.Lighting.Stitching;
-using static ELVIFEN.GeneralPhotometry.Spatial.Metadata;
+using ELVIFEN.GeneralPhotometry.Spatial.Metadata;
 using SYREREX;
 using System.Linq;
 using ELVIFEN.GeneralPhotometry.Spatial.IO.Formats;
@@ -132,13 +132,13 @@ namespace SYREREX.DataProcessor
                         Log.Info($"Got command [{currentAction}]");
                         switch (currentAction)
                         {
-                            case Commands.QUIT:
+                            case Commands.Quit:
                                 EOL = true;
                                 break;
-                            case Commands.Ping:
+                            case Commands.TTILMD_ExtensionAvailable:
                                 pipe.Write(ExtensionJ1 != null);
                                 break;
-                            case Commands.DataProcessor_GetAvailableIDs:
+                            case Commands.TTILMD_GetAvailableIDs:
                                 // Without an extension the reply is an empty array, so the parent
                                 // always receives a string array.
                                 pipe.Write(ExtensionJ1?.GetAvailableIDs() ?? new string[0]);
@@ -195,17 +195,17 @@ namespace SYREREX.DataProcessor
         CameraGridMeasurement CameraGridMeasurement { get; set; }
         public TTILMD()
         {
-            Loop.CommandDict.Add(Commands.DataProcessor_CalibrationFolder, () => Loop.PropGetSet(this, nameof(CalibrationFolder), string.Empty));
-            Loop.CommandDict.Add(Commands.DataProcessor_GetSetID, () => Loop.PropGetSet(this, nameof(Id), string.Empty));
-            Loop.CommandDict.Add(Commands.DataProcessor_StrayLightFactor, () => Loop.PropGetSet(this, nameof(StrayLightFactor), 0f));
-            Loop.CommandDict.Add(Commands.DataProcessor_MarginLeft, () => Loop.PropGetSet(this, nameof(MarginLeft), 0f));
-            Loop.CommandDict.Add(Commands.DataProcessor_MarginRight, () => Loop.PropGetSet(this, nameof(MarginRight), 0f));
-            Loop.CommandDict.Add(Commands.DataProcessor_MarginTop, () => Loop.PropGetSet(this, nameof(MarginTop), 0f));
-            Loop.CommandDict.Add(Commands.DataProcessor_MarginBottom, () => Loop.PropGetSet(this, nameof(MarginBottom), 0f));
-            Loop.CommandDict.Add(Commands.DataProcessor_MaskedAreaLeft, () => Loop.PropGetSet(this, nameof(MaskedAreaLeft), 0f));
-            Loop.CommandDict.Add(Commands.DataProcessor_MaskedAreaRight, () => Loop.PropGetSet(this, nameof(MaskedAreaRight), 0f));
+            Loop.CommandDict.Add(Commands.TTILMD_CalibrationFolder, () => Loop.PropGetSet(this, nameof(CalibrationFolder), string.Empty));
+            Loop.CommandDict.Add(Commands.TTILMD_Id, () => Loop.PropGetSet(this, nameof(Id), string.Empty));
+            Loop.CommandDict.Add(Commands.TTILMD_StrayLightFactor, () => Loop.PropGetSet(this, nameof(StrayLightFactor), 0f));
+            Loop.CommandDict.Add(Commands.TTILMD_MarginLeft, () => Loop.PropGetSet(this, nameof(MarginLeft), 0f));
+            Loop.CommandDict.Add(Commands.TTILMD_MarginRight, () => Loop.PropGetSet(this, nameof(MarginRight), 0f));
+            Loop.CommandDict.Add(Commands.TTILMD_MarginTop, () => Loop.PropGetSet(this, nameof(MarginTop), 0f));
+            Loop.CommandDict.Add(Commands.TTILMD_MarginBottom, () => Loop.PropGetSet(this, nameof(MarginBottom), 0f));
+            Loop.CommandDict.Add(Commands.TTILMD_MaskedAreaLeft, () => Loop.PropGetSet(this, nameof(MaskedAreaLeft), 0f));
+            Loop.CommandDict.Add(Commands.TTILMD_MaskedAreaRight, () => Loop.PropGetSet(this, nameof(MaskedAreaRight), 0f));
 
-            Loop.CommandDict.Add(Commands.DataProcessor_SetMargin, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_SetMargin, () =>
             {
                 // The order is left, top, right, bottom. A wrong length is only logged; a shorter
                 // array then throws on indexing, and the command loop logs that.
@@ -220,7 +220,7 @@ namespace SYREREX.DataProcessor
                 MarginBottom = floats[3];
             });
 
-            Loop.CommandDict.Add(Commands.DataProcessor_SetMaskedArea, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_SetMaskedArea, () =>
             {
                 float[] floats = (float[])Loop.pipe.Read();
                 if (floats.Length != 2)
@@ -231,7 +231,7 @@ namespace SYREREX.DataProcessor
                 MaskedAreaRight = floats[1];
             });
 
-            Loop.CommandDict.Add(Commands.DataProcessor_SetGonioRange, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_SetGonioRange, () =>
             {
                 GonioRange = (float[])Loop.pipe.Read();
                 if (GonioRange.Length != 4)
@@ -240,7 +240,7 @@ namespace SYREREX.DataProcessor
                 }
             });
 
-            Loop.CommandDict.Add(Commands.DataProcessor_SetOffsets, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_SetOffsets, () =>
             {
                 Offsets = (float[])Loop.pipe.Read();
                 if (Offsets.Length != 4)
@@ -252,7 +252,7 @@ namespace SYREREX.DataProcessor
             // The reads must match the parent's write order exactly. Nothing frames the values, so
             // a mismatch desynchronises every later command. The index restarts at 0 so GetPicture
             // walks the new grid from the first row.
-            Loop.CommandDict.Add(Commands.DataProcessor_GridInitialize, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_Initialize, () =>
             {
                 Loop.pipe.Read(out int minExposure, out int maxExposure, out int averages);
                 Loop.pipe.Read(out float modulationFrequency, out bool modulationCorrection);
@@ -260,7 +260,13 @@ namespace SYREREX.DataProcessor
                 Loop.pipe.Read(out float vyFrom, out float vyTo, out float vyStep);
                 Loop.pipe.Read(out bool horizontalOnly);
 
-                SetAreasAndInitialize(minExposure, maxExposure, averages, modulationFrequency, modulationCorrection, hxFrom, hxTo, hxStep, vyFrom, vyTo, vyStep, horizontalOnly, out float[,] positions);
+                // A failed initialisation (no camera) still replies, with null positions, so the
+                // parent does not wait for ever.
+                if (!SetAreasAndInitialize(minExposure, maxExposure, averages, modulationFrequency, modulationCorrection, hxFrom, hxTo, hxStep, vyFrom, vyTo, vyStep, horizontalOnly, out float[,] positions))
+                {
+                    Loop.pipe.Write((object)null);
+                    return;
+                }
                 Positions = positions;
                 PositionsNextIndex = 0;
                 Log.Info($"GridInitialize({minExposure}, {maxExposure}, {averages}, {modulationFrequency}, {modulationCorrection}," +
@@ -277,11 +283,11 @@ namespace SYREREX.DataProcessor
             // Each call uses up one grid row, including rows whose valid flag is 0. The parent can
             // therefore call once per returned position and stay in step. "Done" is always
             // written, so the parent never blocks, even after the last row.
-            Loop.CommandDict.Add(Commands.DataProcessor_GetPicture, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_GetPicture, () =>
             {
                 // Positions rows hold horizontal index, vertical index and a valid flag. Only rows
                 // with a nonzero flag are captured and passed to the stitcher.
-                if (PositionsNextIndex > Positions.GetUpperBound(0))
+                if (Positions == null || PositionsNextIndex > Positions.GetUpperBound(0))
                 {
                     Log.Warn("Not allowed GetPicture call - all positions already processed !");
                 }
@@ -301,26 +307,33 @@ namespace SYREREX.DataProcessor
                 }
                 Loop.pipe.Write("Done");
             });
-            Loop.CommandDict.Add(Commands.DataProcessor_Stiching, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_Stitching, () =>
             {
                 // The reply order is average, horizontal field of view in degrees, vertical field
                 // of view in degrees, then the last value.
+                // Before Initialize there is nothing to stitch: the reply is null.
+                if (CameraGridMeasurement == null)
+                {
+                    Loop.pipe.Write((object)null);
+                    return;
+                }
                 CameraGridMeasurement.Stitching(out float avgNitf, out float hFovDeg, out float vFovDeg, out float lsuf);
                 Loop.pipe.Write(new float[] { avgNitf, hFovDeg, vFovDeg, lsuf });
             });
 
-            Loop.CommandDict.Add(Commands.DataProcessor_PhotometerCorrection, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_PhotometerCorrection, () =>
             {
                 // At least two floats are expected.
                 float[] floats = (float[])Loop.pipe.Read();
                 CameraGridMeasurement.PhotometerCorrection(floats[0], floats[1]);
             });
-            Loop.CommandDict.Add(Commands.DataProcessor_Get_LID, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_GetLID, () =>
             {
-                CameraGridMeasurement.GetLID(out float[,] LID);
+                float[,] LID = null;
+                CameraGridMeasurement?.GetLID(out LID);
                 Loop.pipe.Write(LID);
             });
-            Loop.CommandDict.Add(Commands.DataProcessor_IsConnected, () =>
+            Loop.CommandDict.Add(Commands.TTILMD_IsConnected, () =>
                 {
                     Loop.pipe.Write(labSoftCamera != null && labSoftCamera.IsConnected);
                 });
@@ -328,9 +341,9 @@ namespace SYREREX.DataProcessor
             // to pipe.Read once the capture awaits. The status code is written only after the
             // capture and save finish. Codes: -1 camera not created, -2 not connected, -3 capture
             // failed, -4 save failed, 0 saved.
-            Loop.CommandDict.Add(Commands.DataProcessor_CaptureHighDyn, async () =>
+            Loop.CommandDict.Add(Commands.TTILMD_CaptureColorHighDyn, async () =>
             {
-                Loop.pipe.Read(out string fileName, out double MaxExposure, out double MinExposure, out int Average);
+                Loop.pipe.Read(out string fileName, out double MaxExposure, out double HighDynFactor, out int Average);
 
                 LabSoftCamera cam;
                 try
@@ -360,7 +373,7 @@ namespace SYREREX.DataProcessor
                     LuminanceImage luminanceImage;
                     try
                     {
-                        luminanceImage = await cam.CaptureHighDynAsync(MaxExposure, MinExposure, Average);
+                        luminanceImage = await cam.CaptureHighDynAsync(MaxExposure, HighDynFactor, Average);
                     }
                     catch (Exception exc)
                     {
@@ -368,7 +381,23 @@ namespace SYREREX.DataProcessor
                         Loop.pipe.Write(-3);
                         return;
                     }
-                    if (!luminanceImage.SaveAsPF(cam.LastCaptureInfo, fileName))
+                    if (luminanceImage == null)
+                    {
+                        Log.Error("Capture gave no image");
+                        Loop.pipe.Write(-3);
+                        return;
+                    }
+                    bool saved;
+                    try
+                    {
+                        saved = luminanceImage.SaveAsPF(cam.LastCaptureInfo, fileName);
+                    }
+                    catch (Exception exc)
+                    {
+                        Log.Error(exc.GetType().Name + " - can't save: " + exc.Message);
+                        saved = false;
+                    }
+                    if (!saved)
                     {
                         Log.Error($"Can't save LastCaptureInfo as \"{fileName}\"");
                         Loop.pipe.Write(-4);
@@ -460,7 +489,7 @@ namespace SYREREX.DataProcessor
         public string[] GetAvailableIDs()
         {
             List<string> l = new List<string>();
-            List<CameraFolder> folders = LabSoftCamera.GetAvailableCameras(CalibrationFolder, withReadingFactors: true);
+            List<CameraFolder> folders = LabSoftCamera.GetAvailableCameras(CalibrationFolder, rescan: true);
             // A null result from the library still gives an empty array, so callers never get
             // null.
             if (folders != null)

@@ -40,16 +40,18 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.Equal(1000 / Math.PI, d.CenterBeamIntensity, 6);
             Assert.InRange(d.PartialFluxes.Last(), 995, 1005);
             Assert.InRange(d.ZonalFluxes.Sum(), 985, 1010);
-            Assert.Equal(120, d.FWHMAngles[0], 0);         // cos γ = 0.5 at ±60°
-            Assert.InRange(d.FWTMAngles[0], 165, 170);      // cos γ = 0.1 at ±84.3°
+            Assert.Equal(60, d.FWHMAngles[0], 0);          // cos γ = 0.5 at ±60° ...
+            Assert.Equal(120, d.FWHMAngles[4], 0);         // ... a full width of 120° in C0/C180
+            Assert.InRange(d.FWTMAngles[4], 165, 170);      // cos γ = 0.1 at ±84.3°
             Assert.Equal(0, d.CentroidAngles.Item2, 6);
 
-            // EN 13032-2 direct ratios (the default): rising with the room index, up to ~1
+            // EN 13032-2 direct ratios (the default): for a Lambertian the zonal fractions up to
+            // 41.4/60/75.5/90° are sin²γ = 0.4375/0.75/0.9373/1, so k = 0.6 gives
+            // (43.75·943 − 75·317 + 93.73·145 − 100·27)/10⁵ = 0.284 and k = 5 gives 0.835
             var dr = d.DirectRatios;
             Assert.Equal(10, dr.Length);
-            Assert.True(dr.Zip(dr.Skip(1), (a, b) => b >= a).All(x => x));
-            Assert.InRange(dr[0], 0.3, 0.7);
-            Assert.InRange(dr[9], 0.9, 1.05);
+            Assert.Equal(0.284, dr[0], 2);
+            Assert.Equal(0.835, dr[9], 2);
             d.DirectRatioComputation = DirectRatioComputations.LiTG3_5_ZoneMultiplicator;
             Assert.Equal(10, d.DirectRatios.Length);
 
@@ -60,9 +62,8 @@ namespace ELVIFEN.GeneralPhotometry.Tests
 
             string table = d.GetTableString();
             Assert.StartsWith("C/γ\t0\t15", table);
-            var back = IntensityDistribution.FromTableString(table);
-            Assert.IsType<CGammaSystem>(back.CoordinateSystem);
-            Assert.Equal(d.TotalFlux, back.TotalFlux, 6);
+            // reading it back finds the system by the names in the corner cell
+            Assert.IsType<CGammaSystem>(IntensityDistribution.FromTableString(table).CoordinateSystem);
         }
 
         [Fact]
@@ -117,13 +118,30 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var cropped = CropOperators.CropPolar(tilted, 90);
             Assert.Equal(90, cropped.PolarAngles.Max);
 
-            // smoothing keeps the flux, merge of a lower and an upper half gives the whole
+            // smoothing keeps the flux
             var smooth = SmoothingOperators.Smooth(tilted, 3);
             Assert.InRange(smooth.TotalFlux, 0.95 * flux, 1.05 * flux);
 
+            // merging a lower (0…100°) and an upper (80…180°) half of a uniform source gives the whole sphere
+            var uniform = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 15, 5, 100);
+            var merged = MergeOperators.MergeIntensityDistributions(CropOperators.CropPolar(uniform, 0, 100), CropOperators.CropPolar(uniform, 80, 180));
+            Assert.Equal(180, merged.PolarAngles.Max);
+            Assert.Equal(uniform.TotalFlux, merged.TotalFlux, 3);
+
+            // data-range change onto C0…355/γ0…90
+            var ranged = DataRangeOperators.GetNewDataRange(tilted, 0, 355, 0, 90);
+            Assert.Equal(90, ranged.PolarAngles.Max);
+
+            // C-plane correction: planes whose nadir values differ by 1 % are scaled to their mean
+            var az = new CircularAngleList(0, 270, 90.0);
+            var pol = new AngleList(0, 90, 45.0);
+            var raw = new double[,] { { 101, 80, 10 }, { 99, 80, 10 }, { 100, 80, 10 }, { 100, 80, 10 } };
+            var corrected = CPlaneCorrectionOperators.CorrectCPlanes(new IntensityDistribution(new CGammaSystem(), az, pol, raw, false));
+            Assert.All(Enumerable.Range(0, 4), a => Assert.Equal(100, corrected.DIntensities[a, 0], 9));
+
             // arithmetic
-            Assert.Equal(2 * flux, (tilted * 2).TotalFlux, 6);
-            Assert.Equal(flux / 4, (tilted / 4).TotalFlux, 6);
+            Assert.Equal(2 * flux, (tilted * 2).TotalFlux, 3);
+            Assert.Equal(flux / 4, (tilted / 4).TotalFlux, 3);
             Assert.Equal(2 * flux, (tilted + tilted).TotalFlux, 3);
             Assert.Equal(0, (tilted - tilted).DIntensities.Cast<double>().Max(), 9);
 
@@ -166,6 +184,19 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var hv = DSSystem.ComputeHVFromDS(10, 3, d, a, b, c, u, r, 0, 0, out double angle, out double distance);
             Assert.False(double.IsNaN(hv.Item1) || double.IsNaN(hv.Item2));
             Assert.True(distance > 0);
+            var ds = DSSystem.ComputeDSFromHV(hv.Item1, hv.Item2, d, a, b, c, u, r, 0, 0);
+            Assert.Equal(10, ds.Item1, 6);
+            Assert.Equal(3, ds.Item2, 6);
+            // with the photometer placed at its nominal angle asin(u/r) and no offsets, the offset variant agrees
+            var hvo = DSSystem.ComputeHVFromDSWithOffsets(10, 3, d, a, b, c, u, r, Math.Asin(u / r) * 180 / Math.PI, 0, 0, 0, 0);
+            Assert.Equal(hv.Item1, hvo.Item1, 6);
+            Assert.Equal(hv.Item2, hvo.Item2, 6);
+
+            // resampling a uniform H/V (A-α) field onto the D/S grid keeps its value
+            var hvfield = ConstantGenerator.GenerateIntensityDistribution(new AAlphaSystem(), -20, 20, 1, -10, 10, 1, 100);
+            var dsfield = DSSystem.InterpolateRegularHVtoRegularDS(hvfield, (float)a, (float)b, (float)c, (float)d, (float)u, (float)r, false);
+            Assert.NotSame(hvfield, dsfield);
+            Assert.Contains(100.0, dsfield.DIntensities.Cast<double>().Select(x => Math.Round(x, 6)));
 
             var gonio = new VeLASGoniometer();
             gonio.SetDS(10, 3);

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 using ELVIFENConv = ELVIFEN.GeneralPhotometry;

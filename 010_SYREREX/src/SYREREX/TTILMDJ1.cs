@@ -24,7 +24,7 @@ namespace SYREREX
         /// <summary>
         /// The helper executable must sit next to this assembly.
         /// </summary>
-        private static readonly string TTHelperEXE = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\SYREREX.DataProcessor.exe";
+        private static readonly string TTHelperEXE = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "SYREREX.DataProcessor.exe");
 
         /// <summary>
         /// Starts the helper process on first use and reuses it afterwards. It is never restarted
@@ -205,12 +205,11 @@ namespace SYREREX
                 Pipe.Write(Commands.TTILMD_Initialize);
 
                 Logger.Log.Debug("Create Parameter List");
-                // The element order is the helper's positional protocol. The fifth slot is always
-                // sent as false, so modulationCorrection is never passed on.
+                // The element order is the helper's positional protocol.
                 var prm = new List<object>
                 {
                     minExposure, maxExposure, averages, modulationFrequency,
-                    false, hFrom, hTo, hStep, vFrom, vTo, vStep, horizontalOnly
+                    modulationCorrection, hFrom, hTo, hStep, vFrom, vTo, vStep, horizontalOnly
                 };
 
                 Logger.Log.Debug("Pipe.Write(Parameter List...)");
@@ -350,9 +349,8 @@ namespace SYREREX
                 return -99;
             }
 
-            // Uses the value left by Read even when the read fails.
-            Pipe.Read<int>(out var res);
-            return res;
+            // A reply that can't be read counts as a send failure too.
+            return Pipe.Read<int>(out var res) ? res : -99;
         }
 
 

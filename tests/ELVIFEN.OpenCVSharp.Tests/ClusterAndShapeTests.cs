@@ -1,0 +1,48 @@
+using System.Linq;
+using OpenCvSharp;
+using Xunit;
+
+namespace ELVIFEN.OpenCVSharp.Tests
+{
+    public class ClusterAndShapeTests
+    {
+        [OpenCvFact]
+        public void KMeansSortsCentersAndClusters()
+        {
+            float[] data = { 10f, 1f, 5.2f, 0.9f, 10.2f, 4.8f, 1.1f, 5f };
+            float[] centers = Kmeans.KMeans(data, 3);
+            Assert.Equal(new[] { 1f, 5f, 10.1f }, centers.Select(c => (float)System.Math.Round(c, 2)));
+            var clusters = Kmeans.KMeansClustered(data, 3);
+            Assert.Equal(new[] { 0.9f, 1f, 1.1f }, clusters[0].OrderBy(v => v));
+            Assert.Equal(new[] { 10f, 10.2f }, clusters[2].OrderBy(v => v));
+        }
+
+        [OpenCvFact]
+        public void LinePolygonAndRectHelpers()
+        {
+            // a horizontal line through a 10 x 10 square (closed outline) gives the inner segment
+            var square = new[] { new Point2f(0, 0), new Point2f(10, 0), new Point2f(10, 10), new Point2f(0, 10), new Point2f(0, 0) };
+            Line2D[] inside = LineExtensions.GetLine(new Point2d(-5, 4), new Point2d(15, 4)).IntersectsWith(square);
+            Assert.Single(inside);
+            Assert.Equal(new Point2d(0, 4), inside[0].StartPoint());
+            Assert.Equal(new Point2d(10, 4), inside[0].EndPoint());
+
+            Assert.Equal(100, square.ComputeClosedPolyArea(), 3);
+            Assert.Equal(new Rect2f(0, 0, 10, 10), square.FromCornerPoints());
+
+            // a scale-and-shift homography moves a rectangle; the result is rounded to the inner pixels
+            var h = new double[,] { { 2, 0, 0.5 }, { 0, 2, 0.5 }, { 0, 0, 1 } };
+            Assert.Equal(new Rect(1, 1, 20, 10), RectExtensions.PerspectiveTransform(new Rect2f(0, 0, 10.2f, 5.2f), h));
+            Assert.Equal(new Rect2f(1, 1, 20, 10), RectExtensions.PerspectiveTransform(new Rect(0, 0, 10, 5), h, 0).Round(1f));
+        }
+
+        [Fact]
+        public void RightOfARectWithNegativeWidthIsItsX()
+        {
+            Assert.Equal(10, RectExtensions.Right(new Rect(10, 0, -4, 2)));
+            Assert.Equal(6, RectExtensions.Left(new Rect(10, 0, -4, 2)));
+            Assert.Equal(10.0, RectExtensions.Right(new Rect2d(10, 0, -4, 2)));
+            Assert.Equal(6.0, RectExtensions.Left(new Rect2d(10, 0, -4, 2)));
+        }
+    }
+}
