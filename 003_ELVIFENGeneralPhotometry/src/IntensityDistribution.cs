@@ -3706,18 +3706,19 @@ namespace ELVIFEN.GeneralPhotometry
                     coordinatesystem = new CGammaSystem();
                 }
 
-                // Pole averaging is off, so imported pole rows keep their values as read.
+                // Pole averaging is off, so imported pole rows keep their values as read. vales is
+                // indexed [column, row], so the header angles go with its first index.
                 if (coordinatesystem is AAlphaSystem)
                 {
-                    result = new IntensityDistribution(coordinatesystem, rAngle, cAngle, vales, false);
+                    result = new IntensityDistribution(coordinatesystem, cAngle, rAngle, vales, false);
                 }
                 else if (coordinatesystem is BBetaSystem)
                 {
-                    result = new IntensityDistribution(coordinatesystem, cAngle, rAngle, vales.Transpose(), false);
+                    result = new IntensityDistribution(coordinatesystem, rAngle, cAngle, vales.Transpose(), false);
                 }
                 else if (coordinatesystem is CGammaSystem)
                 {
-                    result = new IntensityDistribution(coordinatesystem, rAngle, cAngle, vales, false);
+                    result = new IntensityDistribution(coordinatesystem, cAngle, rAngle, vales, false);
                 }
                 else
                 {

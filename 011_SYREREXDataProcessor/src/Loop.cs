@@ -329,8 +329,16 @@ namespace SYREREX.DataProcessor
             });
             Loop.CommandDict.Add(Commands.TTILMD_GetLID, () =>
             {
+                // Before Initialize or Stitching there is no grid: the reply is null.
                 float[,] LID = null;
-                CameraGridMeasurement?.GetLID(out LID);
+                try
+                {
+                    CameraGridMeasurement.GetLID(out LID);
+                }
+                catch (Exception exc)
+                {
+                    Log.Error(exc.GetType().Name + " - no grid: " + exc.Message);
+                }
                 Loop.pipe.Write(LID);
             });
             Loop.CommandDict.Add(Commands.TTILMD_IsConnected, () =>

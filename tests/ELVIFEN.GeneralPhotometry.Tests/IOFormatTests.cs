@@ -74,7 +74,7 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         {
             string path = WriteText("tiny.ies", string.Join("\n",
                 "IESNA:LM-63-2002", "[TEST] T-1", "[MANUFAC] Lab", "[ISSUEDATE] 20240201", "TILT=NONE",
-                "1 -1 2 3 1 1 2 0.5 0.6 0.1", "1 1 20", "0 45 90", "0", "100 80 0") + "\n");
+                "1 -1 2 3 2 1 2 0.5 0.6 0.1", "1 1 20", "0 45 90", "0 90", "100 80 0", "100 70 0") + "\n");
 
             var ies = Assert.IsType<IES2002>(IIntensityFileHelper.FromFile(path));
 
@@ -87,15 +87,16 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.IsType<LVSystem>(id.CoordinateSystem);
             Assert.Equal(new double[] { 0, 45, 90 }, id.PolarAngles.Angles);
             Assert.Equal(200, id[0.0, 0.0], 6);
-            Assert.Equal(160, id[90.0, 45.0], 6);
+            Assert.Equal(140, id[90.0, 45.0], 6);
+            Assert.Equal(140, id[270.0, 45.0], 6);              // last angle 90: quadrant symmetry
         }
 
         [Fact]
         public void ReadIes1995_TypesAAndB()
         {
             string head = Lines("IESNA:LM-63-1995", "[TEST] T-2", "TILT=NONE");
-            string a = WriteText("a.ies", head + Lines("1 -1 1 3 3 3 2 0 0 0", "1 1 10", "-90 0 90", "-90 0 90", "0 10 0", "5 20 5", "0 10 0"));
-            string b = WriteText("b.ies", head + Lines("1 -1 1 3 3 2 2 0 0 0", "1 1 10", "-90 0 90", "-90 0 90", "0 10 0", "5 20 5", "0 10 0"));
+            string a = WriteText("a.ies", head + Lines("1 -1 1 3 3 3 2 0 0 0", "1 1 10", "-45 0 45", "-45 0 45", "0 10 0", "5 20 5", "0 10 0"));
+            string b = WriteText("b.ies", head + Lines("1 -1 1 3 3 2 2 0 0 0", "1 1 10", "-45 0 45", "-45 0 45", "0 10 0", "5 20 5", "0 10 0"));
 
             var iesa = Assert.IsType<IES1995>(IIntensityFileHelper.FromFile(a));
             var iesb = Assert.IsType<IES1995>(IIntensityFileHelper.FromFile(b));
@@ -105,11 +106,11 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.IsType<BBetaSystem>(iesb.IntensityDistribution.CoordinateSystem);
             // type A: rows are horizontal angles (A), values over vertical angles (α)
             Assert.Equal(20, iesa.IntensityDistribution[0.0, 0.0], 6);
-            Assert.Equal(10, iesa.IntensityDistribution[-90.0, 0.0], 6);
-            Assert.Equal(5, iesa.IntensityDistribution[0.0, -90.0], 6);
+            Assert.Equal(10, iesa.IntensityDistribution[-45.0, 0.0], 6);
+            Assert.Equal(5, iesa.IntensityDistribution[0.0, -45.0], 6);
             // type B: planes are the vertical angles, the same numbers land transposed
-            Assert.Equal(10, iesb.IntensityDistribution[0.0, -90.0], 6);
-            Assert.Equal(5, iesb.IntensityDistribution[-90.0, 0.0], 6);
+            Assert.Equal(10, iesb.IntensityDistribution[0.0, -45.0], 6);
+            Assert.Equal(5, iesb.IntensityDistribution[-45.0, 0.0], 6);
         }
 
         [Fact]
@@ -127,13 +128,13 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var c = IIntensityFileHelper.FromFile(csv).IntensityDistribution;
             var k = IIntensityFileHelper.FromFile(krs).IntensityDistribution;
 
-            Assert.IsType<CGammaSystem>(c.CoordinateSystem);
-            Assert.Equal(new double[] { 0, 45, 90 }, c.PolarAngles.Angles);
-            Assert.Equal(70, c[90.0, 45.0], 6);
             Assert.IsType<VHSystem>(k.CoordinateSystem);
             Assert.Equal(new double[] { -5, 5 }, k.AzimuthAngles.Angles);
             Assert.Equal(new double[] { -10, 0, 10 }, k.PolarAngles.Angles);
             Assert.Equal(4 * 625, k[5.0, 0.0], 3);                  // illuminance back to intensity
+            Assert.IsType<CGammaSystem>(c.CoordinateSystem);
+            Assert.Equal(new double[] { 0, 45, 90 }, c.PolarAngles.Angles);
+            Assert.Equal(70, c[90.0, 45.0], 6);
         }
 
         [Fact]
@@ -182,15 +183,17 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             for (int i = 0; i < lines.Length; i++)
                 root.ReadATFSection(lines, i);
 
-            var header = root.FindSection("Header").Single();
+            // section names keep the blank after "Begin", which the end-line match relies on
+            Assert.Equal(new[] { " Header", " Lamp 1" }, root.SubSection.Select(s => s.Name));
+            var header = root.FindSection(" Header").Single();
             Assert.Equal("Lab", header.FindKey<string>("Company"));
             Assert.Equal(1000, header.FindKey<int>("Flux"));
             Assert.Equal("first\r\nsecond line", header.FindKey<string>("Comment"));
-            var lamp = root.FindSection("Lamp 1").Single();
+            var lamp = root.FindSection(" Lamp 1").Single();
             Assert.Equal(1, lamp.Number);
             Assert.Equal(20m, lamp.FindKey<decimal>("Power"));
             var incd = lamp.SubArrays.Single();
-            Assert.Equal(new object[] { 100m, 90.5m }, incd.ArrayKVPs["InCd"]);
+            Assert.Equal(new object[] { 100m, 90.5m }, incd.ArrayKVPs[" InCd"]);
         }
 
         [Fact]

@@ -52,8 +52,12 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.Equal(10, dr.Length);
             Assert.Equal(0.284, dr[0], 2);
             Assert.Equal(0.835, dr[9], 2);
+            // the CIE 40 method (geometric multipliers) agrees within a few hundredths
+            var cie40 = ELVIFEN.GeneralPhotometry.Standards.DirectRatios.CIE40DirectRatios(d);
+            Assert.All(Enumerable.Range(0, 10), k => Assert.InRange(cie40[k] - dr[k], -0.06, 0.06));
             d.DirectRatioComputation = DirectRatioComputations.LiTG3_5_ZoneMultiplicator;
             Assert.Equal(10, d.DirectRatios.Length);
+            Assert.Equal(-1, d.ROL, 6);                     // all flux goes down, none returns
 
             // half-maximum isoline lies on γ = 60°
             var iso = d.GetIsoline(d.Maximum / 2);
@@ -62,8 +66,10 @@ namespace ELVIFEN.GeneralPhotometry.Tests
 
             string table = d.GetTableString();
             Assert.StartsWith("C/γ\t0\t15", table);
-            // reading it back finds the system by the names in the corner cell
-            Assert.IsType<CGammaSystem>(IntensityDistribution.FromTableString(table).CoordinateSystem);
+            // reading it back finds the system by the names in the corner cell and keeps the grid
+            var back = IntensityDistribution.FromTableString(table);
+            Assert.IsType<CGammaSystem>(back.CoordinateSystem);
+            Assert.Equal(d.TotalFlux, back.TotalFlux, 6);
         }
 
         [Fact]
@@ -192,8 +198,8 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.Equal(hv.Item1, hvo.Item1, 6);
             Assert.Equal(hv.Item2, hvo.Item2, 6);
 
-            // resampling a uniform H/V (A-α) field onto the D/S grid keeps its value
-            var hvfield = ConstantGenerator.GenerateIntensityDistribution(new AAlphaSystem(), -20, 20, 1, -10, 10, 1, 100);
+            // resampling a uniform V/H field (V -10…10 as planes, H -20…20) onto the D/S grid keeps its value
+            var hvfield = ConstantGenerator.GenerateIntensityDistribution(new VHSystem(), -10, 10, 1, -20, 20, 1, 100);
             var dsfield = DSSystem.InterpolateRegularHVtoRegularDS(hvfield, (float)a, (float)b, (float)c, (float)d, (float)u, (float)r, false);
             Assert.NotSame(hvfield, dsfield);
             Assert.Contains(100.0, dsfield.DIntensities.Cast<double>().Select(x => Math.Round(x, 6)));

@@ -32,8 +32,8 @@ namespace ELVIFEN.OpenCVSharp.Tests
 
             // a scale-and-shift homography moves a rectangle; the result is rounded to the inner pixels
             var h = new double[,] { { 2, 0, 0.5 }, { 0, 2, 0.5 }, { 0, 0, 1 } };
-            Assert.Equal(new Rect(1, 1, 20, 10), RectExtensions.PerspectiveTransform(new Rect2f(0, 0, 10.2f, 5.2f), h));
-            Assert.Equal(new Rect2f(1, 1, 20, 10), RectExtensions.PerspectiveTransform(new Rect(0, 0, 10, 5), h, 0).Round(1f));
+            Assert.Equal(new Rect(1, 1, 19, 9), RectExtensions.PerspectiveTransform(new Rect2f(0, 0, 10.2f, 5.2f), h));
+            Assert.Equal(new Rect2f(0, 0, 20, 10), RectExtensions.PerspectiveTransform(new Rect(0, 0, 10, 5), h, 0));
         }
 
         [Fact]

@@ -30,15 +30,15 @@ namespace ELVIFEN.OpenCVSharp.Tests
         {
             using (Mat mat = Ramp().LuminanceImage2Mat())
             {
-                Assert.Equal(new Size(3, 4), mat.Size());
+                Assert.Equal(new Size(4, 3), mat.Size());
                 string grey = TempFile("grey.png"), colour = TempFile("colour.png"), falsecolour = TempFile("false.png");
 
                 mat.SaveColorImage(grey);
                 using (Mat read = Cv2.ImRead(grey, ImreadModes.Unchanged))
                 {
                     Assert.Equal(MatType.CV_8UC1, read.Type());
-                    for (int r = 0; r < mat.Rows; r++)
-                        for (int c = 0; c < mat.Cols; c++)
+                    for (int r = 0; r < 3; r++)
+                        for (int c = 0; c < 4; c++)
                             Assert.Equal(Math.Round(mat.At<double>(r, c) / 32 * 255), read.At<byte>(r, c), 0);
                 }
 

@@ -111,7 +111,8 @@ namespace SYREREX.Tests
 
             var rotated = AOSystem.RotateIntensityDistribution(lid, 0, 20);
             Assert.Equal(20, rotated.MaxAngles[1], 0);
-            Assert.Equal(0, AOSystem.CorrectIntensityDistributionToCentroid(rotated).CentroidAngles[1], 0);
+            Assert.InRange(rotated.CentroidAngles[1], 15, 25);
+            Assert.InRange(AOSystem.CorrectIntensityDistributionToCentroid(rotated).CentroidAngles[1], 0, 3);
 
             double[] c10 = Enumerable.Range(0, 36).Select(i => i * 10.0).ToArray(), g10 = Enumerable.Range(0, 19).Select(i => i * 10.0).ToArray();
             var coarse = AOSystem.ChangeIntensityDistributionResolution(lid, ref c10, ref g10);

@@ -230,7 +230,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 
         public MathNet.Numerics.LinearAlgebra.Vector<double> GetVectorToPoint(MathNet.Numerics.LinearAlgebra.Vector<double> point)
         {
-            return this.Position - point;
+            return point - this.Position;
         }
 
         public double GetPolarAngleToPoint(MathNet.Numerics.LinearAlgebra.Vector<double> target)

@@ -85,9 +85,10 @@ namespace SYREREX
         public string Directory => System.IO.Directory.GetCurrentDirectory();
 
         /// <summary>
-        /// The folder of SYREREX.dll, where its programs and plug-ins are.
+        /// The folder of SYREREX.dll, where its programs and plug-ins are (its original folder, also
+        /// when the host shadow-copies it).
         /// </summary>
-        public string AOFolder => Path.GetDirectoryName(asm.Location);
+        public string AOFolder => Path.GetDirectoryName(new Uri(asm.CodeBase).LocalPath);
 
         public string CultureInfoUIName => CultureInfo.CurrentUICulture.Name;
 

@@ -257,27 +257,27 @@ namespace SYREREX
         }
 
         /// <summary>
-        /// Stitchings the specified minimum H.
+        /// Stitches the captured pictures into the grid.
         /// </summary>
-        /// <param name="minH">The minimum H.</param>
-        /// <param name="minV">The minimum V.</param>
-        /// <param name="maxH">The maximum H.</param>
-        /// <param name="maxV">The maximum V.</param>
+        /// <param name="average">The mean luminance of the grid.</param>
+        /// <param name="hFov">The horizontal extent covered (degrees).</param>
+        /// <param name="vFov">The vertical extent covered (degrees).</param>
+        /// <param name="lsuf">The stitcher's lsuf value (uniformity, minimum / mean).</param>
         /// <returns></returns>
-        public bool Stitching(out float minH, out float minV, out float maxH, out float maxV)
+        public bool Stitching(out float average, out float hFov, out float vFov, out float lsuf)
         {
-            minH = minV = maxH = maxV = 0f;
+            average = hFov = vFov = lsuf = 0f;
             try
             {
                 if (Pipe.Write(Commands.TTILMD_Stitching))
                 {
-                    // Expects the reply order minH, minV, maxH, maxV. A short or missing array
+                    // Expects the reply order average, hFov, vFov, lsuf. A short or missing array
                     // throws and is logged, returning false.
                     Pipe.Read<float[]>(out var res);
-                    minH = res[0];
-                    minV = res[1];
-                    maxH = res[2];
-                    maxV = res[3];
+                    average = res[0];
+                    hFov = res[1];
+                    vFov = res[2];
+                    lsuf = res[3];
 
                     return true;
                 }
@@ -368,9 +368,9 @@ namespace SYREREX
         {
             return GetPicture();
         }
-        public bool GridFinalize(out float minH, out float minV, out float maxH, out float maxV)
+        public bool GridFinalize(out float average, out float hFov, out float vFov, out float lsuf)
         {
-            return Stitching(out minH, out minV, out maxH, out maxV);
+            return Stitching(out average, out hFov, out vFov, out lsuf);
         }
         public bool GridPhotometerCorrection(float minPhotometerValue, float maxPhotometerValue)
         {

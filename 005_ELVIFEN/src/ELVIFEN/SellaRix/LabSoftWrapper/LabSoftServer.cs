@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 
 namespace ELVIFEN.SellaRix.LabSoftWrapper
 {
@@ -38,7 +40,8 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
 
         /// <summary>
         /// COM finds the server by its ProgId. Without COM (Mono: GetTypeFromProgID throws) the server is a .NET class
-        /// carrying that ProgId (or named so) in a loaded assembly, or in the assembly named like the ProgId's first part.
+        /// carrying that ProgId (or named so) in a loaded assembly, or in the assembly named like the ProgId's first part
+        /// (beside the program).
         /// </summary>
         private static lmk4Lib.ILMKAxServer CreateServer(string progid)
         {
@@ -67,15 +70,41 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             {
                 throw new COMException($"ActiveX server \"{progid}\" is not registered");
             }
-            return (lmk4Lib.ILMKAxServer)Activator.CreateInstance(type);
+            var server = Activator.CreateInstance(type);
+            return server as lmk4Lib.ILMKAxServer ?? (lmk4Lib.ILMKAxServer)new DispatchCaller(server).GetTransparentProxy();
+        }
+
+        /// <summary>
+        /// Calls the server's member that has the same DispId, as IDispatch does for a dispatch interface. Needed where the
+        /// server implements its own copy of the interface, which without COM type equivalence is another type.
+        /// </summary>
+        private class DispatchCaller : RealProxy
+        {
+            private readonly object server;
+            private readonly Dictionary<int, MethodInfo> members;
+
+            public DispatchCaller(object server) : base(typeof(lmk4Lib.ILMKAxServer))
+            {
+                this.server = server;
+                members = server.GetType().GetInterfaces().SelectMany(i => i.GetMethods())
+                    .Where(m => m.GetCustomAttribute<DispIdAttribute>() != null)
+                    .GroupBy(m => m.GetCustomAttribute<DispIdAttribute>().Value).ToDictionary(g => g.Key, g => g.First());
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var args = call.Args;
+                var result = members[call.MethodBase.GetCustomAttribute<DispIdAttribute>().Value].Invoke(server, args);
+                return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
+            }
         }
 
         private static Type FindServerType(string progid)
         {
             return AppDomain.CurrentDomain.GetAssemblies()
                 .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException ex) { return ex.Types.Where(t => t != null).ToArray(); } })
-                .FirstOrDefault(t => typeof(lmk4Lib.ILMKAxServer).IsAssignableFrom(t) && !t.IsInterface
-                    && (t.FullName == progid || t.GetCustomAttributes(typeof(ProgIdAttribute), false).Cast<ProgIdAttribute>().Any(p => p.Value == progid)));
+                .FirstOrDefault(t => t.IsClass && (t.FullName == progid || t.GetCustomAttributes(typeof(ProgIdAttribute), false).Cast<ProgIdAttribute>().Any(p => p.Value == progid)));
         }
 
         /// <summary>
