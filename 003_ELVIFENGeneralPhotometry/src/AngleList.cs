@@ -402,8 +402,8 @@ namespace ELVIFEN.GeneralPhotometry
                 }
             }
             // This is the smallest step over all gaps, including negative gaps in an unsorted
-            // list.
-            minstepsize = stepsizes.Min();
+            // list. A single angle has no gap; its step stays -1.
+            minstepsize = stepsizes.Length > 0 ? stepsizes.Min() : stepsize;
             return equidistant;
         }
         /// <summary>

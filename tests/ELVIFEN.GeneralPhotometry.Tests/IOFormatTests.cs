@@ -171,6 +171,12 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var back = RoundTrip(ies, ies.IntensityDistribution, "conv.ies").IntensityDistribution;
             Near(ldt.IntensityDistribution.TotalFlux, back.TotalFlux, 0.005);
             Near(ldt.IntensityDistribution[30.0, 40.0], back[30.0, 40.0], 0.005);
+
+            // and to KRS, which holds V/H grids: a full circle of V planes
+            var vh = ldt.IntensityDistribution.ConvertTo(new VHSystem(), 5f, 5f, true);
+            var krs = RoundTrip(new KRS(), vh, "conv.krs").IntensityDistribution;
+            Assert.Equal(72, krs.AzimuthAngles.Count);
+            Near(vh.TotalFlux, krs.TotalFlux);
         }
 
         [Fact]

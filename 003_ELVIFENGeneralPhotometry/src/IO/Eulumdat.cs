@@ -1384,10 +1384,6 @@ namespace ELVIFEN.GeneralPhotometry.IO
                 {
                     // Only C-gamma distributions are stored; any other coordinate system throws,
                     // so SetIntensityDistribution returns false.
-                    if (!(value.CoordinateSystem is CGammaSystem))
-                    {
-                        throw new ArgumentException("LDT holds C-gamma distributions only, not " + value.CoordinateSystem.Name);
-                    }
                     if (value.CoordinateSystem is CGammaSystem)
                     {
                         if (value is ScaledIntensityDistribution || value is RelativeIntensityDistribution)
@@ -1402,6 +1398,10 @@ namespace ELVIFEN.GeneralPhotometry.IO
                             // scaled to the flux of the first lamp set.
                             this._intensityDistribution = new ScaledIntensityDistribution(rid, this.Lampdata.First().TotalLampFlux);
                         }
+                    }
+                    else
+                    {
+                        throw new ArgumentException("LDT holds C-gamma distributions only, not " + value.CoordinateSystem.Name);
                     }
                     // Clearing the cache makes the Intensities getter derive its values from the
                     // new distribution.

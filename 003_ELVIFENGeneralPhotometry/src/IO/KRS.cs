@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using ELVIFEN.GeneralPhotometry.IO;
 using MathNet.Numerics.Interpolation;
 using MathNet.Numerics.LinearAlgebra;
@@ -255,7 +256,9 @@ namespace ELVIFEN.GeneralPhotometry.IO
                         header.Xupp = (float)IntensityDistribution.PolarAngles.Max;
 
                         header.Ylow = (float)IntensityDistribution.AzimuthAngles.Min;
-                        header.Yupp = (float)IntensityDistribution.AzimuthAngles.Max;
+                        // The last stored plane: on a full circle Max is Min + 360, one plane more
+                        // than the Ynos rows written.
+                        header.Yupp = (float)IntensityDistribution.AzimuthAngles.Angles.Last();
 
                         header.Xstep = (float)IntensityDistribution.PolarAngles.StepSize;
                         header.Ystep = (float)IntensityDistribution.AzimuthAngles.StepSize;
