@@ -2898,7 +2898,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
                 // The wait ends when the capture ends, successful or not, or after 300000 ms
                 // (5 minutes). Without a new image, waitres is false and null is returned.
                 await Task.WhenAny(taskWork, Task.Delay(300000)); //max capturetime should be 5 minutes
-                bool waitres = asyncMRE.WaitOne(300000);
+                bool waitres = asyncMRE.WaitOne(0);
 
                 await Task.Delay(100); //wait until LabSoft calms down a bit
 
