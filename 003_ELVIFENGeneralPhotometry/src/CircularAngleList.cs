@@ -176,6 +176,9 @@ namespace ELVIFEN.GeneralPhotometry
                 Symmetry = symmetry;
             }
             else Symmetry = symmetry;
+            // A single given plane (IES: one horizontal angle) steps by the rotational delta its
+            // full list is built with; reading Equidistant first fills the step cache it replaces.
+            if (angles.Length == 1 && Equidistant) StepSize = rotationalcirculardelta;
         }
 
         private double rotationalcirculardelta = 15;

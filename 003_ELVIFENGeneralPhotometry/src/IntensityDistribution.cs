@@ -370,10 +370,11 @@ namespace ELVIFEN.GeneralPhotometry
             get
             {
                 // Built on first read from the double grid. After the double constructor no
-                // quaternions exist until then.
+                // quaternions exist until then. The grid holds all planes (FullAngles), as
+                // GetIndex and GetNeighbourAngles count them.
                 if (this._qIntensities == null && this.DIntensities != null)
                 {
-                    this._qIntensities = BuildQuaternions(this.AzimuthAngles, this.PolarAngles, this.DIntensities);
+                    this._qIntensities = BuildQuaternions(new AngleList(this.AzimuthAngles.FullAngles.ToArray()), this.PolarAngles, this.DIntensities);
                 }
                 return this._qIntensities;
             }

@@ -4,6 +4,7 @@
 // the SimInstrument registered at each primary address.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using ZALDEDEX.IO;
 
@@ -72,7 +73,7 @@ namespace GpibSim
 		public override void Local(GpibAddr addr) => Listener(addr).Remote = false;
 
 		public override int BytesToRead(GpibAddr addr) => output[addr.Ud].Count;
-		public override bool DataAvailable => true;
+		public override bool DataAvailable => output.Values.Any(q => q.Count > 0);
 		public override int ReadTimeout { get => GetReadTimeout(address); set => SetReadTimeout(address, value); }
 		public override int WriteTimeout { get => ReadTimeout; set => ReadTimeout = value; }
 		public override int GetReadTimeout(GpibAddr addr) => timeouts[addr.Ud];

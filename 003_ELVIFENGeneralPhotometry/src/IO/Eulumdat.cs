@@ -1395,8 +1395,9 @@ namespace ELVIFEN.GeneralPhotometry.IO
                             //massstabgetreu
                             IntensityDistribution rid = value;
                             // A distribution that is neither scaled nor relative is wrapped and
-                            // scaled to the flux of the first lamp set.
-                            this._intensityDistribution = new ScaledIntensityDistribution(rid, this.Lampdata.First().TotalLampFlux);
+                            // scaled to the flux of the first lamp set; without lamp data to its
+                            // own flux, which the default lamp set then takes (see Lampdata).
+                            this._intensityDistribution = new ScaledIntensityDistribution(rid, this._lampdata == null ? rid.TotalFlux : this.Lampdata.First().TotalLampFlux);
                         }
                     }
                     else
