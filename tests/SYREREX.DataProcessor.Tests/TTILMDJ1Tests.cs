@@ -168,6 +168,7 @@ namespace SYREREX.DataProcessor.Tests
             Assert.Equal(-4, dp.CaptureColorHighDyn(Path.Combine(root, "missing", "capture.pf"), 0.01));
             // the selected lens's folder is gone: the camera can't be connected
             dp.Id = "CamB:Lens8";
+            Assert.Equal("CamB:Lens8", dp.Id);
             Directory.Delete(Path.Combine(root, "CamB", "Lens8"));
             Assert.Equal(-2, dp.CaptureColorHighDyn(file, 0.01));
         }

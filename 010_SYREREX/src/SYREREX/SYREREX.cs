@@ -611,7 +611,7 @@ namespace SYREREX
 		bool GetPicture();
 
 		[DispId(321)]
-		bool Stitching(out float minH, out float minV, out float maxH, out float maxV);
+		bool Stitching(out float average, out float hFov, out float vFov, out float lsuf);
 
 		[DispId(331)]
 		bool PhotometerCorrection(float minPhotometerValue, float maxPhotometerValue);
@@ -636,7 +636,7 @@ namespace SYREREX
 		bool GridPicture();
 
 		[DispId(320)]
-		bool GridFinalize(out float minH, out float minV, out float maxH, out float maxV);
+		bool GridFinalize(out float average, out float hFov, out float vFov, out float lsuf);
 
 		[DispId(330)]
 		bool GridPhotometerCorrection(float minPhotometerValue, float maxPhotometerValue);

@@ -75,7 +75,8 @@ namespace SYREREX.DataProcessor
             {
                 foreach (object value in values)
                 {
-                    _formatter.Serialize(_out, value);
+                    // BinaryFormatter can't write a null graph: null travels as DBNull.Value.
+                    _formatter.Serialize(_out, value ?? DBNull.Value);
                 }
                 _out.Flush();
                 return true;
@@ -87,11 +88,12 @@ namespace SYREREX.DataProcessor
         }
 
         /// <summary>
-        /// Reads the next message; throws a SerializationException at the end of the stream.
+        /// Reads the next message (null for a null value); throws a SerializationException at the end of the stream.
         /// </summary>
         public object Read()
         {
-            return _formatter.Deserialize(_in);
+            object value = _formatter.Deserialize(_in);
+            return value is DBNull ? null : value;
         }
 
         /// <summary>
