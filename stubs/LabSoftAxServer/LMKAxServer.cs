@@ -1,4 +1,4 @@
-// Stands in for the camera program's ActiveX server (dispatch interface lmk4Lib.ILMKAxServer), which needs the
+// Stands in for the camera program's ActiveX server (dispatch interface lmk4Lib.ILMKAxServer, members by DispId), which needs the
 // vendor's program and a camera. It runs one simulated camera (SimulatedSensor) with the lens folder's calibration
 // files: the members the wrapper (005 LabSoftWrapper) calls do their work, the others return NotDone.
 using System;
@@ -9,13 +9,12 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using ELVIFEN.GeneralPhotometry.Spatial.IO.Formats;
 using ELVIFEN.SellaRix.LabSoftWrapper;
-using lmk4Lib;
 
 namespace LabSoftAxServer
 {
     [ComVisible(true)]
     [ProgId("LabSoftAxServer.LMKAxServer")]
-    public class LMKAxServer : ILMKAxServer
+    public class LMKAxServer
     {
         /// <summary>E_NOTIMPL: the member is not done by this stand-in.</summary>
         public const int NotDone = unchecked((int)0x80004001);
@@ -73,11 +72,11 @@ namespace LabSoftAxServer
 
         private double GreyTransmission => greyFilterTransmissions.Where((t, i) => greyFilterSelected[i]).Aggregate(1.0, (a, b) => a * b);
 
-        public int iOpen() { return 0; }
-        public int iClose(int p__iQuestion) { return NotDone; }
-        public int iIsOpen() { return NotDone; }
+        [DispId(1)] public int iOpen() { return 0; }
+        [DispId(2)] public int iClose(int p__iQuestion) { return NotDone; }
+        [DispId(3)] public int iIsOpen() { return NotDone; }
 
-        public int iSetNewCamera(string p__qPathToLens)
+        [DispId(44)] public int iSetNewCamera(string p__qPathToLens)
         {
             sensor = null;
             if (!Directory.Exists(p__qPathToLens)) return Fail($"no calibration folder {p__qPathToLens}");
@@ -114,32 +113,32 @@ namespace LabSoftAxServer
             return Enumerable.Range(1, count).Select(i => profile.ReadValue($"GreyFactor/{i}", "Name", i.ToString())).ToArray();
         }
 
-        public int iSetNewCamera2(string p__qNameCamera, string p__qNameLens)
+        [DispId(103)] public int iSetNewCamera2(string p__qNameCamera, string p__qNameLens)
         {
             var root = Environment.GetEnvironmentVariable(CameraFolderVariable) ?? AppDomain.CurrentDomain.BaseDirectory;
             return iSetNewCamera(Path.Combine(root, p__qNameCamera, p__qNameLens));
         }
 
-        public int iGetCameraLensPath(ref string p__qrCameraLensPath)
+        [DispId(259)] public int iGetCameraLensPath(ref string p__qrCameraLensPath)
         {
             p__qrCameraLensPath = lensPath;
             return sensor == null ? Fail("no camera selected") : 0;
         }
 
-        public int iGetErrorInformation(ref string p__rErrorInformation)
+        [DispId(55)] public int iGetErrorInformation(ref string p__rErrorInformation)
         {
             p__rErrorInformation = error;
             return 0;
         }
 
-        public int iCamera_Firmware(ref int p_fpga, ref int p_firmware, ref int p_build, ref int p_lens)
+        [DispId(416)] public int iCamera_Firmware(ref int p_fpga, ref int p_firmware, ref int p_build, ref int p_lens)
         {
             p_fpga = 1; p_firmware = 1; p_build = 1; p_lens = 1;
             return 0;
         }
 
         #region exposure settings
-        public int iGetIntegrationTime(ref double p__drCurrentTime, ref double p__drPreviousTime, ref double p__drNextTime, ref double p__drMinTime, ref double p__drMaxTime)
+        [DispId(4)] public int iGetIntegrationTime(ref double p__drCurrentTime, ref double p__drPreviousTime, ref double p__drNextTime, ref double p__drMinTime, ref double p__drMaxTime)
         {
             p__drCurrentTime = time;
             p__drPreviousTime = Realize(time / 2);
@@ -149,43 +148,43 @@ namespace LabSoftAxServer
             return 0;
         }
 
-        public int iSetIntegrationTime(double p__dWishedTime, ref double p__drRealizedTime)
+        [DispId(5)] public int iSetIntegrationTime(double p__dWishedTime, ref double p__drRealizedTime)
         {
             p__drRealizedTime = time = Realize(p__dWishedTime);
             return 0;
         }
 
-        public int iGetMaxCameraTime(ref double p__drMaxCameraTime) { p__drMaxCameraTime = maxCameraTime; return 0; }
-        public int iSetMaxCameraTime(double p__dMaxCameraTime)
+        [DispId(194)] public int iGetMaxCameraTime(ref double p__drMaxCameraTime) { p__drMaxCameraTime = maxCameraTime; return 0; }
+        [DispId(195)] public int iSetMaxCameraTime(double p__dMaxCameraTime)
         {
             if (p__dMaxCameraTime < SimulatedSensor.MinTime) return Fail("maximum time below the camera's minimum");
             maxCameraTime = p__dMaxCameraTime;
             return 0;
         }
 
-        public int iSetModulationFrequency(double p__dModFrequency)
+        [DispId(82)] public int iSetModulationFrequency(double p__dModFrequency)
         {
             if (p__dModFrequency < 0) return Fail("negative modulation frequency");
             modulationFrequency = p__dModFrequency;
             return 0;
         }
-        public int iGetModulationFrequency(ref double p__drModFrequency) { p__drModFrequency = modulationFrequency; return 0; }
-        public int iSetSmear(int p__iSmear) { smear = Math.Max(0, p__iSmear); return 0; }
-        public int iGetSmear(ref int p__irSmear) { p__irSmear = smear; return 0; }
-        public int iSetAutoscan(int p__iAutoscan) { autoscan = p__iAutoscan; return 0; }
-        public int iGetAutoscan(ref int p__irAutoscan) { p__irAutoscan = autoscan; return 0; }
-        public int iSetScatteredLight(int p__iScatteredLight) { scatteredLight = p__iScatteredLight; return 0; }
-        public int iGetScatteredLight(ref int p__irScatteredLight) { p__irScatteredLight = scatteredLight; return 0; }
-        public int iSetTriggerMode(int p__iTriggerMode, double p__dTimeout) { triggerMode = p__iTriggerMode; triggerTimeout = p__dTimeout; return 0; }
-        public int iGetTriggerMode(ref int p__irTriggerMode, ref double p__drTimeout) { p__irTriggerMode = triggerMode; p__drTimeout = triggerTimeout; return 0; }
-        public int iSetSuppressProgressDialog(int p__iSuppress) { suppressProgress = p__iSuppress; return 0; }
-        public int iGetSuppressProgressDialog(ref int p__irSuppress) { p__irSuppress = suppressProgress; return 0; }
-        public int iSetSuppressOverflow(int p__iSuppress) { suppressOverflow = p__iSuppress; return 0; }
-        public int iGetSuppressOverflow(ref int p__irSuppress) { p__irSuppress = suppressOverflow; return 0; }
-        public int iSetDarkening(int p__iDarkening, int p__iSwitchMonitorOff, double p__dTimeout) { darkening = p__iDarkening; monitorOff = p__iSwitchMonitorOff; darkeningTimeout = p__dTimeout; return 0; }
-        public int iGetDarkening(ref int p__iDarkening, ref int p__iSwitchMonitorOff, ref double p__dTimeout) { p__iDarkening = darkening; p__iSwitchMonitorOff = monitorOff; p__dTimeout = darkeningTimeout; return 0; }
+        [DispId(83)] public int iGetModulationFrequency(ref double p__drModFrequency) { p__drModFrequency = modulationFrequency; return 0; }
+        [DispId(80)] public int iSetSmear(int p__iSmear) { smear = Math.Max(0, p__iSmear); return 0; }
+        [DispId(81)] public int iGetSmear(ref int p__irSmear) { p__irSmear = smear; return 0; }
+        [DispId(84)] public int iSetAutoscan(int p__iAutoscan) { autoscan = p__iAutoscan; return 0; }
+        [DispId(85)] public int iGetAutoscan(ref int p__irAutoscan) { p__irAutoscan = autoscan; return 0; }
+        [DispId(86)] public int iSetScatteredLight(int p__iScatteredLight) { scatteredLight = p__iScatteredLight; return 0; }
+        [DispId(87)] public int iGetScatteredLight(ref int p__irScatteredLight) { p__irScatteredLight = scatteredLight; return 0; }
+        [DispId(88)] public int iSetTriggerMode(int p__iTriggerMode, double p__dTimeout) { triggerMode = p__iTriggerMode; triggerTimeout = p__dTimeout; return 0; }
+        [DispId(89)] public int iGetTriggerMode(ref int p__irTriggerMode, ref double p__drTimeout) { p__irTriggerMode = triggerMode; p__drTimeout = triggerTimeout; return 0; }
+        [DispId(157)] public int iSetSuppressProgressDialog(int p__iSuppress) { suppressProgress = p__iSuppress; return 0; }
+        [DispId(158)] public int iGetSuppressProgressDialog(ref int p__irSuppress) { p__irSuppress = suppressProgress; return 0; }
+        [DispId(159)] public int iSetSuppressOverflow(int p__iSuppress) { suppressOverflow = p__iSuppress; return 0; }
+        [DispId(160)] public int iGetSuppressOverflow(ref int p__irSuppress) { p__irSuppress = suppressOverflow; return 0; }
+        [DispId(161)] public int iSetDarkening(int p__iDarkening, int p__iSwitchMonitorOff, double p__dTimeout) { darkening = p__iDarkening; monitorOff = p__iSwitchMonitorOff; darkeningTimeout = p__dTimeout; return 0; }
+        [DispId(162)] public int iGetDarkening(ref int p__iDarkening, ref int p__iSwitchMonitorOff, ref double p__dTimeout) { p__iDarkening = darkening; p__iSwitchMonitorOff = monitorOff; p__dTimeout = darkeningTimeout; return 0; }
 
-        public int iLoadCaptureParameterSet(string p__qParameterSet)
+        [DispId(79)] public int iLoadCaptureParameterSet(string p__qParameterSet)
         {
             var file = Path.Combine(lensPath, p__qParameterSet + ".ini");
             if (!File.Exists(file)) return Fail($"no parameter set {p__qParameterSet}");
@@ -197,42 +196,42 @@ namespace LabSoftAxServer
         #endregion
 
         #region filters
-        public int iGetFilterWheel(ref int p__irCurrentFilter, ref string p__srCurrentFilter)
+        [DispId(13)] public int iGetFilterWheel(ref int p__irCurrentFilter, ref string p__srCurrentFilter)
         {
             p__irCurrentFilter = filter;
             p__srCurrentFilter = SimulatedSensor.WheelFilters[filter];
             return 0;
         }
 
-        public int iSetFilterWheel(int p__iCurrentFilter)
+        [DispId(14)] public int iSetFilterWheel(int p__iCurrentFilter)
         {
             if (p__iCurrentFilter < 0 || p__iCurrentFilter >= SimulatedSensor.WheelFilters.Length) return Fail($"no filter position {p__iCurrentFilter}");
             filter = p__iCurrentFilter;
             return 0;
         }
 
-        public int iGetGreyFilterList(ref Array p__qList, ref Array p__qSelected)
+        [DispId(125)] public int iGetGreyFilterList(ref Array p__qList, ref Array p__qSelected)
         {
             p__qList = greyFilterNames.ToArray();
             p__qSelected = greyFilterSelected.Select(s => s ? "1" : "0").ToArray();
             return 0;
         }
 
-        public int iSetGreyFilterList(ref Array p__qSelected)
+        [DispId(191)] public int iSetGreyFilterList(ref Array p__qSelected)
         {
             if (p__qSelected.Length != greyFilterNames.Length) return Fail("grey filter list has another length");
             greyFilterSelected = p__qSelected.Cast<string>().Select(s => Number(s) > 0).ToArray();
             return 0;
         }
 
-        public int iGetFocusFactorList(ref Array p__qList, ref int p__iSelect)
+        [DispId(123)] public int iGetFocusFactorList(ref Array p__qList, ref int p__iSelect)
         {
             p__qList = focusFactorNames.ToArray();
             p__iSelect = focusFactor;
             return 0;
         }
 
-        public int iSetFocusFactor(int p__iIndex)
+        [DispId(124)] public int iSetFocusFactor(int p__iIndex)
         {
             if (p__iIndex < 0 || p__iIndex >= focusFactorNames.Length) return Fail($"no focus factor {p__iIndex}");
             focusFactor = p__iIndex;
@@ -241,14 +240,14 @@ namespace LabSoftAxServer
         #endregion
 
         #region captures
-        public int iAutoScanTime()
+        [DispId(6)] public int iAutoScanTime()
         {
             if (sensor == null) return Fail("no camera selected");
             time = Realize(sensor.AutoScanTime(filter, GreyTransmission, maxCameraTime));
             return 0;
         }
 
-        public int iColorAutoScanTime(ref Array p__qslExposureTimes)
+        [DispId(147)] public int iColorAutoScanTime(ref Array p__qslExposureTimes)
         {
             if (sensor == null) return Fail("no camera selected");
             var times = p__qslExposureTimes.Cast<string>().ToArray();
@@ -261,26 +260,26 @@ namespace LabSoftAxServer
             return 0;
         }
 
-        public int iGrab() { return CaptureLuminance(0, time, 1, 1, false); }
-        public int iSinglePic2(double p__dExposureTime) { return CaptureLuminance(1, p__dExposureTime, 1, 1, false); }
-        public int iMultiPic2(double p__dExposureTime, int p__iCountPic) { return CaptureLuminance(2, p__dExposureTime, 1, p__iCountPic, false); }
-        public int iHighDynPic3(double p__dExposureTime, double p__dStartRatio, double p__dFactor, int p__iCountPic)
+        [DispId(7)] public int iGrab() { return CaptureLuminance(0, time, 1, 1, false); }
+        [DispId(77)] public int iSinglePic2(double p__dExposureTime) { return CaptureLuminance(1, p__dExposureTime, 1, 1, false); }
+        [DispId(78)] public int iMultiPic2(double p__dExposureTime, int p__iCountPic) { return CaptureLuminance(2, p__dExposureTime, 1, p__iCountPic, false); }
+        [DispId(192)] public int iHighDynPic3(double p__dExposureTime, double p__dStartRatio, double p__dFactor, int p__iCountPic)
         {
             return CaptureLuminance(3, p__dExposureTime * p__dStartRatio, p__dFactor, p__iCountPic, true);
         }
 
-        public int iColorHighDynPic2(double p__dMaxTime, double p__dMinTime, double p__dFactor, int p__iCountPic)
+        [DispId(76)] public int iColorHighDynPic2(double p__dMaxTime, double p__dMinTime, double p__dFactor, int p__iCountPic)
         {
             return CaptureColor(4, Enumerable.Repeat(p__dMaxTime, 4).ToArray(), p__dMinTime, p__dFactor, p__iCountPic, true);
         }
 
-        public int iColorCaptureHighDyn(ref Array p__qslExposureTimes, double p__dStartRatio, double p__dFactor, int p__iCountPic)
+        [DispId(149)] public int iColorCaptureHighDyn(ref Array p__qslExposureTimes, double p__dStartRatio, double p__dFactor, int p__iCountPic)
         {
             var times = p__qslExposureTimes.Cast<string>().Select(t => Number(t) * p__dStartRatio).ToArray();
             return CaptureColor(4, times, 0, p__dFactor, p__iCountPic, true);
         }
 
-        public int iColorCaptureMultiPic(ref Array p__qslExposureTimes, int p__iCountPic)
+        [DispId(148)] public int iColorCaptureMultiPic(ref Array p__qslExposureTimes, int p__iCountPic)
         {
             return CaptureColor(8, p__qslExposureTimes.Cast<string>().Select(Number).ToArray(), 0, 1, p__iCountPic, false);
         }
@@ -346,7 +345,7 @@ namespace LabSoftAxServer
             }
         }
 
-        public int iCaptureGetLastInfo(ref int p__irSuccess, ref int p__irAlgorithm, ref string p__qrGreyFilter, ref string p__qrColorFilter, ref int p__ulpPicCount, ref double p__drMaxTime, ref double p__drMintTime, ref double p__drOverflow, ref double p__drMaxLoad, ref double p__drCaptureTime, ref int p__irSmear, ref double p__drFrequency)
+        [DispId(12)] public int iCaptureGetLastInfo(ref int p__irSuccess, ref int p__irAlgorithm, ref string p__qrGreyFilter, ref string p__qrColorFilter, ref int p__ulpPicCount, ref double p__drMaxTime, ref double p__drMintTime, ref double p__drOverflow, ref double p__drMaxLoad, ref double p__drCaptureTime, ref int p__irSmear, ref double p__drFrequency)
         {
             if (lastInfo == null) return Fail("nothing captured yet");
             p__irSuccess = (int)lastInfo[0];
@@ -364,13 +363,13 @@ namespace LabSoftAxServer
             return 0;
         }
 
-        public int iCamera_SetOverdriveRegion(int p__iUseRegion, int p__iTop, int p__iBottom, int p__iLeft, int p__iRight)
+        [DispId(151)] public int iCamera_SetOverdriveRegion(int p__iUseRegion, int p__iTop, int p__iBottom, int p__iLeft, int p__iRight)
         {
             overdriveRegion = new[] { p__iUseRegion, p__iTop, p__iBottom, p__iLeft, p__iRight };
             return 0;
         }
 
-        public int iCamera_GetOverdriveRegion(ref int p__irUseRegion, ref int p__irTop, ref int p__irBottom, ref int p__irLeft, ref int p__irRight)
+        [DispId(152)] public int iCamera_GetOverdriveRegion(ref int p__irUseRegion, ref int p__irTop, ref int p__irBottom, ref int p__irLeft, ref int p__irRight)
         {
             p__irUseRegion = overdriveRegion[0]; p__irTop = overdriveRegion[1]; p__irBottom = overdriveRegion[2]; p__irLeft = overdriveRegion[3]; p__irRight = overdriveRegion[4];
             return 0;
@@ -383,7 +382,7 @@ namespace LabSoftAxServer
                     yield return l * sensor.Columns + c;
         }
 
-        public int iCamera_GetFocusAndContrast(int p__iTop, int p__iLeft, int p__iBottom, int p__iRight, ref double p__drFocus, ref double p__drContrast)
+        [DispId(246)] public int iCamera_GetFocusAndContrast(int p__iTop, int p__iLeft, int p__iBottom, int p__iRight, ref double p__drFocus, ref double p__drContrast)
         {
             if (luminanceResult == null) return Fail("nothing captured yet");
             var v = luminanceResult.Values;
@@ -395,7 +394,7 @@ namespace LabSoftAxServer
             return 0;
         }
 
-        public int iCamera_GetSaturation(int p__iWholeImage, int p__iTop, int p__iLeft, int p__iBottom, int p__iRight, ref double p__drSaturation)
+        [DispId(247)] public int iCamera_GetSaturation(int p__iWholeImage, int p__iTop, int p__iLeft, int p__iBottom, int p__iRight, ref double p__drSaturation)
         {
             if (lastDigits == null) return Fail("nothing captured yet");
             var region = p__iWholeImage != 0 ? Enumerable.Range(0, lastDigits.Length) : Region(p__iTop, p__iLeft, p__iBottom, p__iRight);
@@ -413,16 +412,16 @@ namespace LabSoftAxServer
             return index >= 0 && index < images.Count ? images[index] : null;
         }
 
-        public int iGetNumberImages(ref int p__irNumber) { p__irNumber = images.Count; return 0; }
+        [DispId(15)] public int iGetNumberImages(ref int p__irNumber) { p__irNumber = images.Count; return 0; }
 
-        public int iImageDelete(int p__iIndex)
+        [DispId(116)] public int iImageDelete(int p__iIndex)
         {
             if (GetImage(p__iIndex) == null || p__iIndex < 0) return Fail($"no image {p__iIndex}");
             images.RemoveAt(p__iIndex);
             return 0;
         }
 
-        public int iImageGetSize(int p__iImage, ref int p__irFirstLine, ref int p__irLastLine, ref int p__irFirstColumn, ref int p__irLastColumn, ref int p__irDimensions)
+        [DispId(69)] public int iImageGetSize(int p__iImage, ref int p__irFirstLine, ref int p__irLastLine, ref int p__irFirstColumn, ref int p__irLastColumn, ref int p__irDimensions)
         {
             var image = GetImage(p__iImage);
             if (image == null) return Fail($"no image {p__iImage}");
@@ -430,7 +429,7 @@ namespace LabSoftAxServer
             return 0;
         }
 
-        public int iImageGetDumpToMemory(int p__iImage, int p__iFirstLine, int p__iLastLine, int p__iFirstColumn, int p__iLastColumn, ref Array p__rDump)
+        [DispId(72)] public int iImageGetDumpToMemory(int p__iImage, int p__iFirstLine, int p__iLastLine, int p__iFirstColumn, int p__iLastColumn, ref Array p__rDump)
         {
             var image = GetImage(p__iImage);
             if (image == null) return Fail($"no image {p__iImage}");
@@ -444,7 +443,7 @@ namespace LabSoftAxServer
             return 0;
         }
 
-        public int iGetImageCaptureParameter(int p__iImage, ref int p__irHaveParam, ref Array p__qslParamNames, ref Array p__qslParamValues)
+        [DispId(136)] public int iGetImageCaptureParameter(int p__iImage, ref int p__irHaveParam, ref Array p__qslParamNames, ref Array p__qslParamValues)
         {
             var image = GetImage(p__iImage);
             if (image == null) return Fail($"no image {p__iImage}");
@@ -454,7 +453,7 @@ namespace LabSoftAxServer
             return 0;
         }
 
-        public int iCoordSystemGetCartesian(int p__iImage, ref int p__irIsCartesian, ref double p__drScalingX, ref double p__drOffsetX, ref double p__drScalingY, ref double p__drOffsetY)
+        [DispId(141)] public int iCoordSystemGetCartesian(int p__iImage, ref int p__irIsCartesian, ref double p__drScalingX, ref double p__drOffsetX, ref double p__drScalingY, ref double p__drOffsetY)
         {
             var image = GetImage(p__iImage);
             if (image == null) return Fail($"no image {p__iImage}");
@@ -462,13 +461,13 @@ namespace LabSoftAxServer
             return 0;
         }
 
-        public int iCoordSystemGetPolar(int p__iImage, ref int p__irIsPolar, ref double p__drXm, ref double p__drYm, ref double p__drFactorR, ref double p__drFactorP, ref double p__drOffsetP)
+        [DispId(142)] public int iCoordSystemGetPolar(int p__iImage, ref int p__irIsPolar, ref double p__drXm, ref double p__drYm, ref double p__drFactorR, ref double p__drFactorP, ref double p__drOffsetP)
         {
             p__irIsPolar = 0;
             return GetImage(p__iImage) == null ? Fail($"no image {p__iImage}") : 0;
         }
 
-        public int iCoordSystemGetValueUnit(int p__iImage, ref string p__qrValueX, ref string p__qrUnitX, ref string p__qrValueY, ref string p__qrUnitY, ref string p__qrUnitArea)
+        [DispId(137)] public int iCoordSystemGetValueUnit(int p__iImage, ref string p__qrValueX, ref string p__qrUnitX, ref string p__qrValueY, ref string p__qrUnitY, ref string p__qrUnitArea)
         {
             var image = GetImage(p__iImage);
             if (image == null) return Fail($"no image {p__iImage}");
@@ -478,23 +477,23 @@ namespace LabSoftAxServer
         #endregion
 
         #region LID conversion (lid2.ini: [Lvk] Count, [Lvk/i] Name, XPic, YPic, Weight, [Lvk/LVK] grid and axes)
-        public int iLIDopenDialog(string p__qFileName)
+        [DispId(232)] public int iLIDopenDialog(string p__qFileName)
         {
             if (!File.Exists(p__qFileName)) return Fail($"no LID file {p__qFileName}");
             lid = new Profile(p__qFileName);
             return 0;
         }
 
-        public int iLIDcloseDialog() { lid = null; return 0; }
+        [DispId(236)] public int iLIDcloseDialog() { lid = null; return 0; }
 
-        public int iLIDgetCountParam(ref int p__iCount)
+        [DispId(233)] public int iLIDgetCountParam(ref int p__iCount)
         {
             if (lid == null) return Fail("LID dialog not open");
             p__iCount = (int)Number(lid.ReadValue("Lvk", "Count", "0"));
             return 0;
         }
 
-        public int iLIDgetParamName(int p__iIndex, ref string p__qParamName)
+        [DispId(234)] public int iLIDgetParamName(int p__iIndex, ref string p__qParamName)
         {
             if (lid == null) return Fail("LID dialog not open");
             p__qParamName = lid.ReadValue($"Lvk/{p__iIndex}", "Name", "");
@@ -505,7 +504,7 @@ namespace LabSoftAxServer
         /// Each cell of the LID grid takes the result pixel at (XPic, YPic) times Weight; a colour parameter (name with "xy")
         /// makes the luminance grid and then the colour grid.
         /// </summary>
-        public int iLIDexecute(int p__iIndex)
+        [DispId(235)] public int iLIDexecute(int p__iIndex)
         {
             if (lid == null) return Fail("LID dialog not open");
             var section = $"Lvk/{p__iIndex}";
@@ -542,34 +541,34 @@ namespace LabSoftAxServer
         #endregion
 
         #region lens (motorised)
-        public int iHaveControllableLens(ref int p_have) { p_have = 1; return 0; }
-        public int iLensInit() { return sensor == null ? Fail("no camera selected") : 0; }
-        public int iGetLensID(ref string p_lensID) { p_lensID = Path.GetFileName(lensPath); return 0; }
-        public int iGetFocus(ref double p_value) { p_value = focus; return 0; }
-        public int iSetFocus(double p_value)
+        [DispId(329)] public int iHaveControllableLens(ref int p_have) { p_have = 1; return 0; }
+        [DispId(330)] public int iLensInit() { return sensor == null ? Fail("no camera selected") : 0; }
+        [DispId(357)] public int iGetLensID(ref string p_lensID) { p_lensID = Path.GetFileName(lensPath); return 0; }
+        [DispId(331)] public int iGetFocus(ref double p_value) { p_value = focus; return 0; }
+        [DispId(332)] public int iSetFocus(double p_value)
         {
             if (p_value < 0 || p_value > 1000) return Fail("focus outside 0..1000");
             focus = p_value;
             return 0;
         }
-        public int iSetFocusParameter(int p_subsampling, int p_top, int p_bottom, int p_left, int p_right) { focusParameters = new[] { p_subsampling, p_top, p_bottom, p_left, p_right }; return 0; }
-        public int iGetFocusParameter(ref int p_subsampling, ref int p_top, ref int p_bottom, ref int p_left, ref int p_right)
+        [DispId(333)] public int iSetFocusParameter(int p_subsampling, int p_top, int p_bottom, int p_left, int p_right) { focusParameters = new[] { p_subsampling, p_top, p_bottom, p_left, p_right }; return 0; }
+        [DispId(334)] public int iGetFocusParameter(ref int p_subsampling, ref int p_top, ref int p_bottom, ref int p_left, ref int p_right)
         {
             p_subsampling = focusParameters[0]; p_top = focusParameters[1]; p_bottom = focusParameters[2]; p_left = focusParameters[3]; p_right = focusParameters[4];
             return 0;
         }
         /// <summary>The simulated scene is sharpest at focus 500.</summary>
-        public int iAutoFocus(int p_linear, int p_adaptive, ref double p_sharpness, ref double p_edge) { return iReFocus(ref p_sharpness, ref p_edge); }
-        public int iReFocus(ref double p_sharpness, ref double p_edge)
+        [DispId(335)] public int iAutoFocus(int p_linear, int p_adaptive, ref double p_sharpness, ref double p_edge) { return iReFocus(ref p_sharpness, ref p_edge); }
+        [DispId(344)] public int iReFocus(ref double p_sharpness, ref double p_edge)
         {
             focus = 500;
             p_sharpness = 1;
             p_edge = 1;
             return 0;
         }
-        public int iGetMinMaxAperture(ref int p_minimum, ref int p_maximum) { p_minimum = 1; p_maximum = 16; return 0; }
-        public int iGetAperture(ref int p_value) { p_value = aperture; return 0; }
-        public int iSetAperture(int p_value)
+        [DispId(336)] public int iGetMinMaxAperture(ref int p_minimum, ref int p_maximum) { p_minimum = 1; p_maximum = 16; return 0; }
+        [DispId(337)] public int iGetAperture(ref int p_value) { p_value = aperture; return 0; }
+        [DispId(338)] public int iSetAperture(int p_value)
         {
             if (p_value < 1 || p_value > 16) return Fail("aperture outside 1..16");
             aperture = p_value;
@@ -578,36 +577,36 @@ namespace LabSoftAxServer
         #endregion
 
         #region not called by the wrapper
-        public int iSaveImage(int p__iNumber, string p__qFileName) { return NotDone; }
-        public int iLoadImage(int p__iNumber, string p__qFileName) { return NotDone; }
-        public int iGetRegionListSize(int p__iList, ref int p__irSize) { return NotDone; }
-        public int iDeleteRegion(int p__iList, int p__iIndex) { return NotDone; }
-        public int iGetPropertiesRegion(int p__iList, int p__iIndex, ref int p__irType, ref int p__irPoints, ref Array p__slX, ref Array p__slY) { return NotDone; }
-        public int iGetRegionName(int p__iList, int p__iIndex, ref string p__qrName) { return NotDone; }
-        public int iGetStatisticSize(int p__iStatistic, ref int p__irSize) { return NotDone; }
-        public int iGetStatisticObject(int p__iStatistic, int p__iObject, ref int p__iImage, ref int p__iRegion) { return NotDone; }
-        public int iGetGreyHistogramValues(int p__iObject, ref int p__irNumber, ref Array p__slrX, ref Array p__slrValues) { return NotDone; }
-        public int iGetGreyProjectionValues(int p__iObject, ref int p__irNumber, ref Array p__slrX, ref Array p__slrY, ref Array p__slrValues) { return NotDone; }
-        public int iHaveStatistic(int p__iImage, int p__iRegion, ref int p__irHave, ref int p__irType, ref int p__irIndex) { return NotDone; }
-        public int iCreateStatistic(int p__iTyp, int p__iImage, int p__iRegion, int p__iNumberParam, ref Array p__slrParamList) { return NotDone; }
-        public int iGetStatisticParameter(int p__iTyp, int p__iObject, ref int p__irNumberParam, ref Array p__slrParamList) { return NotDone; }
-        public int iSaveProtokoll(string p__qPathName) { return NotDone; }
-        public int iLoadProtokoll(string p__qPathName) { return NotDone; }
-        public int iImportHDF5Protocol(string p__qPathName) { return NotDone; }
-        public int iShow(int p__iShowStatus) { return NotDone; }
-        public int iGetCameraParameter(string p__qParameterName, ref string p__qrParameterValue) { return NotDone; }
-        public int iGetIndexOfRegion(int p__iList, string p__qName, ref int p__irIndex) { return NotDone; }
-        public int imageArithmeticII(string p__qCode, int p__iSrcImage1, int p__iSrcImage2, int p__iDstImage) { return NotDone; }
-        public int imageArithmeticIP1(string p__qCode, int p__iSrcImage, string p__qParameter, int p__iDstImage) { return NotDone; }
-        public int iGetProgramInfo(ref string p__qrProgramType, ref string p__qrProgramVersion, ref string p__qrCameraType, ref string p__qrCameraNumber, ref string p__qrLensNumber) { return NotDone; }
-        public int iGetImageName(int p__iImageIndex, ref string p__qsImageName) { return NotDone; }
-        public int iImageCreate(int p__iColorImage, string p__qImageName, ref int p__irIndex) { return NotDone; }
-        public int iSetImageName(int p__iIndex, string p__qName) { return NotDone; }
-        public int iGetConvertingUnits(ref string p__qName, ref string p__qUnit, ref double p__dFactor) { return NotDone; }
-        public int iSetConvertingUnits(string p__qName, string p__qUnit, double p__dFactor) { return NotDone; }
-        public int iGetRecalibrationFactor(ref double p__dFactor) { return NotDone; }
-        public int iSetRecalibrationFactor(double p__dFactor) { return NotDone; }
-        public int iSPA_GetMeasurementRegion(ref int p_height, ref int p_width, ref int p_top, ref int p_left, ref int p_showRegion, ref int p_showDisplay) { return NotDone; }
+        [DispId(16)] public int iSaveImage(int p__iNumber, string p__qFileName) { return NotDone; }
+        [DispId(18)] public int iLoadImage(int p__iNumber, string p__qFileName) { return NotDone; }
+        [DispId(19)] public int iGetRegionListSize(int p__iList, ref int p__irSize) { return NotDone; }
+        [DispId(23)] public int iDeleteRegion(int p__iList, int p__iIndex) { return NotDone; }
+        [DispId(24)] public int iGetPropertiesRegion(int p__iList, int p__iIndex, ref int p__irType, ref int p__irPoints, ref Array p__slX, ref Array p__slY) { return NotDone; }
+        [DispId(26)] public int iGetRegionName(int p__iList, int p__iIndex, ref string p__qrName) { return NotDone; }
+        [DispId(30)] public int iGetStatisticSize(int p__iStatistic, ref int p__irSize) { return NotDone; }
+        [DispId(31)] public int iGetStatisticObject(int p__iStatistic, int p__iObject, ref int p__iImage, ref int p__iRegion) { return NotDone; }
+        [DispId(35)] public int iGetGreyHistogramValues(int p__iObject, ref int p__irNumber, ref Array p__slrX, ref Array p__slrValues) { return NotDone; }
+        [DispId(37)] public int iGetGreyProjectionValues(int p__iObject, ref int p__irNumber, ref Array p__slrX, ref Array p__slrY, ref Array p__slrValues) { return NotDone; }
+        [DispId(39)] public int iHaveStatistic(int p__iImage, int p__iRegion, ref int p__irHave, ref int p__irType, ref int p__irIndex) { return NotDone; }
+        [DispId(40)] public int iCreateStatistic(int p__iTyp, int p__iImage, int p__iRegion, int p__iNumberParam, ref Array p__slrParamList) { return NotDone; }
+        [DispId(42)] public int iGetStatisticParameter(int p__iTyp, int p__iObject, ref int p__irNumberParam, ref Array p__slrParamList) { return NotDone; }
+        [DispId(45)] public int iSaveProtokoll(string p__qPathName) { return NotDone; }
+        [DispId(46)] public int iLoadProtokoll(string p__qPathName) { return NotDone; }
+        [DispId(47)] public int iImportHDF5Protocol(string p__qPathName) { return NotDone; }
+        [DispId(48)] public int iShow(int p__iShowStatus) { return NotDone; }
+        [DispId(56)] public int iGetCameraParameter(string p__qParameterName, ref string p__qrParameterValue) { return NotDone; }
+        [DispId(59)] public int iGetIndexOfRegion(int p__iList, string p__qName, ref int p__irIndex) { return NotDone; }
+        [DispId(61)] public int imageArithmeticII(string p__qCode, int p__iSrcImage1, int p__iSrcImage2, int p__iDstImage) { return NotDone; }
+        [DispId(62)] public int imageArithmeticIP1(string p__qCode, int p__iSrcImage, string p__qParameter, int p__iDstImage) { return NotDone; }
+        [DispId(74)] public int iGetProgramInfo(ref string p__qrProgramType, ref string p__qrProgramVersion, ref string p__qrCameraType, ref string p__qrCameraNumber, ref string p__qrLensNumber) { return NotDone; }
+        [DispId(113)] public int iGetImageName(int p__iImageIndex, ref string p__qsImageName) { return NotDone; }
+        [DispId(115)] public int iImageCreate(int p__iColorImage, string p__qImageName, ref int p__irIndex) { return NotDone; }
+        [DispId(118)] public int iSetImageName(int p__iIndex, string p__qName) { return NotDone; }
+        [DispId(119)] public int iGetConvertingUnits(ref string p__qName, ref string p__qUnit, ref double p__dFactor) { return NotDone; }
+        [DispId(120)] public int iSetConvertingUnits(string p__qName, string p__qUnit, double p__dFactor) { return NotDone; }
+        [DispId(121)] public int iGetRecalibrationFactor(ref double p__dFactor) { return NotDone; }
+        [DispId(122)] public int iSetRecalibrationFactor(double p__dFactor) { return NotDone; }
+        [DispId(408)] public int iSPA_GetMeasurementRegion(ref int p_height, ref int p_width, ref int p_top, ref int p_left, ref int p_showRegion, ref int p_showDisplay) { return NotDone; }
         #endregion
     }
 }

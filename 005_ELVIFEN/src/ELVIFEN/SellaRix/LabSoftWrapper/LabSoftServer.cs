@@ -76,7 +76,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
 
         /// <summary>
         /// Calls the server's member that has the same DispId, as IDispatch does for a dispatch interface. Needed where the
-        /// server implements its own copy of the interface, which without COM type equivalence is another type.
+        /// server is a .NET class that carries the DispIds on its own members (no COM here).
         /// </summary>
         private class DispatchCaller : RealProxy
         {
@@ -86,7 +86,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             public DispatchCaller(object server) : base(typeof(lmk4Lib.ILMKAxServer))
             {
                 this.server = server;
-                members = server.GetType().GetInterfaces().SelectMany(i => i.GetMethods())
+                members = server.GetType().GetMethods()
                     .Where(m => m.GetCustomAttribute<DispIdAttribute>() != null)
                     .GroupBy(m => m.GetCustomAttribute<DispIdAttribute>().Value).ToDictionary(g => g.Key, g => g.First());
             }
