@@ -37,6 +37,7 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.Equal(new[] { new[] { 1.0, 1, 3 }, new[] { 1.0, 3, 3 }, new[] { 1.0, 5, 3 }, new[] { 3.0, 1, 3 }, new[] { 3.0, 3, 3 }, new[] { 3.0, 5, 3 } }, Positions(litg));
             Assert.Equal(new[] { new[] { 2.0, 1.5, 3 }, new[] { 2.0, 4.5, 3 } }, Positions(LuminairePositioning.CIE52Arrangement(room, luminaire, 1.0, 3)));
             Assert.Equal(16, LuminairePositioning.TM5DefaultArrangement(luminaire, 1.5).Count);
+            Assert.Equal(new[] { new[] { 2.0, 1.5, 3 }, new[] { 2.0, 4.5, 3 } }, Positions(LuminairePositioning.CIE40Arrangement(room, luminaire, 1.0)));   // spacing shr·h = 3 m
             Assert.Equal(new[] { 1.0, 1, 2 }, Positions(LuminairePositioning.CIE190Arrangement(2, 2, luminaire))[0]);
 
             var scene = new Scene(room, litg);

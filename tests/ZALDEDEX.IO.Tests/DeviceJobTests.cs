@@ -145,5 +145,32 @@ namespace ZALDEDEX.IO.Tests
             Assert.Equal(22.25, second.Value, 6);
             Assert.Equal(295.4, second.GetIn<Kelvin>().Amount, 6);
         }
+
+        [Fact]
+        public void BisyncPhotometerB510OnSimulatedLine()
+        {
+            // DLE STX text DLE ETX BCC, BCC = 0x13 xor the text bytes.
+            Func<string, byte[]> frame = t => new byte[] { 0x10, 0x02 }.Concat(Encoding.ASCII.GetBytes(t))
+                .Concat(new byte[] { 0x10, 0x03, Encoding.ASCII.GetBytes(t).Aggregate((byte)0x13, (b, c) => (byte)(b ^ c)) }).ToArray();
+            var ack = new byte[] { 0x06 };
+            SimulatedSerialLine.Instruments["SIMB510"] = cmd =>
+            {
+                var c = Encoding.ASCII.GetString(cmd, 2, cmd.Length - 5).TrimEnd();   // the command line ends in EOL
+                return c == "V" ? ack.Concat(frame("ELVIFEN B510,4711")).ToArray()
+                    : c == "v" ? frame("2.01")
+                    : c == "E" ? ack.Concat(frame("OK")).Concat(frame("30,5,00,2,3,1,00,1,1.234E+02")).ToArray()
+                    : ack.Concat(frame("OK")).ToArray();
+            };
+            var b510 = (B510)Device.Parse("B510");
+            b510.Connect("SIMB510:");
+            Assert.Equal("ELVIFEN B510", b510.Model);
+            Assert.Equal("4711", b510.SerialNumber);
+            Assert.Equal("2.01", b510.Version);
+            var data = b510.GetData();
+            Assert.True(data.IsValid);
+            Assert.Equal(3, data.Range);
+            Assert.Equal(123.4f, data.Value, 3);
+            b510.Disconnect();
+        }
     }
 }
