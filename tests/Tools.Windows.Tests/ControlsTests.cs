@@ -7,6 +7,9 @@ using System.Windows.Forms;
 using Tools.Windows.Components;
 using Xunit;
 
+// WinForms under Mono is not safe for forms on several threads at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tools.Windows.Tests
 {
     public class ControlsTests
