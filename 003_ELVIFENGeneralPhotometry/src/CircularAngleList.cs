@@ -140,6 +140,7 @@ namespace ELVIFEN.GeneralPhotometry
                 Symmetry = AnalyzeSymmetry(angles);
 
             double step = this.StepSize;
+            if (angles.Length == 1 && Equidistant) StepSize = rotationalcirculardelta;
         }
         public CircularAngleList(double[] angles, int rounddecimals, bool analyzesymmetry = true)
         {

@@ -2177,8 +2177,7 @@ namespace ELVIFEN.GeneralPhotometry
 
 
 
-                // For VH results the grid is transposed so S becomes the circular axis; AAlpha
-                // keeps the computed orientation.
+                // The grid is transposed so S becomes the circular axis.
                 if (HV_dist.CoordinateSystem is VHSystem)
                 {
                     result_DS_dist = new IntensityDistribution(new VHSystem(),
@@ -2192,7 +2191,7 @@ namespace ELVIFEN.GeneralPhotometry
                     result_DS_dist = new IntensityDistribution(new AAlphaSystem(),
                       new CircularAngleList(S_values, true),
                       new AngleList(D_values),
-                      i_values,
+                      Arrays.Transpose(i_values),
                       true);
                 }
             }
@@ -2513,7 +2512,7 @@ namespace ELVIFEN.GeneralPhotometry
                     result_DS_dist = new IntensityDistribution(new AAlphaSystem(),
                       new CircularAngleList(S_values, true),
                       new AngleList(D_values),
-                      i_values,
+                      Arrays.Transpose(i_values),
                       true);
                 }
             }

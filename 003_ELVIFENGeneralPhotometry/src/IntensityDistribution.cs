@@ -193,8 +193,8 @@ namespace ELVIFEN.GeneralPhotometry
             this.QIntensities = intensities;
 
             // The double grid is rebuilt from the real parts after averaging, so both
-            // representations agree.
-            this.DIntensities = BuildDoubles(azimuthangles, polarangles, intensities);
+            // representations agree. It holds all planes (FullAngles), as the symmetry handling does.
+            this.DIntensities = BuildDoubles(new AngleList(azimuthangles.FullAngles.ToArray()), polarangles, intensities);
 
             // Here RawData is the grid after symmetry handling and pole averaging. The double
             // constructor instead keeps the array that was passed in.
@@ -1460,12 +1460,12 @@ namespace ELVIFEN.GeneralPhotometry
                     // Pairs are formed as [i, i+1]. An exact hit on the last azimuth is moved one
                     // step left so both members exist. A right index past the end wraps to 0
                     // because azimuth is circular.
-                    if (azimuthindex >= this.AzimuthAngles.Count - 1)
+                    if (azimuthindex >= this.AzimuthAngles.FullCount - 1)
                     {
                         azimuthindex--;
                     }
                     int rightazimuthindex = azimuthindex + 1;
-                    if (rightazimuthindex >= this.AzimuthAngles.Count)
+                    if (rightazimuthindex >= this.AzimuthAngles.FullCount)
                     {
                         rightazimuthindex = 0;
                     }
@@ -1473,8 +1473,8 @@ namespace ELVIFEN.GeneralPhotometry
                     if (this.InterpolationDegree == 2)
                     {
                         azimuthtuples = new Tuple<double, int>[]{
-                                    new Tuple<double, int>(this.AzimuthAngles[azimuthindex], azimuthindex),
-                                    new Tuple<double, int>(this.AzimuthAngles[rightazimuthindex], rightazimuthindex)
+                                    new Tuple<double, int>(this.AzimuthAngles.FullAngles[azimuthindex], azimuthindex),
+                                    new Tuple<double, int>(this.AzimuthAngles.FullAngles[rightazimuthindex], rightazimuthindex)
                                 };
 
                     }

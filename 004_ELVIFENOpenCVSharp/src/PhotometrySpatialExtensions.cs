@@ -954,6 +954,7 @@ namespace ELVIFEN.OpenCVSharp
             if (sourceimage.ColorSpace == ColorSpaces.XYZ)
             {
                 // if sourcecolorspace is XYZ do not apply a colormatrix to convert 
+                xyzmat = new Mat<double>(input);
             }
             else
             {

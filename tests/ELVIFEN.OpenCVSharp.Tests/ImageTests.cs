@@ -95,6 +95,21 @@ namespace ELVIFEN.OpenCVSharp.Tests
         }
 
         [OpenCvFact]
+        public void XyzSourceIsConvertedWithoutAMatrix()
+        {
+            var xyz = new double[1, 1, 3];
+            xyz[0, 0, 0] = 0.3; xyz[0, 0, 1] = 0.4; xyz[0, 0, 2] = 0.3;
+            var image = new LuminanceImage(xyz);
+            // nothing in the repo sets ColorSpace (private setter), so the test sets it
+            typeof(LuminanceImage).GetProperty("ColorSpace").SetValue(image, ColorSpaces.XYZ);
+
+            LuminanceImage srgb = image.ConvertColorSpace(ColorSpaces.sRGB);
+            Assert.NotNull(srgb);
+            Assert.Equal(3.2406 * 0.3 - 1.5372 * 0.4 - 0.4986 * 0.3, srgb.Values[0, 0, 0], 6);
+            Assert.Equal(0.3, image.ConvertColorSpace(ColorSpaces.XYZ).Values[0, 0, 0], 6);
+        }
+
+        [OpenCvFact]
         public void EightAndSixteenBitGreyImagesKeepTheirGreyLevels()
         {
             using (Mat bytes = new Mat(1, 3, MatType.CV_8UC1, new Scalar(0)))

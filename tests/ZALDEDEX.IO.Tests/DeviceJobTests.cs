@@ -92,7 +92,7 @@ namespace ZALDEDEX.IO.Tests
                     while ((line = reader.ReadLine()) != null)
                     {
                         var reply = line == "*IDN?" ? "ELVIFEN,IB1ETH_C1210,0,1.0\n"
-                            : line == "*TRG" ? "01,0,00,1,3,0,00,00,  1.23E+01,  2.50E+01,  3.00E+00,0.3127,0.3290,\n" : null;
+                            : line == "*TRG" ? "01,0,00,0,3,0,00,00,  1.23E+01,  2.50E+01,  3.00E+00,0.3127,0.3290,\n" : null;
                         if (reply != null) { var b = Encoding.ASCII.GetBytes(reply); stream.Write(b, 0, b.Length); }
                     }
                 }

@@ -94,6 +94,23 @@ namespace ZALDEDEX.IO.Tests
         }
 
         [Fact]
+        public void C1210ValuesAreNaNOnlyWhenOverloaded()
+        {
+            var flag = "0";
+            GpibSimBoard.Instruments[9] = new SimInstrument
+            {
+                OnCommand = cmd => cmd == "VL\n" ? "C1210 V1.0\n" : null,
+                OnTrigger = () => "01,0,00," + flag + ",3,0,00,00,  1.23E+01,  2.50E+01,  3.00E+00,0.3127,0.3290,\n"
+            };
+            var c1210 = new C1210();
+            c1210.Connect("GPIB0:9");
+            Assert.Equal(25.0f, c1210.GetData().Y, 3);     // flag 0: no overload
+            flag = "1";
+            Assert.True(float.IsNaN(c1210.GetData().Y));
+            c1210.Disconnect();
+        }
+
+        [Fact]
         public void TinkerforgeRs232ReceivesWhatTheBrickletRead()
         {
             var rs232 = new TFRS232();

@@ -513,10 +513,9 @@ namespace ELVIFEN.GeneralPhotometry.Spatial
             for (int i = 0; i < values.GetLength(0); ++i)
                 for (int j = 0; j < values.GetLength(1); ++j)
                 {
-                    // Stored channels are fed to the matrix in reverse order. For example, a pixel
-                    // stored as (a, b, c) is multiplied as (c, b, a), which matches the BGR order
-                    // in the matrix names.
-                    var color = new double[] { values[i, j, 2], values[i, j, 1], values[i, j, 0] };
+                    // Stored channels are R, G, B (as the camera delivers them) and are fed to
+                    // the matrix in that order.
+                    var color = new double[] { values[i, j, 0], values[i, j, 1], values[i, j, 2] };
                     var x = ComputeMatrix(color, colormatrix);
                     var xyz = new double[] { x[2], x[1], x[0] };
                     resultmatrix[i, j] = x[singledimensionindex];
@@ -808,8 +807,7 @@ namespace ELVIFEN.GeneralPhotometry.Spatial
         #region Columnmatrix
 
         /// <summary>
-        /// These forward matrices are applied to channels in reversed storage order (see
-        /// ComputeMatrix).
+        /// These forward matrices are applied to the stored channels R, G, B (see ComputeMatrix).
         /// </summary>
         private static double[,] colormatrix_CIEBGR2XYZ = {{2.7689, 1.7518, 1.1302},
 {1.0000, 4.5907, 0.0601},

@@ -62,8 +62,8 @@ namespace ZALDEDEX.IO.ELVIFEN
             private float Get(int group)
             {
                 string overload = match.Groups[4].Value;
-                // NaN is returned when the overload flag is "0"; any other flag parses the group.
-                return overload != "0" ? match.Groups[group].Value.Parse<float>() : float.NaN;
+                // Parsed when the overload flag is "0" (no overload); any other flag gives NaN.
+                return overload == "0" ? match.Groups[group].Value.Parse<float>() : float.NaN;
             }
 
             #region properties

@@ -96,9 +96,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
         public override string IdentifierLine
         {
-            // This identifier names the 2002 revision of the format, and WriteString does not
-            // write it.
-            get { return "IESNA:LM-63-2002"; }
+            get { return "IESNA:LM-63-1995"; }
         }
 
         double _current;/// RMS current in Amperes.
@@ -708,7 +706,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
         /// </summary>
         /// <param name="ieskey">IES keyword.</param>
         /// <param name="wert">Value of the keyword property.</param>
-        /// <returns>The value as a string.</returns>
+        /// <returns>The keyword line "[KEY] value".</returns>
         private string GetIESString(IESKeyword ieskey, object wert)
         {
             string result = "";
@@ -750,7 +748,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                 }
                 // Trailing newline characters are removed so that the caller's own line joining
                 // does not add blank lines.
-                result = result.TrimEnd(Environment.NewLine.ToCharArray());
+                result = "[" + ieskey + "] " + result.TrimEnd(Environment.NewLine.ToCharArray());
             }
             catch (Exception e)
             {

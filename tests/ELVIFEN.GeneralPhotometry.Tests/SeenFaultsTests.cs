@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using ELVIFEN.GeneralPhotometry.Generators;
+using ELVIFEN.GeneralPhotometry.IO;
+using ELVIFEN.GeneralPhotometry.IO.IES;
+using Xunit;
+
+namespace ELVIFEN.GeneralPhotometry.Tests
+{
+    /// <summary>
+    /// Faults reported in the photometry core and seen to give wrong results, each through the
+    /// path a caller uses.
+    /// </summary>
+    public class SeenFaultsTests
+    {
+        [Fact]
+        public void HVtoDS_AnAAlphaFieldResamplesLikeTheSameVHField()
+        {
+            double a = 2.75, b = 0.8, c = 0.5, d = 25, u = -14.29, r = 25;
+            // A-α (A = H as planes, α = V) and V/H (V as planes, H) hold the same uniform field
+            var aa = ConstantGenerator.GenerateIntensityDistribution(new AAlphaSystem(), -20, 20, 1, -10, 10, 1, 100);
+            var vh = ConstantGenerator.GenerateIntensityDistribution(new VHSystem(), -10, 10, 1, -20, 20, 1, 100);
+
+            var dsaa = DSSystem.InterpolateRegularHVtoRegularDS(aa, (float)a, (float)b, (float)c, (float)d, (float)u, (float)r, false);
+            var dsvh = DSSystem.InterpolateRegularHVtoRegularDS(vh, (float)a, (float)b, (float)c, (float)d, (float)u, (float)r, false);
+            Assert.Contains(100.0, dsaa.DIntensities.Cast<double>().Select(x => Math.Round(x, 6)));
+            Assert.Equal(dsvh.DIntensities, dsaa.DIntensities);
+
+            // the offset variant builds its A-α result the same way
+            double nominal = Math.Asin(u / r) * 180 / Math.PI;
+            var oaa = DSSystem.InterpolateRegularHVtoRegularDSWithOffsets(aa, (float)a, (float)b, (float)c, (float)d, (float)u, (float)r, nominal, 0, 0, false);
+            var ovh = DSSystem.InterpolateRegularHVtoRegularDSWithOffsets(vh, (float)a, (float)b, (float)c, (float)d, (float)u, (float)r, nominal, 0, 0, false);
+            Assert.Equal(ovh.DIntensities, oaa.DIntensities);
+        }
+
+        [Fact]
+        public void Ies1995_KeywordsAndIdentifierSurviveWriteAndRead()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "SeenFaults_" + Guid.NewGuid().ToString("N") + ".ies");
+            var ies = new IES1995() { Test = "T-9", Testlab = "Lab X", Manufacturer = "Lab" };
+            Assert.Equal("IESNA:LM-63-1995", ies.IdentifierLine);
+            ies.SetIntensityDistribution(LambertGenerator.GetDistribution(15, 5, 1000));
+            try
+            {
+                using (var fs = new FileStream(path, FileMode.Create))
+                    Assert.True(ies.WriteFile(path, fs));
+                var back = Assert.IsType<IES1995>(IIntensityFileHelper.FromFile(path));
+                Assert.Equal("T-9", back.Test);
+                Assert.Equal("Lab X", back.Testlab);
+                Assert.Equal("Lab", back.Manufacturer);
+            }
+            finally { File.Delete(path); }
+        }
+
+        [Fact]
+        public void SingleAzimuthAngle_InterpolatesTheStoredPlaneAllRound()
+        {
+            // IES type C with one horizontal angle: a rotationally symmetric distribution
+            string path = Path.Combine(Path.GetTempPath(), "SeenFaults_" + Guid.NewGuid().ToString("N") + ".ies");
+            File.WriteAllText(path, string.Join("\r\n", "IESNA:LM-63-2002", "[TEST] T-1", "[MANUFAC] Lab", "[ISSUEDATE] 20240201", "TILT=NONE",
+                "1 -1 1 3 1 1 2 0.5 0.6 0.1", "1 1 20", "0 45 90", "0", "100 80 0") + "\r\n");
+            IntensityDistribution ies;
+            try { ies = IIntensityFileHelper.FromFile(path).IntensityDistribution; }
+            finally { File.Delete(path); }
+            // the same single plane given through the double[] constructor
+            var one = new IntensityDistribution(new CGammaSystem(), new double[] { 0 }, new double[] { 0, 45, 90 }, new double[,] { { 100, 80, 0 } });
+
+            foreach (var id in new[] { ies, one })
+            {
+                Assert.Equal(80, id.InterpolateDirect(Tuple.Create(0.0, 45.0)), 6);
+                Assert.Equal(80, id.InterpolateDirect(Tuple.Create(90.0, 45.0)), 6);
+                Assert.Equal(160.0 / 3, id.InterpolateDirect(Tuple.Create(0.0, 60.0)), 6);
+            }
+            Assert.Equal(ies.TotalFlux, one.TotalFlux, 6);
+
+            // an exact azimuth past the stored half of a C0-C180 distribution takes its mirrored plane
+            var half = new double[13, 3];
+            for (int i = 0; i < 13; i++) { half[i, 0] = 100; half[i, 1] = 50 + i; }
+            var sym = new IntensityDistribution(new CGammaSystem(), new CircularAngleList(0, 180, 15f), new AngleList(new double[] { 0, 45, 90 }), half);
+            Assert.Equal(56, sym.InterpolateDirect(Tuple.Create(270.0, 45.0)), 6);   // C270 mirrors C90
+        }
+
+        [Fact]
+        public void QuaternionConstructor_KeepsTheMirroredPlanes()
+        {
+            var cg = new CGammaSystem();
+            var pol = new double[] { 0, 45, 90 };
+            var values = new double[13, 3];
+            var q = new Quaternion[13, 3];
+            for (int i = 0; i < 13; i++)
+                for (int j = 0; j < 3; j++)
+                {
+                    values[i, j] = j == 2 ? 0 : 100 - 20 * j + i;
+                    q[i, j] = cg.GetQuaternion(i * 15, pol[j], values[i, j], 1);
+                }
+            var fromdoubles = new IntensityDistribution(cg, new CircularAngleList(0, 180, 15f), new AngleList(pol.ToArray()), values);
+            var fromquaternions = new IntensityDistribution(cg, new CircularAngleList(0, 180, 15f), new AngleList(pol.ToArray()), q);
+
+            Assert.Equal(86, fromquaternions[270.0, 45.0], 6);                   // C270 mirrors C90
+            Assert.Equal(fromdoubles.TotalFlux, fromquaternions.TotalFlux, 6);
+        }
+    }
+}
