@@ -1,6 +1,6 @@
 // Stands in for the camera program's ActiveX server (dispatch interface lmk4Lib.ILMKAxServer, members by DispId), which needs the
 // vendor's program and a camera. It runs one simulated camera (SimulatedSensor) with the lens folder's calibration
-// files: the members the wrapper (005 LabSoftWrapper) calls do their work, the others return NotDone.
+// files: the members the wrapper (005 LabSoftWrapper) calls do their work, but for the last six, which return NotDone.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -73,8 +73,6 @@ namespace LabSoftAxServer
         private double GreyTransmission => greyFilterTransmissions.Where((t, i) => greyFilterSelected[i]).Aggregate(1.0, (a, b) => a * b);
 
         [DispId(1)] public int iOpen() { return 0; }
-        [DispId(2)] public int iClose(int p__iQuestion) { return NotDone; }
-        [DispId(3)] public int iIsOpen() { return NotDone; }
 
         [DispId(44)] public int iSetNewCamera(string p__qPathToLens)
         {
@@ -576,32 +574,8 @@ namespace LabSoftAxServer
         }
         #endregion
 
-        #region not called by the wrapper
-        [DispId(16)] public int iSaveImage(int p__iNumber, string p__qFileName) { return NotDone; }
-        [DispId(18)] public int iLoadImage(int p__iNumber, string p__qFileName) { return NotDone; }
-        [DispId(19)] public int iGetRegionListSize(int p__iList, ref int p__irSize) { return NotDone; }
-        [DispId(23)] public int iDeleteRegion(int p__iList, int p__iIndex) { return NotDone; }
-        [DispId(24)] public int iGetPropertiesRegion(int p__iList, int p__iIndex, ref int p__irType, ref int p__irPoints, ref Array p__slX, ref Array p__slY) { return NotDone; }
-        [DispId(26)] public int iGetRegionName(int p__iList, int p__iIndex, ref string p__qrName) { return NotDone; }
-        [DispId(30)] public int iGetStatisticSize(int p__iStatistic, ref int p__irSize) { return NotDone; }
-        [DispId(31)] public int iGetStatisticObject(int p__iStatistic, int p__iObject, ref int p__iImage, ref int p__iRegion) { return NotDone; }
-        [DispId(35)] public int iGetGreyHistogramValues(int p__iObject, ref int p__irNumber, ref Array p__slrX, ref Array p__slrValues) { return NotDone; }
-        [DispId(37)] public int iGetGreyProjectionValues(int p__iObject, ref int p__irNumber, ref Array p__slrX, ref Array p__slrY, ref Array p__slrValues) { return NotDone; }
-        [DispId(39)] public int iHaveStatistic(int p__iImage, int p__iRegion, ref int p__irHave, ref int p__irType, ref int p__irIndex) { return NotDone; }
-        [DispId(40)] public int iCreateStatistic(int p__iTyp, int p__iImage, int p__iRegion, int p__iNumberParam, ref Array p__slrParamList) { return NotDone; }
-        [DispId(42)] public int iGetStatisticParameter(int p__iTyp, int p__iObject, ref int p__irNumberParam, ref Array p__slrParamList) { return NotDone; }
-        [DispId(45)] public int iSaveProtokoll(string p__qPathName) { return NotDone; }
-        [DispId(46)] public int iLoadProtokoll(string p__qPathName) { return NotDone; }
-        [DispId(47)] public int iImportHDF5Protocol(string p__qPathName) { return NotDone; }
-        [DispId(48)] public int iShow(int p__iShowStatus) { return NotDone; }
+        #region called by the wrapper, not done by this stand-in
         [DispId(56)] public int iGetCameraParameter(string p__qParameterName, ref string p__qrParameterValue) { return NotDone; }
-        [DispId(59)] public int iGetIndexOfRegion(int p__iList, string p__qName, ref int p__irIndex) { return NotDone; }
-        [DispId(61)] public int imageArithmeticII(string p__qCode, int p__iSrcImage1, int p__iSrcImage2, int p__iDstImage) { return NotDone; }
-        [DispId(62)] public int imageArithmeticIP1(string p__qCode, int p__iSrcImage, string p__qParameter, int p__iDstImage) { return NotDone; }
-        [DispId(74)] public int iGetProgramInfo(ref string p__qrProgramType, ref string p__qrProgramVersion, ref string p__qrCameraType, ref string p__qrCameraNumber, ref string p__qrLensNumber) { return NotDone; }
-        [DispId(113)] public int iGetImageName(int p__iImageIndex, ref string p__qsImageName) { return NotDone; }
-        [DispId(115)] public int iImageCreate(int p__iColorImage, string p__qImageName, ref int p__irIndex) { return NotDone; }
-        [DispId(118)] public int iSetImageName(int p__iIndex, string p__qName) { return NotDone; }
         [DispId(119)] public int iGetConvertingUnits(ref string p__qName, ref string p__qUnit, ref double p__dFactor) { return NotDone; }
         [DispId(120)] public int iSetConvertingUnits(string p__qName, string p__qUnit, double p__dFactor) { return NotDone; }
         [DispId(121)] public int iGetRecalibrationFactor(ref double p__dFactor) { return NotDone; }

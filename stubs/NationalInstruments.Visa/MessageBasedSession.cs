@@ -11,14 +11,13 @@ namespace NationalInstruments.Visa
 		public string ResourceName { get; }
 		public int TimeoutMilliseconds { get; set; } = 2000;
 		public RawIO RawIO { get; } = new RawIO();
-		public bool IsDisposed { get; private set; }
 
 		internal MessageBasedSession(string resourceName)
 		{
 			ResourceName = resourceName;
 		}
 
-		public void Dispose() => IsDisposed = true;
+		public void Dispose() { }
 	}
 
 	public class RawIO

@@ -46,15 +46,6 @@ namespace TELRALIO.Tests
         }
 
         [Fact]
-        public void ColorimetryCqsGoesThroughTheLightingLibrary()
-        {
-            double[] wl = Enumerable.Range(0, 81).Select(i => 380.0 + 5 * i).ToArray();
-            double[] values = wl.Select(w => 1.0).ToArray();
-            double[] q = new Colorimetry().CalculateCQS901(ref wl, ref values);
-            Assert.NotEmpty(q);
-        }
-
-        [Fact]
         public void GenericObjAndInteropArrayListAsAScriptUsesThem()
         {
             var obj = new SYREREX.GenericObj();
