@@ -156,9 +156,10 @@ namespace ELVIFEN.GeneralPhotometry
         public static double ComputeIlluminance(double xpos, double ypos, double distance, IntensityDistribution intensitydistribution, 
             double fluxfactor = 1.0, double cplaneoffset = 0.0, bool usememory = true)
         {
-            // X is negated while y and the distance keep their sign. This sets the side convention
-            // between grid coordinates and the C planes of the distribution.
-            var lampvectorD = new DenseVector(new double[] { -xpos, ypos, distance});
+            // The direction in the C-γ frame: the distance points down (γ0 is -y), grid x runs
+            // along -x and grid y along z. This sets the side convention between grid
+            // coordinates and the C planes of the distribution.
+            var lampvectorD = new DenseVector(new double[] { -xpos, -distance, ypos});
             var Ivalueangles = intensitydistribution.CoordinateSystem.GetAngles(lampvectorD);
             if (cplaneoffset!=0.0)
             {
@@ -166,7 +167,7 @@ namespace ELVIFEN.GeneralPhotometry
                 Ivalueangles = new Tuple<double, double>((Ivalueangles.Item1 + cplaneoffset) % 360.0, Ivalueangles.Item2);
             }
             var Ivalue = intensitydistribution.Interpolate(Ivalueangles, usememory);
-            var costheta = Math.Abs(Math.Cos(Ivalueangles.Item2 * Conversions.Deg2Rad));
+            var costheta = Math.Abs(Math.Cos(new CGammaSystem().GetAngles(lampvectorD).Item2 * Conversions.Deg2Rad));
 
             // The squared norm is the squared distance from lamp to point. With I 1000 cd at x 0,
             // y 0 and distance 2, gamma is 0, so E = 1000 * 1 / 4 = 250 lx.
@@ -182,9 +183,9 @@ namespace ELVIFEN.GeneralPhotometry
         public static double ComputeIlluminance(double xpos, double ypos, double distance, float tilt, IntensityDistribution intensitydistribution,
             double fluxfactor = 1.0, bool usememory = true)
         {
-            var lampvectorD = new DenseVector(new double[] { -xpos, ypos, distance});
+            var lampvectorD = new DenseVector(new double[] { -xpos, -distance, ypos});
             var lampvectorlength = lampvectorD.L2Norm();
-            var Ivalueangles = intensitydistribution.CoordinateSystem.GetAngles(lampvectorD);
+            var Ivalueangles = new CGammaSystem().GetAngles(lampvectorD);
             // The intensity is read along the tilted direction. The cosine below still uses the
             // untilted angles, because the receiving surface does not tilt with the lamp.
             var rotatedlampvectorD = RotateX(lampvectorD, tilt);

@@ -3005,9 +3005,9 @@ namespace ELVIFEN.GeneralPhotometry
 
             try
             {
-                // Twice the mean of the third value of each C-plane fit. For example, {10, 12, 14}
-                // gives 24. Returns 0 on failure.
-                result = CPlaneCosineFitOperator.CPlaneCosineFit(distribution).Select(p => p.Item3).ToArray().Mean() * 2;
+                // The mean of the full angles of the C-plane fits. For example, {10, 12, 14}
+                // gives 12. Returns 0 on failure.
+                result = CPlaneCosineFitOperator.CPlaneCosineFit(distribution).Select(p => p.Item3).ToArray().Mean();
             }
             catch (Exception ex)
             {

@@ -78,20 +78,47 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.Equal(318, back.IntensityDistribution[0.0, 0.0], 1);
         }
 
+        /// <summary>An LDT file of symmetry isym: mc C planes dc apart, ng γ angles dg apart, one lamp set, cd/klm.</summary>
+        string Ldt(string name, int isym, int mc, int dc, int ng, int dg, double lampflux, IEnumerable<object> candela)
+        {
+            string ldt = Path.Combine(dir, name);
+            var dr = Enumerable.Repeat((object)"0.5", 10);
+            var header = new object[] { "Lab", 1, isym, mc, dc, ng, dg, "R-1", "Downlight", "D-1", name, "01.02.2024 12:00:00 tester",
+                600, 600, 100, 500, 500, 0, 0, 0, 0, 100, 100, 1, 0, 1, 1, "LED", lampflux, 3000, 80, 20 };
+            var angles = Enumerable.Range(0, mc).Select(i => (object)(dc * i)).Concat(Enumerable.Range(0, ng).Select(i => (object)(dg * i)));
+            File.WriteAllText(ldt, string.Join("\r\n", header.Concat(dr).Concat(angles).Concat(candela)) + "\r\n", Encoding.ASCII);
+            return ldt;
+        }
+
         [Fact]
         public void RotationalLdtToIes_IsWritten()
         {
-            string ldt = Path.Combine(dir, "r.ldt");
-            var dr = Enumerable.Repeat((object)"0.5", 10);
-            var header = new object[] { "Lab", 1, 1, 24, 15, 7, 15, "R-1", "Downlight", "D-1", "r.ldt", "01.02.2024 12:00:00 tester",
-                600, 600, 100, 500, 500, 0, 0, 0, 0, 100, 100, 1, 0, 1, 1, "LED", 1000, 3000, 80, 20 };
-            var angles = Enumerable.Range(0, 24).Select(i => (object)(15 * i)).Concat(Enumerable.Range(0, 7).Select(i => (object)(15 * i)));
-            File.WriteAllText(ldt, string.Join("\r\n", header.Concat(dr).Concat(angles).Concat(Candela.Cast<object>())) + "\r\n", Encoding.ASCII);
+            string ldt = Ldt("r.ldt", 1, 24, 15, 7, 15, 1000, Candela.Cast<object>());
             double flux = IIntensityFileHelper.FromFile(ldt).IntensityDistribution.TotalFlux;
 
             var back = Convert(ldt, Path.Combine(dir, "r.ies"));                // was null: "cannot write"
             Assert.NotNull(back);
             Assert.Equal(flux, back.IntensityDistribution.TotalFlux, 1);
+        }
+
+        [Fact]
+        public void LdtToLdt_KeepsIntensitiesAndFlux()
+        {
+            // 2000 lm lamp, 12 C planes (symmetry 0), γ 0..180 in 10°: 200 cd/klm · cos γ below the horizon
+            var cd = Enumerable.Range(0, 12 * 19).Select(i => (object)Math.Round(Math.Max(0, 200 * Math.Cos(i % 19 * 10 * Math.PI / 180)), 3));
+            string ldt = Ldt("l.ldt", 0, 12, 30, 19, 10, 2000, cd);
+            var source = (Eulumdat)IIntensityFileHelper.FromFile(ldt);
+            double flux = source.IntensityDistribution.TotalFlux;
+
+            // written back by the object that read it, and by a new one as the example does
+            string same = Path.Combine(dir, "same.ldt");
+            using (var stream = new FileStream(same, FileMode.Create))
+                Assert.True(source.WriteFile(same, stream));
+            foreach (var back in new[] { IIntensityFileHelper.FromFile(same), Convert(ldt, Path.Combine(dir, "new.ldt")) })
+            {
+                Assert.Equal(flux, back.IntensityDistribution.TotalFlux, 1);
+                Assert.Equal(400, back.IntensityDistribution[0.0, 0.0], 2);
+            }
         }
     }
 }

@@ -114,6 +114,16 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void ReadIes1995_AppliesTheCandelaMultiplierAsIes2002Does()
+        {
+            string body = Lines("[TEST] T-3", "TILT=NONE", "1 -1 2 3 1 1 2 0 0 0", "1 1 10", "0 45 90", "0", "500 354 0");
+            var old = Assert.IsType<IES1995>(IIntensityFileHelper.FromFile(WriteText("m95.ies", Lines("IESNA:LM-63-1995") + body)));
+            var now = Assert.IsType<IES2002>(IIntensityFileHelper.FromFile(WriteText("m02.ies", Lines("IESNA:LM-63-2002") + body)));
+            Assert.Equal(1000, old.IntensityDistribution[0.0, 0.0], 6);
+            Assert.Equal(now.IntensityDistribution.TotalFlux, old.IntensityDistribution.TotalFlux, 6);
+        }
+
+        [Fact]
         public void ReadCsvAndKrs()
         {
             string csv = WriteText("t.csv", Lines("C/γ;0;90;180;270", "0;100;100;100;100", "45;80;70;60;70", "90;0;0;0;0"));

@@ -4,6 +4,8 @@ using System.Linq;
 using ELVIFEN.GeneralPhotometry.Generators;
 using ELVIFEN.GeneralPhotometry.IO;
 using ELVIFEN.GeneralPhotometry.IO.IES;
+using ELVIFEN.GeneralPhotometry.Raytracing;
+using ELVIFEN.GeneralPhotometry.Standards;
 using Xunit;
 
 namespace ELVIFEN.GeneralPhotometry.Tests
@@ -99,6 +101,46 @@ namespace ELVIFEN.GeneralPhotometry.Tests
 
             Assert.Equal(86, fromquaternions[270.0, 45.0], 6);                   // C270 mirrors C90
             Assert.Equal(fromdoubles.TotalFlux, fromquaternions.TotalFlux, 6);
+        }
+
+        [Fact]
+        public void BeamAngleCosine_IsTheFullAngleOfTheFit()
+        {
+            double n = CosineGenerator.GetCosineExponentFromHWAngle(20);
+            var spot = CosineGenerator.GenerateIntensityDistribution(15, 1, n, n, 1000);
+            Assert.Equal(40, IntensityDistribution.ComputeBeamAngleCosine(spot), 1);
+        }
+
+        [Fact]
+        public void GridIlluminance_ReadsTheCGammaDirectionBelowTheLuminaire()
+        {
+            var uniform = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 0, 360, 15, 0, 180, 5, 100);
+            Assert.Equal(100 / 9.0, BasicComputations.ComputeIlluminance(0, 0, 3, uniform), 6);
+            Assert.Equal(100 * Math.Cos(Math.PI / 4) / 18, BasicComputations.ComputeIlluminance(3, 0, 3, uniform), 6);
+            Assert.Equal(100 * Math.Cos(Math.PI / 4) / 18, BasicComputations.ComputeIlluminance(0, 3, 3, 0f, uniform), 6);
+            var grid = BasicComputations.ComputeIlluminances(new[] { 0.0, 3.0 }, new[] { 0.0 }, 3, uniform);
+            Assert.Equal(100 / 9.0, grid[0, 0], 6);
+            Assert.Equal(100 * Math.Cos(Math.PI / 4) / 18, grid[1, 0], 6);
+        }
+
+        [Fact]
+        public void Cie40SceneIlluminances_AddTheInterreflectedFlux()
+        {
+            var room = new RectangularRoom(4, 6, 3);
+            var scene = new Scene(room, LuminairePositioning.LiTGArrangement(room, 3, new Luminaire(LambertGenerator.GetDistribution(15, 5, 1000)), 2, 3));
+            double direct = 6 * CIE40.ComputeWorkingPlaneFlux(scene) / 24;
+
+            // a black room: the work plane gets the direct flux, the walls the rest of the downward flux
+            room.Reflectances = new double[] { 0, 0, 0 };
+            double[] black = CIE40.ComputeIlluminances(scene);
+            Assert.Equal(direct, black[(int)CIE40.IlluminanceType.VL], 6);
+            Assert.Equal((6 * 1000 - 24 * direct) / 60, black[(int)CIE40.IlluminanceType.SL], 6);
+
+            room.Reflectances = new double[] { 0.7, 0.5, 0.2 };
+            double[] lit = CIE40.ComputeIlluminances(scene);
+            Assert.InRange(lit[(int)CIE40.IlluminanceType.VL], direct + 10, 6 * 1000 / 24.0);
+            Assert.InRange(lit[(int)CIE40.IlluminanceType.SL], black[(int)CIE40.IlluminanceType.SL] + 10, 1000);
+            Assert.InRange(lit[(int)CIE40.IlluminanceType.HL], 10, 1000);
         }
     }
 }

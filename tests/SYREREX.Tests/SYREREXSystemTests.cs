@@ -125,6 +125,24 @@ namespace SYREREX.Tests
         }
 
         [Fact]
+        public void RawConvertIntensityDistribution_TakesPolarThenAzimuthAngles()
+        {
+            // I = 1000·cos γ·(1 + 0.5·sin γ·cos C) below the horizon: the maximum lies at C0/γ20
+            double[] c = Enumerable.Range(0, 24).Select(i => i * 15.0).ToArray();
+            double[] g = Enumerable.Range(0, 37).Select(i => i * 5.0).ToArray();
+            var I = new double[c.Length, g.Length];
+            for (int i = 0; i < c.Length; i++)
+                for (int j = 0; j < g.Length; j++)
+                    I[i, j] = Math.Max(0, 1000 * Math.Cos(g[j] * Math.PI / 180) * (1 + 0.5 * Math.Sin(g[j] * Math.PI / 180) * Math.Cos(c[i] * Math.PI / 180)));
+            var source = AOSystem.CreateIntensityDistribution(PlaneSystemId.CGamma, ref c, ref g, ref I, false);
+
+            var lv = AOSystem.RawConvertIntensityDistribution(ref I, PlaneSystemId.CGamma, ref g, ref c, PlaneSystemId.LV);
+            Assert.Equal((24, 37), (lv.DIntensities.GetLength(0), lv.DIntensities.GetLength(1)));
+            Assert.Equal(source.TotalFlux, lv.TotalFlux, 1);
+            Assert.Equal(new double[] { 0, 20 }, lv.MaxAngles);
+        }
+
+        [Fact]
         public void AngleAndScanCorrection_Interpolate()
         {
             double[] raw = { -10.5, -0.25, 0, 3.3, 12.34 };

@@ -756,7 +756,7 @@ namespace ELVIFEN.GeneralPhotometry.IO
             get
             {
                 // With no lamp data, a single default set of 1000 lm and 10 W is created. Its flux
-                // takes the total of a scaled distribution if one is present.
+                // takes the lamp flux of a scaled distribution if one is present.
                 if (this._lampdata == null)
                 {
                     this._lampdata = new LampData[] { 
@@ -764,7 +764,7 @@ namespace ELVIFEN.GeneralPhotometry.IO
                 };
                     if (this.IntensityDistribution is ScaledIntensityDistribution)
                     {
-                        this._lampdata[0].TotalLampFlux = (this.IntensityDistribution as ScaledIntensityDistribution).TotalFlux;
+                        this._lampdata[0].TotalLampFlux = (this.IntensityDistribution as ScaledIntensityDistribution).LampFlux;
                     }
                 }
                 return this._lampdata;
@@ -1310,12 +1310,8 @@ namespace ELVIFEN.GeneralPhotometry.IO
                         {
                             id = (this.IntensityDistribution as ScaledIntensityDistribution).RelativeIntensityDistribution;
                         }
-                        // The relative distribution is used only when it is at 1000 lm within
-                        // 0.01. Otherwise the whole distribution's intensities are written.
-                        if (!ELVIFEN.Tools.Data.ValueTypes.IsCloseTo(id.TotalFlux, 1000, 0.01))
-                        {
-                            id = this.IntensityDistribution;
-                        }
+                        // The relative distribution holds cd per 1000 lm of lamp flux, the unit of
+                        // the LDT intensity fields, whatever its own flux (the light output ratio).
                         // Only the C-planes required by the symmetry are written, flattened into
                         // one list.
                         return ELVIFEN.Tools.Data.Arrays.Flatten2D(this.Clip(id.DIntensities, (Symmetries)this.Symmetry), true);

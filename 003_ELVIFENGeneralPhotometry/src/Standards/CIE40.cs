@@ -327,6 +327,13 @@ namespace ELVIFEN.GeneralPhotometry.Standards
 			double[] illuminances = new double[4];
 
 			Matrix<double> rm = ExchangeCoefficients.ComputeRM(scene.Room.k, scene.Room.a, scene.Room.b, scene.Room.Lph, scene.Room.Reflectances);
+			// N rows and M columns of luminaires, each with the first one's distribution; the
+			// direct flux on the working plane is that of all N·M luminaires.
+			Luminaire luminaire = scene.Luminaires.First();
+			int n = scene.Luminaires.Select(l => l.Position.GetX()).Distinct().Count();
+			int m = scene.Luminaires.Select(l => l.Position.GetY()).Distinct().Count();
+			illuminances = ComputeIlluminances(rm, scene.Room.a * scene.Room.b, n, m, luminaire.TotalLampFlux,
+				luminaire.IntensityDistribution.FCs[(int)IlluminanceType.TL], n * m * ComputeWorkingPlaneFlux(scene, compute));
 			return illuminances;
 		}
 
@@ -340,9 +347,10 @@ namespace ELVIFEN.GeneralPhotometry.Standards
 		}
 
 		/// <summary>
-		/// RM needs at least four rows, because the TL line reads row 3. If any index is out of
-		/// range, the exception is swallowed and the array is returned with only the entries set
-		/// before the failure.
+		/// RM needs at least four rows for TL, because the TL line reads row 3; the 3 × 3 exchange
+		/// matrices of ExchangeCoefficients leave TL at 0. If any index is out of range, the
+		/// exception is swallowed and the array is returned with only the entries set before the
+		/// failure.
 		/// </summary>
 		public static double[] ComputeIlluminances(Matrix<double> RM, double AB, int N, int M, double F, double FC4, double F4)
 		{
@@ -352,6 +360,7 @@ namespace ELVIFEN.GeneralPhotometry.Standards
 				double NM = N * M;
 				illuminances = new double[4];
 				illuminances[(int)IlluminanceType.HL] = (RM[0, 0] * NM * F + RM[0, 1] * NM * FC4 + RM[0, 2] * F4) / AB;
+				illuminances[(int)IlluminanceType.SL] = (RM[1, 0] * NM * F + RM[1, 1] * NM * FC4 + RM[1, 2] * F4) / AB;
 				illuminances[(int)IlluminanceType.VL] = (RM[2, 0] * NM * F + RM[2, 1] * NM * FC4 + RM[2, 2] * F4) / AB;
 				illuminances[(int)IlluminanceType.TL] = (RM[3, 0] * NM * F + RM[3, 1] * NM * FC4 + RM[3, 2] * F4) / AB;
 			}

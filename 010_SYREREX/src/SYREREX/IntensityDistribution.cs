@@ -36,8 +36,8 @@ namespace SYREREX
         {
             return new IntensityDistribution(ELVIFENConv.IntensityDistribution.RawConvertIntensityDistribution(intensities
                 , PlaneSystem.GetSystemOfPlanes(srcSystemId).ELVIFENConversionSystemOfPlanes
-                , srcPolarangles
                 , srcAzimuthangles
+                , srcPolarangles
                 , PlaneSystem.GetSystemOfPlanes(destSystemId).ELVIFENConversionSystemOfPlanes));
         }
 

@@ -603,6 +603,10 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
                 // read intensities
                 double[,] values = IESHelper.ParseDoubles(tokens, 4).Expand(angleList.Count);
+                if (lampparameters.CandelaMultiplier != 1)
+                {
+                    values = Arrays.ArrayMultiply(values, lampparameters.CandelaMultiplier, 8);
+                }
 
                 switch (photometryParameters.PhotometricType)
                 {
