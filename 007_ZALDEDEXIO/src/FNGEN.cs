@@ -34,10 +34,10 @@ namespace ZALDEDEX.IO
 		{
 			{ FnForm.Constant,  (FNGEN G, float t) => G.Amplitude },
 			{ FnForm.Custom,    (FNGEN G, float t) => G.CustomF(t) },
-			{ FnForm.Triangle,  (FNGEN G, float t) => 4 * G.Amplitude / G.Period * Math.Abs((t - G.Period / 4) % G.Period - G.Period / 2) - G.Amplitude },
-			{ FnForm.Sine,      (FNGEN G, float t) => throw new NotImplementedException("Sine") },
-			{ FnForm.Square,    (FNGEN G, float t) => throw new NotImplementedException("Square") },
-			{ FnForm.Sawrooth,  (FNGEN G, float t) => throw new NotImplementedException("Sawrooth") }
+			{ FnForm.Triangle,  (FNGEN G, float t) => 4 * G.Amplitude / G.Period * Math.Abs(((t - G.Period / 4) % G.Period + G.Period) % G.Period - G.Period / 2) - G.Amplitude },
+			{ FnForm.Sine,      (FNGEN G, float t) => G.Amplitude * (float)Math.Sin(2 * Math.PI * t / G.Period) },
+			{ FnForm.Square,    (FNGEN G, float t) => Math.Sin(2 * Math.PI * t / G.Period) >= 0 ? G.Amplitude : -G.Amplitude },
+			{ FnForm.Sawrooth,  (FNGEN G, float t) => 2 * G.Amplitude / G.Period * (((t + G.Period / 2) % G.Period + G.Period) % G.Period) - G.Amplitude }
 		};
 		/// <summary>
 		/// Constructor

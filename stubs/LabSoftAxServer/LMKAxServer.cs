@@ -77,7 +77,7 @@ namespace LabSoftAxServer
         [DispId(44)] public int iSetNewCamera(string p__qPathToLens)
         {
             sensor = null;
-            if (!Directory.Exists(p__qPathToLens)) return Fail($"no calibration folder {p__qPathToLens}");
+            if (!File.Exists(Path.Combine(p__qPathToLens, "luminance.ini"))) return Fail($"no calibration folder {p__qPathToLens}");
             lensPath = new DirectoryInfo(p__qPathToLens).FullName;
             int left = 0, top = 0, right = 79, bottom = 59;
             var luminance = Path.Combine(lensPath, "luminance.ini");

@@ -28,6 +28,7 @@ namespace SYREREX.DataProcessor.Tests
             Directory.CreateDirectory(Path.Combine(root, "CamB", "Lens8"));
             Directory.CreateDirectory(Path.Combine(root, "CamB", "Lens50"));
             File.WriteAllLines(Path.Combine(lensFolder, "luminance.ini"), new[] { "[DataSize]", "Left=0", "Top=0", "Right=39", "Bottom=29" });
+            File.WriteAllLines(Path.Combine(root, "CamB", "Lens8", "luminance.ini"), new[] { "[DataSize]" });
             // LID grid of 21 x 11 cells over -10..10 x -5..5 degrees; cell (u, w) shows camera pixel (u + 9, w + 9)
             Map("x.pf", (u, w) => u + 9);
             Map("y.pf", (u, w) => w + 9);
@@ -169,8 +170,19 @@ namespace SYREREX.DataProcessor.Tests
             // the selected lens's folder is gone: the camera can't be connected
             dp.Id = "CamB:Lens8";
             Assert.Equal("CamB:Lens8", dp.Id);
-            Directory.Delete(Path.Combine(root, "CamB", "Lens8"));
+            Directory.Delete(Path.Combine(root, "CamB", "Lens8"), true);
             Assert.Equal(-2, dp.CaptureColorHighDyn(file, 0.01));
+        }
+
+        [Fact]
+        public void CaptureHighDynWithoutAKnownCameraReportsIt()
+        {
+            var dp = new TTILMDJ1();
+            var file = Path.Combine(root, "nocamera.pf");
+            Assert.Equal(-2, Within(() => dp.CaptureColorHighDyn(file, 0.01)));
+            dp.Id = "NoCam:L12";
+            Assert.Equal(-2, Within(() => dp.CaptureColorHighDyn(file, 0.01)));
+            Assert.False(File.Exists(file));
         }
 
         [Fact]

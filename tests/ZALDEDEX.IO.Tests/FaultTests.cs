@@ -125,6 +125,22 @@ namespace ZALDEDEX.IO.Tests
         }
 
         [Fact]
+        public void FngenFormsStayWithinTheirAmplitudeFromTheStart()
+        {
+            // read within the first quarter of a 400 s period; values below Minimum (0) read as 0
+            foreach (var form in new[] { "Triangle", "Sine", "Square", "Sawrooth" })
+            {
+                var device = new GenericDevice();
+                device.Connect($"FNGEN:?Form={form}&Amplitude=2&Period=400");
+                float value = float.Parse((string)device.GetDataGeneric().DataObj, System.Globalization.CultureInfo.InvariantCulture);
+                if (form == "Square")
+                    Assert.Equal(2f, value);
+                else
+                    Assert.InRange(value, 0f, 0.1f);
+            }
+        }
+
+        [Fact]
         public void AngleCorrectionWithoutTablesLeavesAngles()
         {
             var angles = new[] { -12.5, 0, 45.25 };
