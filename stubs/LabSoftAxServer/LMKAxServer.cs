@@ -79,16 +79,11 @@ namespace LabSoftAxServer
             sensor = null;
             if (!File.Exists(Path.Combine(p__qPathToLens, "luminance.ini"))) return Fail($"no calibration folder {p__qPathToLens}");
             lensPath = new DirectoryInfo(p__qPathToLens).FullName;
-            int left = 0, top = 0, right = 79, bottom = 59;
-            var luminance = Path.Combine(lensPath, "luminance.ini");
-            if (File.Exists(luminance))
-            {
-                var profile = new Profile(luminance);
-                left = (int)Number(profile.ReadValue("DataSize", "Left", "0"));
-                top = (int)Number(profile.ReadValue("DataSize", "Top", "0"));
-                right = (int)Number(profile.ReadValue("DataSize", "Right", "79"));
-                bottom = (int)Number(profile.ReadValue("DataSize", "Bottom", "59"));
-            }
+            var profile = new Profile(Path.Combine(lensPath, "luminance.ini"));
+            int left = (int)Number(profile.ReadValue("DataSize", "Left", "0"));
+            int top = (int)Number(profile.ReadValue("DataSize", "Top", "0"));
+            int right = (int)Number(profile.ReadValue("DataSize", "Right", "79"));
+            int bottom = (int)Number(profile.ReadValue("DataSize", "Bottom", "59"));
             sensor = new SimulatedSensor(right - left + 1, bottom - top + 1);
             greyFilterNames = ReadFactorNames(Path.Combine(lensPath, "Greyfilter.ini"), out greyFilterTransmissions) ?? new string[0];
             greyFilterSelected = new bool[greyFilterNames.Length];

@@ -47,40 +47,36 @@ namespace Tinkerforge
 		public int GetCurrent(byte sensor) { CheckConnected(); return Current[sensor]; }
 	}
 
-	public class BrickletPTC : Device
+	/// <summary>What the PTC bricklets share: a temperature and whether a sensor is connected.</summary>
+	public abstract class SimulatedPTC : Device
+	{
+		/// <summary>°C/100</summary>
+		public int Temperature = 2150;
+		public bool SensorConnected = true;
+		protected SimulatedPTC(string uid, IPConnection ipcon) : base(uid, ipcon) { }
+		public int GetTemperature() { CheckConnected(); return Temperature; }
+		public bool IsSensorConnected() { CheckConnected(); return SensorConnected; }
+	}
+
+	public class BrickletPTC : SimulatedPTC
 	{
 		public static string DEVICE_DISPLAY_NAME = "PTC Bricklet";
 		protected override int DeviceIdentifier => 226;
-		/// <summary>°C/100</summary>
-		public int Temperature = 2150;
-		public bool SensorConnected = true;
 		public BrickletPTC(string uid, IPConnection ipcon) : base(uid, ipcon) { }
-		public int GetTemperature() { CheckConnected(); return Temperature; }
-		public bool IsSensorConnected() { CheckConnected(); return SensorConnected; }
 	}
 
-	public class BrickletPTCV2 : Device
+	public class BrickletPTCV2 : SimulatedPTC
 	{
 		public static string DEVICE_DISPLAY_NAME = "PTC Bricklet 2.0";
 		protected override int DeviceIdentifier => 2101;
-		/// <summary>°C/100</summary>
-		public int Temperature = 2150;
-		public bool SensorConnected = true;
 		public BrickletPTCV2(string uid, IPConnection ipcon) : base(uid, ipcon) { }
-		public int GetTemperature() { CheckConnected(); return Temperature; }
-		public bool IsSensorConnected() { CheckConnected(); return SensorConnected; }
 	}
 
-	public class BrickletIndustrialPTC : Device
+	public class BrickletIndustrialPTC : SimulatedPTC
 	{
 		public static string DEVICE_DISPLAY_NAME = "Industrial PTC Bricklet";
 		protected override int DeviceIdentifier => 2164;
-		/// <summary>°C/100</summary>
-		public int Temperature = 2150;
-		public bool SensorConnected = true;
 		public BrickletIndustrialPTC(string uid, IPConnection ipcon) : base(uid, ipcon) { }
-		public int GetTemperature() { CheckConnected(); return Temperature; }
-		public bool IsSensorConnected() { CheckConnected(); return SensorConnected; }
 	}
 
 	public class BrickletRotaryPoti : Device
@@ -108,15 +104,14 @@ namespace Tinkerforge
 		}
 	}
 
-	public class BrickletThermocouple : Device
+	/// <summary>What the thermocouple bricklets share: a temperature, the configuration and the error state.</summary>
+	public abstract class SimulatedThermocouple : Device
 	{
-		public static string DEVICE_DISPLAY_NAME = "Thermocouple Bricklet";
-		protected override int DeviceIdentifier => 266;
 		/// <summary>°C/100</summary>
 		public int Temperature = 2150;
 		public bool OverUnder, OpenCircuit;
 		byte averaging = 3, type = 3, filter = 0;
-		public BrickletThermocouple(string uid, IPConnection ipcon) : base(uid, ipcon) { }
+		protected SimulatedThermocouple(string uid, IPConnection ipcon) : base(uid, ipcon) { }
 		public int GetTemperature() { CheckConnected(); return Temperature; }
 		public void GetConfiguration(out byte averaging, out byte thermocoupleType, out byte filter)
 		{
@@ -132,28 +127,18 @@ namespace Tinkerforge
 		}
 	}
 
-	public class BrickletThermocoupleV2 : Device
+	public class BrickletThermocouple : SimulatedThermocouple
+	{
+		public static string DEVICE_DISPLAY_NAME = "Thermocouple Bricklet";
+		protected override int DeviceIdentifier => 266;
+		public BrickletThermocouple(string uid, IPConnection ipcon) : base(uid, ipcon) { }
+	}
+
+	public class BrickletThermocoupleV2 : SimulatedThermocouple
 	{
 		public static string DEVICE_DISPLAY_NAME = "Thermocouple Bricklet 2.0";
 		protected override int DeviceIdentifier => 2109;
-		/// <summary>°C/100</summary>
-		public int Temperature = 2150;
-		public bool OverUnder, OpenCircuit;
-		byte averaging = 3, type = 3, filter = 0;
 		public BrickletThermocoupleV2(string uid, IPConnection ipcon) : base(uid, ipcon) { }
-		public int GetTemperature() { CheckConnected(); return Temperature; }
-		public void GetConfiguration(out byte averaging, out byte thermocoupleType, out byte filter)
-		{
-			CheckConnected(); averaging = this.averaging; thermocoupleType = type; filter = this.filter;
-		}
-		public void SetConfiguration(byte averaging, byte thermocoupleType, byte filter)
-		{
-			CheckConnected(); this.averaging = averaging; type = thermocoupleType; this.filter = filter;
-		}
-		public void GetErrorState(out bool overUnder, out bool openCircuit)
-		{
-			CheckConnected(); overUnder = OverUnder; openCircuit = OpenCircuit;
-		}
 	}
 
 	public class BrickletRS232 : Device
