@@ -73,6 +73,28 @@ namespace SYREREX.Tests
             Assert.Equal(AOSystem.Version.Take(3), AOSystem.GetFileVersion(Path.Combine(AOSystem.AOFolder, "SYREREX.dll")).Take(3));
         }
 
+        [Fact]
+        public void EMDBFolderEncryptedAndDecryptedGivesTheSameBytes()
+        {
+            var dir = TempDir();
+            var source = Path.Combine(dir, "source");
+            Directory.CreateDirectory(Path.Combine(source, "sub"));
+            File.WriteAllBytes(Path.Combine(source, "a.ldt"), new byte[] { 1, 2, 3, 250 });
+            File.WriteAllText(Path.Combine(source, "sub", "b.txt"), "Lichtstärke 42 cd");
+            var emdb = Path.Combine(dir, "folder.emdb");
+
+            Assert.True(AOSystem.EncryptEMDBFolder(source, emdb, "pass"));
+            Assert.False(AOSystem.DecryptEMDBFolder(emdb, Path.Combine(dir, "wrong"), "other"));
+            Assert.True(AOSystem.DecryptEMDBFolder(emdb, Path.Combine(dir, "back"), "pass"));
+            Assert.Equal(new byte[] { 1, 2, 3, 250 }, File.ReadAllBytes(Path.Combine(dir, "back", "a.ldt")));
+            Assert.Equal("Lichtstärke 42 cd", File.ReadAllText(Path.Combine(dir, "back", "sub", "b.txt")));
+
+            Assert.True(AOSystem.EncryptEMDBFile(Path.Combine(source, "a.ldt"), Path.Combine(dir, "a.emdb"), "pass"));
+            Assert.True(AOSystem.DecryptEMDBFile(Path.Combine(dir, "a.emdb"), Path.Combine(dir, "a.ldt"), "pass"));
+            Assert.Equal(new byte[] { 1, 2, 3, 250 }, File.ReadAllBytes(Path.Combine(dir, "a.ldt")));
+            Assert.False(AOSystem.EncryptEMDBFile(Path.Combine(dir, "missing.ldt"), Path.Combine(dir, "m.emdb"), "pass"));
+        }
+
         /// <summary>
         /// Lambertian emitter I = 1000 cd · cos γ in C-γ (flux 1000 π lm).
         /// </summary>

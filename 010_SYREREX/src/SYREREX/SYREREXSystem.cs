@@ -4,6 +4,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -524,22 +525,62 @@ namespace SYREREX
 
         public bool EncryptEMDBFile(string filename, string targetfilename, string password)
         {
-            throw new NotImplementedException("EncryptEMDBFile: the EMDB file format is not in the repository");
+            return EMDB("EncryptEMDBFile", () => File.WriteAllBytes(targetfilename, CryptEMDB(File.ReadAllBytes(filename), password, true)));
         }
 
         public bool DecryptEMDBFile(string filename, string targetfilename, string password)
         {
-            throw new NotImplementedException("DecryptEMDBFile: the EMDB file format is not in the repository");
+            return EMDB("DecryptEMDBFile", () => File.WriteAllBytes(targetfilename, CryptEMDB(File.ReadAllBytes(filename), password, false)));
         }
 
+        /// <summary>
+        /// The folder is packed into one zip archive, which is encrypted as a file.
+        /// </summary>
         public bool EncryptEMDBFolder(string folderpath, string targetfilename, string password)
         {
-            throw new NotImplementedException("EncryptEMDBFolder: the EMDB file format is not in the repository");
+            var zip = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zip");
+            try
+            {
+                return EMDB("EncryptEMDBFolder", () =>
+                {
+                    ZipFile.CreateFromDirectory(folderpath, zip);
+                    File.WriteAllBytes(targetfilename, CryptEMDB(File.ReadAllBytes(zip), password, true));
+                });
+            }
+            finally
+            {
+                File.Delete(zip);
+            }
         }
 
         public bool DecryptEMDBFolder(string filename, string targetfolder, string password)
         {
-            throw new NotImplementedException("DecryptEMDBFolder: the EMDB file format is not in the repository");
+            return EMDB("DecryptEMDBFolder", () =>
+            {
+                using (var archive = new ZipArchive(new MemoryStream(CryptEMDB(File.ReadAllBytes(filename), password, false))))
+                    archive.ExtractToDirectory(targetfolder);
+            });
+        }
+
+        private static byte[] CryptEMDB(byte[] data, string password, bool encrypt)
+        {
+            using (var tdes = CreateTripleDES(password, true))
+            using (var transform = encrypt ? tdes.CreateEncryptor() : tdes.CreateDecryptor())
+                return transform.TransformFinalBlock(data, 0, data.Length);
+        }
+
+        private static bool EMDB(string member, Action job)
+        {
+            try
+            {
+                job();
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Logger.Log.Error($"{member}: {ex.GetType().Name} - {ex.Message}");
+                return false;
+            }
         }
         #endregion
 
