@@ -2,6 +2,7 @@ using System;
 using MathNet.Numerics.LinearAlgebra;
 using MathNet.Numerics.LinearAlgebra.Double;
 using MathNet.Spatial.Euclidean;
+using ELVIFEN.Mathnet.Numerics;
 
 namespace ELVIFEN.GeneralPhotometry
 {
@@ -47,7 +48,7 @@ namespace ELVIFEN.GeneralPhotometry
         {
             double p = polarangle * Conversions.Deg2Rad;
             Vector<double> v = ZeroPolarVector * Math.Cos(p) + NinetyPolarVector * Math.Sin(p);
-            return Rotate(v, AzimuthVector, azimuthangle * Conversions.Deg2Rad) * Math.Pow(r, exponent);
+            return v.Rotate(AzimuthVector.BuildFreeRad(azimuthangle * Conversions.Deg2Rad)) * Math.Pow(r, exponent);
         }
 
         public virtual Vector3D GetSpatialVector(double azimuthangle, double polarangle, double r = 1, double exponent = 1)
@@ -64,10 +65,10 @@ namespace ELVIFEN.GeneralPhotometry
             Vector<double> e1 = ZeroPolarVector - a * ZeroPolarVector.DotProduct(a);
             if (e1.L2Norm() < 1e-9) e1 = NinetyPolarVector - a * NinetyPolarVector.DotProduct(a);
             e1 = e1.Normalize(2);
-            Vector<double> e2 = Cross(a, e1);
+            Vector<double> e2 = a.CrossProduct(e1);
             double ue1 = u.DotProduct(e1), ue2 = u.DotProduct(e2);
             double az = Math.Abs(ue1) < 1e-12 && Math.Abs(ue2) < 1e-12 ? 0 : Math.Atan2(ue2, ue1);
-            Vector<double> w = Rotate(u, a, -az);
+            Vector<double> w = u.Rotate(a.BuildFreeRad(-az));
             double pol = Math.Atan2(w.DotProduct(NinetyPolarVector), w.DotProduct(ZeroPolarVector));
             // Rounded to 9 decimals so that floating residue does not push a grid angle off the grid.
             double azimuth = Math.Round(az / Conversions.Deg2Rad, 9);
@@ -141,7 +142,7 @@ namespace ELVIFEN.GeneralPhotometry
             return valid;
         }
 
-        static bool IsWhole(double x) => Math.Abs(x - Math.Round(x)) < 1e-9;
+        internal static bool IsWhole(double x) => Math.Abs(x - Math.Round(x)) < 1e-9;
 
         #endregion
 
@@ -297,15 +298,6 @@ namespace ELVIFEN.GeneralPhotometry
         #region vector helpers
 
         protected static Vector<double> V(double x, double y, double z) => new DenseVector(new[] { x, y, z });
-
-        static Vector<double> Cross(Vector<double> a, Vector<double> b) => V(a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0]);
-
-        /// <summary>Rodrigues rotation of v about axis by angle (radians).</summary>
-        static Vector<double> Rotate(Vector<double> v, Vector<double> axis, double angle)
-        {
-            var k = axis.Normalize(2);
-            return v * Math.Cos(angle) + Cross(k, v) * Math.Sin(angle) + k * (k.DotProduct(v) * (1 - Math.Cos(angle)));
-        }
 
         #endregion
     }

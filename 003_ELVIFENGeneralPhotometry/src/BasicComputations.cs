@@ -167,7 +167,7 @@ namespace ELVIFEN.GeneralPhotometry
                 Ivalueangles = new Tuple<double, double>((Ivalueangles.Item1 + cplaneoffset) % 360.0, Ivalueangles.Item2);
             }
             var Ivalue = intensitydistribution.Interpolate(Ivalueangles, usememory);
-            var costheta = Math.Abs(Math.Cos(new CGammaSystem().GetAngles(lampvectorD).Item2 * Conversions.Deg2Rad));
+            var costheta = Math.Abs(distance) / lampvectorD.L2Norm();
 
             // The squared norm is the squared distance from lamp to point. With I 1000 cd at x 0,
             // y 0 and distance 2, gamma is 0, so E = 1000 * 1 / 4 = 250 lx.
@@ -185,13 +185,12 @@ namespace ELVIFEN.GeneralPhotometry
         {
             var lampvectorD = new DenseVector(new double[] { -xpos, -distance, ypos});
             var lampvectorlength = lampvectorD.L2Norm();
-            var Ivalueangles = new CGammaSystem().GetAngles(lampvectorD);
             // The intensity is read along the tilted direction. The cosine below still uses the
-            // untilted angles, because the receiving surface does not tilt with the lamp.
+            // untilted direction, because the receiving surface does not tilt with the lamp.
             var rotatedlampvectorD = RotateX(lampvectorD, tilt);
             var rotatedIvalueangles = intensitydistribution.CoordinateSystem.GetAngles(rotatedlampvectorD);
             var Ivalue = intensitydistribution.Interpolate(rotatedIvalueangles, usememory);
-            var costheta = Math.Abs(Math.Cos(Ivalueangles.Item2 * Conversions.Deg2Rad));
+            var costheta = Math.Abs(distance) / lampvectorlength;
 
             var E = Ivalue * costheta * fluxfactor / (lampvectorlength * lampvectorlength);
             if (E < epsilon)

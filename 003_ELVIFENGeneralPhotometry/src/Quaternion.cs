@@ -1,5 +1,6 @@
 using System;
 using MathNet.Numerics.LinearAlgebra;
+using ELVIFEN.Mathnet.Numerics;
 
 namespace ELVIFEN.GeneralPhotometry
 {
@@ -42,8 +43,8 @@ namespace ELVIFEN.GeneralPhotometry
         public static Quaternion LookRotation(Vector<double> forward, Vector<double> up)
         {
             var f = forward.Normalize(2);
-            var r = Cross(up, f).Normalize(2);
-            var u = Cross(f, r);
+            var r = up.CrossProduct(f).Normalize(2);
+            var u = f.CrossProduct(r);
             // Columns of the rotation matrix are r, u, f; converted to a quaternion.
             double m00 = r[0], m01 = u[0], m02 = f[0], m10 = r[1], m11 = u[1], m12 = f[1], m20 = r[2], m21 = u[2], m22 = f[2];
             double trace = m00 + m11 + m22;
@@ -74,11 +75,11 @@ namespace ELVIFEN.GeneralPhotometry
             var a = from.Normalize(2);
             var b = to.Normalize(2);
             double d = a.DotProduct(b);
-            var c = Cross(a, b);
+            var c = a.CrossProduct(b);
             if (d < -1 + 1e-12)
             {
                 // Opposite directions: half a turn about any axis at right angles to from.
-                c = Cross(a, Math.Abs(a[0]) < 0.9 ? Vec(1, 0, 0) : Vec(0, 1, 0)).Normalize(2);
+                c = a.CrossProduct(Math.Abs(a[0]) < 0.9 ? Vec(1, 0, 0) : Vec(0, 1, 0)).Normalize(2);
                 return new Quaternion(0, c[0], c[1], c[2]);
             }
             return Normalize(new Quaternion(1 + d, c[0], c[1], c[2]));
@@ -108,7 +109,5 @@ namespace ELVIFEN.GeneralPhotometry
         }
 
         static Vector<double> Vec(double x, double y, double z) => new MathNet.Numerics.LinearAlgebra.Double.DenseVector(new[] { x, y, z });
-
-        static Vector<double> Cross(Vector<double> a, Vector<double> b) => Vec(a[1] * b[2] - a[2] * b[1], a[2] * b[0] - a[0] * b[2], a[0] * b[1] - a[1] * b[0]);
     }
 }

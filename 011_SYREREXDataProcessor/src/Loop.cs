@@ -395,17 +395,7 @@ namespace SYREREX.DataProcessor
                         Loop.pipe.Write(-3);
                         return;
                     }
-                    bool saved;
-                    try
-                    {
-                        saved = luminanceImage.SaveAsPF(cam.LastCaptureInfo, fileName);
-                    }
-                    catch (Exception exc)
-                    {
-                        Log.Error(exc.GetType().Name + " - can't save: " + exc.Message);
-                        saved = false;
-                    }
-                    if (!saved)
+                    if (!cam.SaveLastImageAsPF(fileName))
                     {
                         Log.Error($"Can't save LastCaptureInfo as \"{fileName}\"");
                         Loop.pipe.Write(-4);

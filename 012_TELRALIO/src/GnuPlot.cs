@@ -17,8 +17,6 @@ namespace TELRALIO {
 			// Takes the first uninstall entry whose DisplayName starts with "gnuplot 5" and that
 			// has an App Path value. If none matches, WinBinary stays empty.
 			Microsoft.Win32.RegistryKey uninstallKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall");
-			if (uninstallKey == null)
-				return;
 			foreach (Microsoft.Win32.RegistryKey subKey in WinRegistry.FindByDisplayName(uninstallKey, @"^gnuplot 5.*")) {
 				try {
 					winBinary = System.IO.Path.Combine(subKey.GetValue("Inno Setup: App Path").ToString(), "bin", "wgnuplot.exe");

@@ -31,7 +31,7 @@ namespace ELVIFEN.GeneralPhotometry.Operators
         {
             var azimuths = distribution.AzimuthAngles;
             if (!azimuths.Equidistant || azimuthdelta <= 0) return false;
-            return IsWhole(azimuthdelta / azimuths.StepSize) && IsWhole(360 / azimuthdelta);
+            return BaseSystem.IsWhole(azimuthdelta / azimuths.StepSize) && BaseSystem.IsWhole(360 / azimuthdelta);
         }
 
         public static IntensityDistribution ChangeRawAzimuthResolution(IntensityDistribution distribution, double azimuthdelta, bool luminousfluxcorrection)
@@ -76,7 +76,5 @@ namespace ELVIFEN.GeneralPhotometry.Operators
             result.Name = distribution.Name;
             return result;
         }
-
-        static bool IsWhole(double x) => Math.Abs(x - Math.Round(x)) < 1e-9;
     }
 }

@@ -12,7 +12,7 @@ namespace ELVIFEN.Tools.Data
 
         public static bool IsAbsCloseTo(this double value, double other, double tolerance)
         {
-            return System.Math.Abs(value - other) <= tolerance;
+            return ELVIFEN.Tools.Math.DoubleComparer.AreSimilar(value, other, tolerance);
         }
     }
 }

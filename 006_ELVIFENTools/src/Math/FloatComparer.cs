@@ -15,7 +15,7 @@ namespace ELVIFEN.Tools.Math
         /// </summary>
         public static bool AreSimilar(double a, double b, double epsilon)
         {
-            return System.Math.Abs(a - b) <= epsilon;
+            return DoubleComparer.AreSimilar(a, b, epsilon);
         }
 
         public static bool IsSmallerOrSimilar(float a, float b, float epsilon)

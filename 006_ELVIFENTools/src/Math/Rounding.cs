@@ -85,8 +85,7 @@ namespace ELVIFEN.Tools.Math
         /// </summary>
         public static double TruncateToSignificantDigits(double value, int digits)
         {
-            decimal scale = (decimal)System.Math.Pow(10, digits);
-            return (double)(decimal.Truncate((decimal)value * scale) / scale);
+            return Scaled(value, digits, decimal.Truncate);
         }
 
         /// <summary>
@@ -94,14 +93,18 @@ namespace ELVIFEN.Tools.Math
         /// </summary>
         public static double Floor(double value, int decimals)
         {
-            decimal scale = (decimal)System.Math.Pow(10, decimals);
-            return (double)(System.Math.Floor((decimal)value * scale) / scale);
+            return Scaled(value, decimals, System.Math.Floor);
         }
 
         public static double Ceiling(double value, int decimals)
         {
+            return Scaled(value, decimals, System.Math.Ceiling);
+        }
+
+        private static double Scaled(double value, int decimals, System.Func<decimal, decimal> whole)
+        {
             decimal scale = (decimal)System.Math.Pow(10, decimals);
-            return (double)(System.Math.Ceiling((decimal)value * scale) / scale);
+            return (double)(whole((decimal)value * scale) / scale);
         }
 
         /// <summary>
@@ -115,7 +118,7 @@ namespace ELVIFEN.Tools.Math
 
         public static bool IsCloseTo(double value, double other, double tolerance)
         {
-            return System.Math.Abs(value - other) <= tolerance;
+            return DoubleComparer.AreSimilar(value, other, tolerance);
         }
     }
 }

@@ -53,10 +53,14 @@ namespace SYREREX
         public void SetProperty(string propertyName, object propertyValue)
         {
             var property = FindProperty(propertyName);
-            if (propertyValue != null && !property.PropertyType.IsInstanceOfType(propertyValue))
-                propertyValue = property.PropertyType.IsEnum ? Enum.ToObject(property.PropertyType, propertyValue)
-                    : Convert.ChangeType(propertyValue, property.PropertyType, CultureInfo.InvariantCulture);
-            property.SetValue(PropertyTarget, propertyValue);
+            property.SetValue(PropertyTarget, ToPropertyType(property.PropertyType, propertyValue));
+        }
+
+        internal static object ToPropertyType(Type type, object value)
+        {
+            if (value == null || type.IsInstanceOfType(value))
+                return value;
+            return type.IsEnum ? Enum.ToObject(type, value) : Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
@@ -46,10 +45,7 @@ namespace SYREREX
         public void SetProperty(string propertyName, object propertyValue)
         {
             var property = FindProperty(propertyName);
-            if (propertyValue != null && !property.PropertyType.IsInstanceOfType(propertyValue))
-                propertyValue = property.PropertyType.IsEnum ? Enum.ToObject(property.PropertyType, propertyValue)
-                    : Convert.ChangeType(propertyValue, property.PropertyType, CultureInfo.InvariantCulture);
-            property.SetValue(this, propertyValue);
+            property.SetValue(this, AOBase.ToPropertyType(property.PropertyType, propertyValue));
         }
     }
 }

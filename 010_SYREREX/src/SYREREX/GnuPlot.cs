@@ -27,8 +27,7 @@ namespace SYREREX
             // Takes the first uninstall entry whose display name matches gnuplot 5 and has an
             // install path. If none is found (or there is no Uninstall key at all), WinBinary
             // stays empty and plotting fails when the process starts.
-            var uninstall = Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall");
-            var keys = uninstall == null ? new RegistryKey[0] : WinRegistry.FindByDisplayName(uninstall, @"^gnuplot 5.*");
+            var keys = WinRegistry.FindByDisplayName(Registry.LocalMachine.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall"), @"^gnuplot 5.*");
             foreach (var key in keys)
             {
                 try

@@ -183,18 +183,19 @@ namespace SYREREX
         /// </summary>
         public string Encrypt(string toEncrypt, string keyOrKeyHash, bool useHashing = true)
         {
-            byte[] data = Encoding.UTF8.GetBytes(toEncrypt);
-            using (var tdes = CreateTripleDES(keyOrKeyHash, useHashing))
-            using (var transform = tdes.CreateEncryptor())
-                return Convert.ToBase64String(transform.TransformFinalBlock(data, 0, data.Length));
+            return Convert.ToBase64String(Crypt(Encoding.UTF8.GetBytes(toEncrypt), keyOrKeyHash, useHashing, true));
         }
 
         public string Decrypt(string encrypted, string keyOrKeyHash, bool useHashing = true)
         {
-            byte[] data = Convert.FromBase64String(encrypted);
+            return Encoding.UTF8.GetString(Crypt(Convert.FromBase64String(encrypted), keyOrKeyHash, useHashing, false));
+        }
+
+        private static byte[] Crypt(byte[] data, string keyOrKeyHash, bool useHashing, bool encrypt)
+        {
             using (var tdes = CreateTripleDES(keyOrKeyHash, useHashing))
-            using (var transform = tdes.CreateDecryptor())
-                return Encoding.UTF8.GetString(transform.TransformFinalBlock(data, 0, data.Length));
+            using (var transform = encrypt ? tdes.CreateEncryptor() : tdes.CreateDecryptor())
+                return transform.TransformFinalBlock(data, 0, data.Length);
         }
 
         private static TripleDESCryptoServiceProvider CreateTripleDES(string keyOrKeyHash, bool useHashing)
@@ -274,8 +275,6 @@ namespace SYREREX
             foreach (var view in new[] { RegistryView.Registry64, RegistryView.Registry32 })
             {
                 var uninstall = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, view).OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall");
-                if (uninstall == null)
-                    continue;
                 foreach (var key in WinRegistry.FindByDisplayName(uninstall, RegExProgramOrFeatureName))
                 {
                     var version = key.GetValue("DisplayVersion")?.ToString();
@@ -525,12 +524,12 @@ namespace SYREREX
 
         public bool EncryptEMDBFile(string filename, string targetfilename, string password)
         {
-            return EMDB("EncryptEMDBFile", () => File.WriteAllBytes(targetfilename, CryptEMDB(File.ReadAllBytes(filename), password, true)));
+            return EMDB("EncryptEMDBFile", () => File.WriteAllBytes(targetfilename, Crypt(File.ReadAllBytes(filename), password, true, true)));
         }
 
         public bool DecryptEMDBFile(string filename, string targetfilename, string password)
         {
-            return EMDB("DecryptEMDBFile", () => File.WriteAllBytes(targetfilename, CryptEMDB(File.ReadAllBytes(filename), password, false)));
+            return EMDB("DecryptEMDBFile", () => File.WriteAllBytes(targetfilename, Crypt(File.ReadAllBytes(filename), password, true, false)));
         }
 
         /// <summary>
@@ -544,7 +543,7 @@ namespace SYREREX
                 return EMDB("EncryptEMDBFolder", () =>
                 {
                     ZipFile.CreateFromDirectory(folderpath, zip);
-                    File.WriteAllBytes(targetfilename, CryptEMDB(File.ReadAllBytes(zip), password, true));
+                    File.WriteAllBytes(targetfilename, Crypt(File.ReadAllBytes(zip), password, true, true));
                 });
             }
             finally
@@ -557,16 +556,9 @@ namespace SYREREX
         {
             return EMDB("DecryptEMDBFolder", () =>
             {
-                using (var archive = new ZipArchive(new MemoryStream(CryptEMDB(File.ReadAllBytes(filename), password, false))))
+                using (var archive = new ZipArchive(new MemoryStream(Crypt(File.ReadAllBytes(filename), password, true, false))))
                     archive.ExtractToDirectory(targetfolder);
             });
-        }
-
-        private static byte[] CryptEMDB(byte[] data, string password, bool encrypt)
-        {
-            using (var tdes = CreateTripleDES(password, true))
-            using (var transform = encrypt ? tdes.CreateEncryptor() : tdes.CreateDecryptor())
-                return transform.TransformFinalBlock(data, 0, data.Length);
         }
 
         private static bool EMDB(string member, Action job)
@@ -691,7 +683,7 @@ namespace SYREREX
         public void CorrectScan(ref double[] angles, ref double[] values, double offset, double scanOffset, double start, double end, double step, int direction, int encoderBits, ref double[] interpolatedValues)
         {
             CorrectAngles(ref angles, direction, encoderBits, offset, scanOffset);
-            interpolatedValues = Resample(angles, values, start, end, step, 1.5);
+            interpolatedValues = Resample(angles, values, Grid(start, end, step), 1.5);
         }
 
         public void CorrectScanSetAngles(ref double[] angles) => csAngles = (double[])angles.Clone();
@@ -711,19 +703,26 @@ namespace SYREREX
         }
 
         /// <summary>
-        /// Linear interpolation of (angles, values) at start, start+step, …, end; NaN where no
-        /// source angle lies within maxDistance.
+        /// start, start+step, …, end.
         /// </summary>
-        private static double[] Resample(double[] angles, double[] values, double start, double end, double step, double maxDistance)
+        private static double[] Grid(double start, double end, double step)
+        {
+            return Enumerable.Range(0, (int)Math.Floor((end - start) / step + 1e-9) + 1).Select(k => start + k * step).ToArray();
+        }
+
+        /// <summary>
+        /// Linear interpolation of (angles, values) at the grid angles; NaN where no source angle
+        /// lies within maxDistance.
+        /// </summary>
+        private static double[] Resample(double[] angles, double[] values, double[] grid, double maxDistance)
         {
             var order = Enumerable.Range(0, angles.Length).OrderBy(i => angles[i]).ToArray();
             var x = order.Select(i => angles[i]).ToArray();
             var y = order.Select(i => values[i]).ToArray();
-            int n = (int)Math.Floor((end - start) / step + 1e-9) + 1;
-            var result = new double[n];
-            for (int k = 0; k < n; k++)
+            var result = new double[grid.Length];
+            for (int k = 0; k < grid.Length; k++)
             {
-                double a = start + k * step;
+                double a = grid[k];
                 int j = Array.BinarySearch(x, a);
                 if (j >= 0) { result[k] = y[j]; continue; }
                 j = ~j;
@@ -751,14 +750,16 @@ namespace SYREREX
                 passed = sorted[i] - sorted[i - 1] <= triggerStep + toleratedMissingAngle;
             if (!passed)
                 return false;
-            values = Resample(angles, values, HStart, HEnd, HStep, triggerStep + toleratedMissingAngle);
-            angles = Enumerable.Range(0, values.Length).Select(k => HStart + k * HStep).ToArray();
+            var grid = Grid(HStart, HEnd, HStep);
+            values = Resample(angles, values, grid, triggerStep + toleratedMissingAngle);
+            angles = grid;
             return true;
         }
 
         /// <summary>
         /// Interpolates y(x) at start..end in step with the given method (Linear or CubicSpline);
-        /// direction 0 means x was scanned backwards; positiveOnly clips negative results to 0.
+        /// the points are sorted by x, so the scan direction needs no handling; positiveOnly clips
+        /// negative results to 0.
         /// </summary>
         public bool Interpolate(ref double[] x, ref double[] y, int direction, bool positiveOnly, double start, double end, double step, InterpolationMethods method, ref double[] interpolatedValues)
         {
@@ -766,22 +767,10 @@ namespace SYREREX
             {
                 var xs = (double[])x.Clone();
                 var ys = (double[])y.Clone();
-                if (direction == 0)
-                {
-                    Array.Reverse(xs);
-                    Array.Reverse(ys);
-                }
                 Array.Sort(xs, ys);
                 var interpolation = InterpolationMethodMapping.SYREREXSystem[method](xs, ys);
-                int n = (int)Math.Floor((end - start) / step + 1e-9) + 1;
-                var result = new double[n];
-                for (int k = 0; k < n; k++)
-                {
-                    result[k] = interpolation.Interpolate(start + k * step);
-                    if (positiveOnly && result[k] < 0)
-                        result[k] = 0;
-                }
-                interpolatedValues = result;
+                interpolatedValues = Grid(start, end, step).Select(a => interpolation.Interpolate(a))
+                    .Select(v => positiveOnly && v < 0 ? 0 : v).ToArray();
                 return true;
             }
             catch (Exception ex)

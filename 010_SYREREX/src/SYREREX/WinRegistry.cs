@@ -10,14 +10,14 @@ namespace SYREREX
         /// <summary>
         /// Returns every subkey of parentKey whose DisplayName value matches the regular expression
         /// nameRegExp. The match is unanchored, so a pattern matches anywhere within the name. The
-        /// returned keys stay open.
+        /// returned keys stay open; a missing parentKey gives none.
         /// </summary>
         public static RegistryKey[] FindByDisplayName(RegistryKey parentKey, string nameRegExp)
         {
             List<RegistryKey> list = new List<RegistryKey>();
             Regex regex = new Regex(nameRegExp);
 
-            foreach (string subKeyName in parentKey.GetSubKeyNames())
+            foreach (string subKeyName in parentKey?.GetSubKeyNames() ?? new string[0])
             {
                 RegistryKey subKey = parentKey.OpenSubKey(subKeyName);
                 try

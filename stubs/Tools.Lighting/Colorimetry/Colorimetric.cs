@@ -98,6 +98,8 @@ namespace Tools.Lighting.Colorimetry
             return 1e6 / m;
         }
 
+        internal static double DistanceFromE(double x, double y) => Math.Sqrt((x - 1.0 / 3) * (x - 1.0 / 3) + (y - 1.0 / 3) * (y - 1.0 / 3));
+
         /// <summary>
         /// Where the ray from the equal-energy point E (1/3, 1/3) through (x, y) meets the boundary
         /// of the CIE 1931 chromaticity diagram (spectrum locus 380-780 nm closed by the purple

@@ -52,8 +52,7 @@ namespace Tools.Lighting.Colorimetry
             double s3 = xyz[0] + xyz[1] + xyz[2];
             double x = xyz[0] / s3, y = xyz[1] / s3;
             Colorimetric.Boundary(x, y, out double dom, out double bx, out double by);
-            Purity = Math.Sqrt((x - 1.0 / 3) * (x - 1.0 / 3) + (y - 1.0 / 3) * (y - 1.0 / 3))
-                / Math.Sqrt((bx - 1.0 / 3) * (bx - 1.0 / 3) + (by - 1.0 / 3) * (by - 1.0 / 3));
+            Purity = Colorimetric.DistanceFromE(x, y) / Colorimetric.DistanceFromE(bx, by);
             if (double.IsNaN(dom))
             {
                 Colorimetric.Boundary(2.0 / 3 - x, 2.0 / 3 - y, out double complementary, out _, out _);

@@ -118,10 +118,7 @@ namespace Tools.Lighting.Stitching
             {
                 var l = image.GetDoubleLuminanceValues();
                 int w = l.GetLength(0), ht = l.GetLength(1);
-                double mean = 0;
-                foreach (var x in l) mean += x;
-                mean /= w * ht;
-                double stray = StrayLightFactor * mean;
+                double stray = StrayLightFactor * ELVIFEN.Tools.Data.Arrays.Mean(l);
                 for (int i = 0; i < nH; i++)
                 {
                     double a = hFrom + i * hStep - H - hOffset - camHOffset;

@@ -652,7 +652,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
             try
             {
                 List<string> lines = new List<string>();
-                lines.Add("IESNA:LM-63-1995");
+                lines.Add(IdentifierLine);
                 #region Keywords
                 // The keyword lines are written in the sorted order returned by
                 // GetPropertyAttributes.

@@ -38,8 +38,7 @@ namespace Tools.Lighting.Colorimetry.ColorSpaces
             double sum = CIEX + CIEY + CIEZ;
             double x = CIEX / sum, y = CIEY / sum;
             Colorimetric.Boundary(x, y, out _, out double bx, out double by);
-            double dp = System.Math.Sqrt((x - 1.0 / 3) * (x - 1.0 / 3) + (y - 1.0 / 3) * (y - 1.0 / 3));
-            double db = System.Math.Sqrt((bx - 1.0 / 3) * (bx - 1.0 / 3) + (by - 1.0 / 3) * (by - 1.0 / 3));
+            double dp = Colorimetric.DistanceFromE(x, y), db = Colorimetric.DistanceFromE(bx, by);
             if (!(dp > db))
                 return new CIEXYZ(CIEX, CIEY, CIEZ);
             double shift = System.Math.Min(1 - db / dp, maxCorrection);
