@@ -1382,7 +1382,7 @@ namespace ELVIFEN.GeneralPhotometry
             return result;
         }
 
-        Dictionary<Tuple<double, double>, double> interpolationmemory = null;
+        System.Collections.Concurrent.ConcurrentDictionary<Tuple<double, double>, double> interpolationmemory = null;
         public static int interpolcount = 0;
         public static int memorycount = 0;
 
@@ -1401,21 +1401,20 @@ namespace ELVIFEN.GeneralPhotometry
             }
             else if (interpolationmemory == null)
             {
-                interpolationmemory = new Dictionary<Tuple<double, double>, double>();
+                interpolationmemory = new System.Collections.Concurrent.ConcurrentDictionary<Tuple<double, double>, double>();
                 intensity = this.InterpolateDirect(angles);
-                interpolationmemory.Add(angles, intensity);
+                interpolationmemory[angles] = intensity;
                 interpolcount++;
             }
-            else if (interpolationmemory.ContainsKey(angles))
+            else if (interpolationmemory.TryGetValue(angles, out intensity))
             {
-                intensity = interpolationmemory[angles];
                 memorycount++;
             }
             else
             {
                 intensity = this.InterpolateDirect(angles);
                 interpolcount++;
-                interpolationmemory.Add(angles, intensity);
+                interpolationmemory[angles] = intensity;
             }
 
             return intensity;

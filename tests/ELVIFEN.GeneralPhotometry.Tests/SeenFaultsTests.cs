@@ -118,9 +118,15 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.Equal(100 / 9.0, BasicComputations.ComputeIlluminance(0, 0, 3, uniform), 6);
             Assert.Equal(100 * Math.Cos(Math.PI / 4) / 18, BasicComputations.ComputeIlluminance(3, 0, 3, uniform), 6);
             Assert.Equal(100 * Math.Cos(Math.PI / 4) / 18, BasicComputations.ComputeIlluminance(0, 3, 3, 0f, uniform), 6);
-            var grid = BasicComputations.ComputeIlluminances(new[] { 0.0, 3.0 }, new[] { 0.0 }, 3, uniform);
-            Assert.Equal(100 / 9.0, grid[0, 0], 6);
-            Assert.Equal(100 * Math.Cos(Math.PI / 4) / 18, grid[1, 0], 6);
+            // a grid's cells read one distribution from parallel threads, the first of them on its empty memory
+            var cells = Enumerable.Range(0, 8).Select(c => c * 0.5).ToArray();
+            for (int i = 0; i < 3000; i++)
+            {
+                var fresh = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 0, 360, 15, 0, 180, 5, 100);
+                var grid = BasicComputations.ComputeIlluminances(cells, cells, 3, fresh);
+                Assert.Equal(100 / 9.0, grid[0, 0], 6);
+                Assert.Equal(100 * Math.Cos(Math.PI / 4) / 18, grid[6, 0], 6);
+            }
         }
 
         [Fact]
