@@ -31,7 +31,7 @@ namespace ELVIFEN.GeneralPhotometry
 
         public static AnglePosition FromAngles(double polarangle, double azimuthangle)
         {
-            return new AnglePosition { AzimuthAngle = polarangle, PolarAngle = azimuthangle };
+            return new AnglePosition { AzimuthAngle = azimuthangle, PolarAngle = polarangle };
         }
 
         #region Equality members & operators
@@ -55,6 +55,12 @@ namespace ELVIFEN.GeneralPhotometry
         public bool Equals(AnglePosition x, AnglePosition y)
         {
             return x.Equals(y);
+        }
+
+        public override int GetHashCode()
+        {
+            // Tolerance-based equality is not transitive, so only a constant hash agrees with it.
+            return 0;
         }
 
         public int GetHashCode(AnglePosition obj)
