@@ -378,7 +378,10 @@ namespace ELVIFEN.GeneralPhotometry
                         Parallel.For(0, ycoordscalc.Length, y =>
                         {
                             //positiv Drehen --> von r nach l
-                            result[x, y] = ComputeIlluminance(xcoordscalc[x], ycoordscalc[y], distance,
+                            result[x, y] = tilt != 0f
+                               ? ComputeIlluminance(xcoordscalc[x], ycoordscalc[y], distance, tilt,
+                               intensitydistribution, fluxfactor, usememory)
+                               : ComputeIlluminance(xcoordscalc[x], ycoordscalc[y], distance,
                                intensitydistribution,
                                fluxfactor, cplaneoffset, usememory);
 
@@ -392,7 +395,10 @@ namespace ELVIFEN.GeneralPhotometry
                     for (int y = 0; y < ycoordscalc.Length; y++)
                     {
                         //positiv Drehen --> von r nach l
-                        result[x, y] = ComputeIlluminance(xcoordscalc[x], ycoordscalc[y], distance,
+                        result[x, y] = tilt != 0f
+                           ? ComputeIlluminance(xcoordscalc[x], ycoordscalc[y], distance, tilt,
+                           intensitydistribution, fluxfactor, usememory)
+                           : ComputeIlluminance(xcoordscalc[x], ycoordscalc[y], distance,
                            intensitydistribution,
                            fluxfactor, cplaneoffset, usememory);
                     }
