@@ -576,7 +576,7 @@ namespace ELVIFEN.GeneralPhotometry
         {
             // A fractional index interpolates between neighbouring stored angles. For example, 1.5
             // over 0, 15, 30 gives 22.5. Out-of-range indices give -1.
-            if (index >= 0 && index <= FullCount)
+            if (index >= 0 && index <= Angles.Length - 1)
             {
                 int leftIndex = (int)Math.Floor(index);
                 int rightIndex = (int)Math.Ceiling(index);
@@ -608,6 +608,8 @@ namespace ELVIFEN.GeneralPhotometry
                 List<double> ret = new List<double>();
 
                 decimal loopcounter = 0;
+                if (baseincrement == 0 && symmetry != Symmetries.Rotational)
+                    return angles;
                 switch (symmetry)
                 {
                     case Symmetries.NoSymmetry:
