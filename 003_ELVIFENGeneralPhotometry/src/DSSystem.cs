@@ -500,10 +500,10 @@ namespace ELVIFEN.GeneralPhotometry
 
 
 
-            // Removes the photometer angle and then the vehicle yaw from the rotation. It also
+            // Removes the vehicle yaw from the rotation. It also
             // removes the photometer height offset from the height. S has no further vehicle term,
             // hence the "- 0".
-            var offsettedH = realAngle - photometerOffsetD;
+            var offsettedH = realAngle;
             var offsettedV = z2 - photometerOffsetS;
 
             var offsettedD = offsettedH - carOffsetD;
@@ -1203,8 +1203,7 @@ namespace ELVIFEN.GeneralPhotometry
 
         /// <summary>
         /// Resamples a regular DS grid onto a regular HV grid. The H/V extent and steps come from
-        /// the edges of the DS grid. If anything throws, the input distribution is returned
-        /// unchanged.
+        /// the edges of the DS grid.
         /// </summary>
         public static IntensityDistribution InterpolateRegularDStoRegularHV(
           IntensityDistribution distribution_in_DS,
@@ -1280,6 +1279,7 @@ namespace ELVIFEN.GeneralPhotometry
             catch (Error err)
             {
                 string message = err.Message;
+                throw;
             }
 
 
@@ -1363,6 +1363,7 @@ namespace ELVIFEN.GeneralPhotometry
             catch (Error err)
             {
                 string message = err.Message;
+                throw;
             }
 
 
@@ -1620,6 +1621,7 @@ namespace ELVIFEN.GeneralPhotometry
             catch (Error err)
             {
                 string message = err.Message;
+                throw;
             }
 
             return result_HV_dist;
@@ -1862,6 +1864,7 @@ namespace ELVIFEN.GeneralPhotometry
             catch (Error err)
             {
                 string message = err.Message;
+                throw;
             }
 
             return result_HV_dist;
@@ -1872,7 +1875,7 @@ namespace ELVIFEN.GeneralPhotometry
         /// Resamples an HV or AAlpha distribution onto a regular D/S grid. Each D/S node is mapped
         /// forward to H/V and the source is interpolated there. If computelux is set, the value is
         /// turned into illuminance at the photometer. Any other coordinate system keeps the
-        /// all-zero extent, and the input is returned.
+        /// all-zero extent, and the call throws.
         /// </summary>
         public static IntensityDistribution InterpolateRegularHVtoRegularDS(
         IntensityDistribution distribution_in_HV,
@@ -2198,6 +2201,7 @@ namespace ELVIFEN.GeneralPhotometry
             catch (Error error)
             {
                 string message = error.Message;
+                throw;
             }
 
             return result_DS_dist;
@@ -2519,6 +2523,7 @@ namespace ELVIFEN.GeneralPhotometry
             catch (Error error)
             {
                 string message = error.Message;
+                throw;
             }
 
             return result_DS_dist;
