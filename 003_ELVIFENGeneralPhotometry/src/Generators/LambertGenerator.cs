@@ -33,14 +33,14 @@ namespace ELVIFEN.GeneralPhotometry.Generators
         public static IntensityDistribution GetDistribution(double deltaC = 5, double deltaG = 1, double  luminousflux = 1000, double exponent = 1, bool limittozero = true)
         {
             double[] lampangles = GenerateIntensities(0, 180, deltaG, exponent, limittozero);
-            // A delta that does not divide 360 is truncated by the int cast, while the azimuth
-            // loop may add one more angle than there are rows.
+            // A delta that does not divide 360 is rounded up, so there is one row for each
+            // angle the azimuth loop adds.
             double deltamod = 360 / deltaC;
 
             // Peak intensity = flux/π. For example, 1000 lm gives about 318.3 cd at γ = 0.
             double divider = luminousflux / System.Math.PI;
 
-            int delta = (int)deltamod;
+            int delta = (int)Math.Ceiling(Math.Round(deltamod, 5));
             double[,] ar = new double[delta, lampangles.Length];
             for (int c = 0; c < delta; c++)
                 for (int i = 0; i < lampangles.Length; i++)
