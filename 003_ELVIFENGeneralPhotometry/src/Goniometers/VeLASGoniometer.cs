@@ -142,6 +142,7 @@ namespace ELVIFEN.GeneralPhotometry.Goniometers
                     return;
                 _a = value;
                 GeometryChanged();
+                DSChanged();
             }
         }
         /// <summary>
@@ -157,6 +158,7 @@ namespace ELVIFEN.GeneralPhotometry.Goniometers
                     return;
                 _b = value;
                 GeometryChanged();
+                DSChanged();
             }
         }
         /// <summary>
@@ -172,6 +174,7 @@ namespace ELVIFEN.GeneralPhotometry.Goniometers
                     return;
                 _c = value;
                 GeometryChanged();
+                DSChanged();
             }
         }
 
@@ -205,6 +208,7 @@ namespace ELVIFEN.GeneralPhotometry.Goniometers
                     return;
                 _u = value;
                 GeometryChanged();
+                DSChanged();
             }
         } 
         /// <summary>
