@@ -212,7 +212,7 @@ namespace ELVIFEN.GeneralPhotometry.IO
             // for a section named "Lamp".
             string tmp = sectionstart + EndString + currentsection.Name + sectionend;
             if (currentsection.Number != -1)
-                tmp = sectionstart + EndString + currentsection.Name.Substring(0, currentsection.Name.Length - (currentsection.Number.ToString().Length + 2)) + sectionend;          
+                tmp = sectionstart + EndString + currentsection.Name.Substring(0, currentsection.Name.Length - (currentsection.Number.ToString().Length + 1)) + sectionend;          
             if (line == tmp)
                 return true;
             else
@@ -293,11 +293,16 @@ namespace ELVIFEN.GeneralPhotometry.IO
                                 lc.Add(lind);
                             }
                         }
-                        if (lc.Count > 1) { System.Diagnostics.Debugger.Break(); }
+                        if (lc.Count > 1 && System.Diagnostics.Debugger.IsAttached) { System.Diagnostics.Debugger.Break(); }
                         try
                         {
-                            // lind stays -1 when no section matches, which throws here and is
-                            // swallowed by the catch.
+                            // lind stays -1 when no section matches; the open array is then
+                            // closed here.
+                            if (lind == -1)
+                            {
+                                CloseSubArray(lineindex);
+                                return;
+                            }
                             if (sections[lind].Parent.CurrentSubArray == sections[lind])
                                 sections[lind].Parent.CloseSubArray(lineindex);
 
