@@ -1438,7 +1438,7 @@ namespace ELVIFEN.GeneralPhotometry.IO
             {
                 erg.IntensityDistribution = (RelativeIntensityDistribution)(id as RelativeIntensityDistribution).Clone();
             }
-            else
+            else if (id != null)
             {
                 erg.IntensityDistribution = (IntensityDistribution)id.Clone();
             }
@@ -1556,7 +1556,7 @@ namespace ELVIFEN.GeneralPhotometry.IO
                         erg[i] = new LampData();
 
 
-                        erg[i].LampCount = ELVIFEN.Tools.Data.Parsing.FindParse<int>(lines[p], "\\d{1,4}", fileculture);
+                        erg[i].LampCount = ELVIFEN.Tools.Data.Parsing.FindParse<int>(lines[p], "-?\\d{1,4}", fileculture);
                         erg[i].LampType = lines[p + 1];
                         erg[i].TotalLampFlux = ELVIFEN.Tools.Data.Parsing.FindParse<double>(lines[p + 2], "\\d*[,.]*\\d*", fileculture);
                         erg[i].LightColor = ELVIFEN.Tools.Data.Parsing.FindParse<double>(lines[p + 3], "\\d*[,.]*\\d*", fileculture);
