@@ -73,7 +73,8 @@ namespace ELVIFEN.GeneralPhotometry.Operators
 
 
                 // If the requested bound is not a grid angle, the grid angle on its left is used
-                // instead, so the crop always starts and ends on measured angles.
+                // instead (for an upper bound with zero fill, the one on its right), so the
+                // crop always starts and ends on measured angles.
                 int containing_ymin_index = intensityDistribution.PolarAngles.GetIndex(polarminimum);
                 if (containing_ymin_index < 0)
                 {
@@ -89,6 +90,13 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                 {
                     containing_ymax_index =
                         AngleList.LeftSegmentIndex(intensityDistribution.PolarAngles.Angles, polarmaximum);
+                }
+                var ymaxrounding = Rounding.GetSignificantDigitCount(intensityDistribution.PolarAngles.StepSize);
+                if (fillwithZeroifdatarangetoosmall && containing_ymax_index >= 0
+                    && containing_ymax_index + 1 < intensityDistribution.PolarAngles.Count
+                    && Math.Round(intensityDistribution.PolarAngles[containing_ymax_index], ymaxrounding) < Math.Round(polarmaximum, ymaxrounding))
+                {
+                    containing_ymax_index += 1;
                 }
                 var containing_polarmaximum = intensityDistribution.PolarAngles[containing_ymax_index];
 
@@ -107,6 +115,13 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                 {
                     clostest_xmax_index =
                         AngleList.LeftSegmentIndex(intensityDistribution.AzimuthAngles.FullAngles, azimuthmaximum);
+                }
+                var xmaxrounding = Rounding.GetSignificantDigitCount(intensityDistribution.AzimuthAngles.StepSize);
+                if (fillwithZeroifdatarangetoosmall && clostest_xmax_index >= 0
+                    && clostest_xmax_index + 1 < intensityDistribution.AzimuthAngles.FullCount
+                    && Math.Round(intensityDistribution.AzimuthAngles.FullAngles[clostest_xmax_index], xmaxrounding) < Math.Round(azimuthmaximum, xmaxrounding))
+                {
+                    clostest_xmax_index += 1;
                 }
                 var containing_azimuthmaximum = intensityDistribution.AzimuthAngles.FullAngles[clostest_xmax_index];
 
@@ -211,9 +226,10 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                 OperatorBase.Log.Debug(string.Format("azimuthmaxadded={0}", azimuthmaxadded));
 
                 // Example: 10 to 40 degrees in steps of 10 gives (40-10)/10 + 1 = 4 columns. The
-                // cast truncates, so a quotient just under a whole number loses one.
+                // azimuth cast truncates, so a quotient just under a whole number loses one; the
+                // polar quotient is rounded before the cast.
                 var containing_xcount = (int)((containing_azimuthmaximum - containing_azimuthminimum) / extendedazimuthangles.StepSize) + 1;
-                var containing_ycount = (int)((containing_polarmaximum - containing_polarminimum) / extendedpolarangles.StepSize) + 1;
+                var containing_ycount = (int)Math.Round((containing_polarmaximum - containing_polarminimum) / extendedpolarangles.StepSize) + 1;
                 var new_xcount = extendedazimuthangles.FullCount;
                 var new_ycount = extendedpolarangles.Count;
                 OperatorBase.Log.Debug(string.Format("containing_xcount={0}", containing_xcount));
