@@ -170,9 +170,8 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                             int okazimuthindex = correct_azimuth_angles.GetIndex(okazimuthangle);
                             int okpolarindex = correct_polar_angles.GetIndex(okpolarangle);
 
-                            // Samples that land exactly on the azimuth minimum or maximum are not
-                            // stored. Their cells stay 0, which may leave a gap for the seam that
-                            // EnsureRange maps them onto.
+                            // Samples that land exactly on the azimuth minimum or maximum are
+                            // stored like all others; a missing index for them is logged first.
                             if ((okazimuthangle == coordinatesystem.AzimuthAngleMinimum) | (okazimuthangle == coordinatesystem.AzimuthAngleMaximum))
                             {
                                 if (okazimuthindex < 0)
@@ -183,7 +182,8 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                                 {
                                     OperatorBase.Log.Debug(string.Format("polar angle {0} not found in {1}", okpolarangle, correct_polar_angles));
                                 }
-                                validvalues[okazimuthindex, okpolarindex] = false;
+                                newvalues[okazimuthindex, okpolarindex] = luminance;
+                                validvalues[okazimuthindex, okpolarindex] = true;
                             }
                             else
                             {
