@@ -104,7 +104,7 @@ namespace ELVIFEN.GeneralPhotometry.Operators
         /// </summary>
         public static Func<double, double, double, double, double> ThirdPartialDerivativeFunctionrot_deg = new Func<double, double, double, double, double>((a, b, c, x) =>
         {
-            var result = a * b * (Math.Pow(b, 2) - Math.Pow(a, 2)) * Math.Sin(2 * (c - x) * Math.PI / 180) / (2 * Math.Pow(Math.Pow(a, 2) * Math.Pow(Math.Sin((c - x) * (Math.PI / 180)), 2) + Math.Pow(b, 2) * Math.Pow(Math.Cos((c - x) * (Math.PI / 180)), 2), 1.5));
+            var result = (Math.PI / 180) * a * b * (Math.Pow(b, 2) - Math.Pow(a, 2)) * Math.Sin(2 * (c - x) * Math.PI / 180) / (2 * Math.Pow(Math.Pow(a, 2) * Math.Pow(Math.Sin((c - x) * (Math.PI / 180)), 2) + Math.Pow(b, 2) * Math.Pow(Math.Cos((c - x) * (Math.PI / 180)), 2), 1.5));
             return result;
         });
 
