@@ -201,8 +201,8 @@ namespace ELVIFEN.GeneralPhotometry.Operators
             // Returns [left edge, right edge, absolute width] for one pair of opposite planes.
             double[] fwhm_angles = new double[3];
             // When one side has no crossings, both edges come from the other side;
-            // FirstOrDefault/LastOrDefault return null when no candidate of that direction exists,
-            // and reading Angle then throws.
+            // FirstOrDefault/LastOrDefault return the default candidate when none of that direction exists,
+            // so that edge is then taken as zero.
             if (angles180.Length == 0)
             {
                 fwhm_angles[0] = angles0.Select(c => c).Where(delegate (PrecentileCandidate c)
