@@ -75,8 +75,8 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                 for (int i = 0; i < unsymmetricdistribution.PolarAngles.Count; i++)
                 {
                     // Each polar angle is one row and moves to its mirrored polar index. The rows
-                    // are read from RawData, while the left-right branch reads DIntensities.
-                    var row = Arrays.GetRow(unsymmetricdistribution.RawData, i);
+                    // are read from DIntensities, as in the left-right branch.
+                    var row = Arrays.GetRow(unsymmetricdistribution.DIntensities, i);
                     Arrays.SetRow(flippeddintensities, row, fliptable[i]);
                 }
                 resultdistribution = new IntensityDistribution(unsymmetricdistribution.CoordinateSystem, unsymmetricdistribution.AzimuthAngles, flippedlist, flippeddintensities, correctPolarZeroToMean);
