@@ -275,6 +275,7 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                 catch (Exception e)
                 {
                     string msg = e.Message;
+                    throw;
                 }
                 return res;
             }
@@ -371,6 +372,7 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                 catch (Exception e)
                 {
                     string msg = e.Message;
+                    throw;
                 }
                 return res;
             }
