@@ -46,15 +46,14 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 
                 double clo = l / 2;
 
-                // With a wall offset given, fixtures span from x0 to Width-x0. m or n equal to 1
-                // then divides by zero, which in double arithmetic gives infinity; with only one
-                // fixture the step is never used.
+                // With a wall offset given, fixtures span from x0 to Width-x0. With m or n equal
+                // to 1 the step is zero, as only one fixture is placed along that axis.
                 if (x0 != 0 || y0 != 0)
                 {
                     cos = x0;
                     clo = y0;
-                    w = (room.Width - 2 * cos) / (m - 1);
-                    l = (room.Length - 2 * clo) / (n - 1);
+                    w = m > 1 ? (room.Width - 2 * cos) / (m - 1) : 0;
+                    l = n > 1 ? (room.Length - 2 * clo) / (n - 1) : 0;
                 }
 
                 // Any exception is swallowed and the points added so far are returned.
