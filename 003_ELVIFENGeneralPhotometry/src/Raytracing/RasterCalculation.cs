@@ -70,7 +70,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                 xelements = y;
             }
             xraster = 0.2 * Math.Pow(5, Math.Log10(xelements));
-            xelements = Math.Round(xelements / xraster, 0);
+            xelements = Math.Round(x / xraster, 0);
             yraster = 0.2 * Math.Pow(5, Math.Log10(y));
             yelements = Math.Round(y / yraster, 0);
 
