@@ -154,7 +154,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
         public Ray IntersectionRay(Room room)
         {
             Point p = this.IntersectsWith(room);
-            if (p != Point.Infinity)
+            if (((object)p != null) && (p != Point.Infinity))
             {
                 return new Ray(this.Origin, p);
             }
@@ -168,7 +168,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
             bool s = this.IntersectsWith(room, out intersectionpoint, out intersectionsurface);
             if (s)
             {
-                return new Ray(this.Origin, this.Origin - intersectionpoint);
+                return new Ray(this.Origin, intersectionpoint);
             }
             else
             {
@@ -210,15 +210,15 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                             double l = 0;
                             if (x)
                             {
-                                l = this.Origin.X / nX;
+                                l = a / b;
                             }
                             if (y)
                             {
-                                l = this.Origin.Y / nY;
+                                l = a / b;
                             }
                             if (z)
                             {
-                                l = this.Origin.Z / nZ;
+                                l = a / b;
                             }
                             p = this.GetPoint(l);
                             return p;
