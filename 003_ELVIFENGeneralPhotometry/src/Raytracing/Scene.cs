@@ -39,10 +39,9 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
         public List<Luminaire> Luminaires
         {
             get { return _luminaires; }
-            // Replacing the luminaire list drops only the cached bottom-edge angles. The side
-            // angles, the flux sums, DLOR and DLUR stay cached and keep the values of the previous
-            // list if they were already read.
-            set { _luminaires = value; LuminaireBottomEdgeAngles = null; }
+            // Replacing the luminaire list drops the cached bottom-edge and side angles, the flux
+            // sums, DLOR and DLUR, so they are computed again for the new list.
+            set { _luminaires = value; LuminaireBottomEdgeAngles = null; LuminaireBottomSideAngles = null; _totalFlux = null; _totalLampFlux = null; _downwardFlux = null; _upwardFlux = null; _dlor = null; _dlur = null; }
         }
 
         public List<List<double>> LuminaireBottomEdgeAngles { get { if (_LuminaireBottomEdgeAngles == null) { _LuminaireBottomEdgeAngles = ComputeBottomEdgeAngles(); } return _LuminaireBottomEdgeAngles; } private set { _LuminaireBottomEdgeAngles = value; } }
@@ -84,8 +83,8 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
             return LuminaireBottomSideAngles;
         }
         /// <summary>
-        /// Each flux sum is computed on first read and then cached. Replacing Luminaires does not
-        /// clear these sums. With an empty list each sum is 0.
+        /// Each flux sum is computed on first read and then cached. Replacing Luminaires clears
+        /// these sums. With an empty list each sum is 0.
         /// </summary>
         public double TotalFlux { get { if (_totalFlux is null) { _totalFlux = this.Luminaires.Sum(l => l.TotalLuminousFlux); } return _totalFlux.Value; } }
         public double TotalLampFlux { get { if (_totalLampFlux is null) { _totalLampFlux = this.Luminaires.Sum(l => l.TotalLampFlux); } return _totalLampFlux.Value; } }
@@ -191,8 +190,6 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                 Y_H = 0,
             };
 
-            System.Diagnostics.Debugger.Break();
-
             return Total;
 
         }
@@ -233,7 +230,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                 {
                     _dlur = Luminaires.Sum(l => l.DLUR);
                     // Same ratio as DLOR, but the denominator comes from the cached TotalLampFlux.
-                    // It can therefore hold a value from before the luminaire list was replaced.
+                    // That cache is cleared whenever the luminaire list is replaced.
                     _dlur = this._dlur / this.TotalLampFlux;
                 }
                 return _dlur.Value;
