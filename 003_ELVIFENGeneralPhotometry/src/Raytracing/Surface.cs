@@ -618,9 +618,9 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 			if (Double.IsNaN(point.Z)) { return false; }
 
 
-			// The residual is not taken as an absolute value, so any point on the negative side of
-			// the plane also passes.
-			if (CoordinateForm[0] * point.X + CoordinateForm[1] * point.Y + CoordinateForm[2] * point.Z - CoordinateForm[3] < Math.Pow(10, -6))
+			// The residual is taken as an absolute value, so only points within the tolerance on
+			// either side of the plane pass.
+			if (Math.Abs(CoordinateForm[0] * point.X + CoordinateForm[1] * point.Y + CoordinateForm[2] * point.Z - CoordinateForm[3]) < Math.Pow(10, -6))
 			{
 				back = true;
 			}
@@ -709,18 +709,18 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 			// This solves for the coefficient of v from two components at a time. When a
 			// denominator is zero, the next pair of axes is tried, and the branches below then
 			// override the general result for axis-aligned edges.
-			b = (((vectorToOrigin[0] / u[0]) - (vectorToOrigin[1] / u[1])) / (v[0] - v[1]));
+			b = (((vectorToOrigin[0] / u[0]) - (vectorToOrigin[1] / u[1])) / ((v[0] / u[0]) - (v[1] / u[1])));
 			if (Double.IsInfinity(b) || Double.IsNaN(b))
 			{
-				b = (((vectorToOrigin[0] / u[0]) - (vectorToOrigin[2] / u[2])) / (v[0] - v[2]));// b in z
+				b = (((vectorToOrigin[0] / u[0]) - (vectorToOrigin[2] / u[2])) / ((v[0] / u[0]) - (v[2] / u[2])));// b in z
 			}
 
 			if (Double.IsInfinity(b) || Double.IsNaN(b))
 			{
-				b = (((vectorToOrigin[1] / u[1]) - (vectorToOrigin[2] / u[2])) / (v[1] - v[2]));// b in z
+				b = (((vectorToOrigin[1] / u[1]) - (vectorToOrigin[2] / u[2])) / ((v[1] / u[1]) - (v[2] / u[2])));// b in z
 			}
 
-			a = (((vectorToOrigin[0] / v[0]) - (vectorToOrigin[1] / v[1])) / (u[0] - u[1]));
+			a = (((vectorToOrigin[0] / v[0]) - (vectorToOrigin[1] / v[1])) / ((u[0] / v[0]) - (u[1] / v[1])));
 
 			if (u.HasOneDirection)
 			{
@@ -769,11 +769,13 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 			}
 			else
 			{
-				b = ((((vectorToOrigin[0] / u[0]) - (vectorToOrigin[1] / u[1]))) / (v[0] - v[1]));
+				b = ((((vectorToOrigin[0] / u[0]) - (vectorToOrigin[1] / u[1]))) / ((v[0] / u[0]) - (v[1] / u[1])));
 				// b in z
 				if (v.HasOneDirection)
 				{
-					a = ((vectorToOrigin[(int)v.OneDirectionIndex]) / v[(int)v.OneDirectionIndex]);
+					var z = (int)v.OneDirectionIndex;
+					a = ((vectorToOrigin[(z + 1) % 3]) / u[(z + 1) % 3]);
+					b = ((vectorToOrigin[z] - a * u[z]) / v[z]);
 				}
 				else if (v.HasAZeroDirection)
 				{
