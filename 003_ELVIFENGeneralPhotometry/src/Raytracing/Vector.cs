@@ -205,7 +205,13 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = (X == 0 ? 0d : X).GetHashCode();
+                hash = (hash * 397) ^ (Y == 0 ? 0d : Y).GetHashCode();
+                hash = (hash * 397) ^ (Z == 0 ? 0d : Z).GetHashCode();
+                return hash;
+            }
         }
         #endregion
 
@@ -677,6 +683,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
             //this function is valid for 3 entries
             if (index1 == index2) return 0;
             if (index1 == 0 && index2 == 1) return 2;
+            if (index1 == 1 && index2 == 0) return 2;
             if (index1 == 0 && index2 == 2) return 1;
             if (index1 == 2 && index2 == 0) return 1;
             if (index1 == 1 && index2 == 2) return 0;
