@@ -30,11 +30,13 @@ namespace ELVIFEN.GeneralPhotometry
         }
         private double _lampFlux = -1;
 		private double? _lightOutputRatio;
+		private bool _fromRelative;
 
         public override object Clone()
         {
-            // Built from the relative distribution's absolute source, so a clone is always made by
-            // the absolute-input constructor whichever one made this instance.
+            // A clone is made by the same constructor that made this instance.
+            if (_fromRelative)
+                return new ScaledIntensityDistribution(RelativeIntensityDistribution, this.LampFlux);
             return new ScaledIntensityDistribution((IntensityDistribution)RelativeIntensityDistribution.AbsoluteDistribution.Clone(), this.LampFlux);
         }
 
@@ -153,6 +155,7 @@ namespace ELVIFEN.GeneralPhotometry
 			this.LampFlux = lampflux;
 
 			this.RelativeIntensityDistribution = relativedistribution;
+			this._fromRelative = true;
 		}
 	}
 }
