@@ -180,7 +180,7 @@ namespace ELVIFEN.GeneralPhotometry.Spatial.IO
                 return null;
             }
             ILuminanceImageFile thefile = null;
-            using (FileStream stream = new FileStream(filename, FileMode.Open))
+            using (FileStream stream = new FileStream(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 thefile = FromFile(filename, stream);
                 stream.Close();stream.Dispose();
