@@ -234,7 +234,8 @@ namespace ELVIFEN.GeneralPhotometry
                     else if (targetAzimuthAngle > azimuthAngles[1])
                     {
                         // A target beyond the range is handled by treating the upper angle as
-                        // wrapped past 360. This changes the caller's array in place.
+                        // wrapped past 360, on a local copy of the array.
+                        azimuthAngles = (double[])azimuthAngles.Clone();
                         azimuthAngles[1] = azimuthAngles[1] + 360;
                     }
                 }
@@ -269,14 +270,14 @@ namespace ELVIFEN.GeneralPhotometry
                 if (azimuthPortion > 0)
                 {
                     var I12 = intensities[0, 0] + azimuthPortion * (intensities[1, 0] - intensities[0, 0]);
-                    var I34 = intensities[0, 1] + azimuthPortion * (intensities[1, 1] - intensities[0, 1]);
+                    var I34 = intensities.GetLength(1) > 1 ? intensities[0, 1] + azimuthPortion * (intensities[1, 1] - intensities[0, 1]) : I12;
                     Ieval = I12 + polarPortion * (I34 - I12);
                 }
                 else
                 {
                     // With polarAngles of length 1, polarPortion is 0 and this returns
                     // intensities[0,0].
-                    Ieval = intensities[0, 0] + polarPortion * (intensities[0, 1] - intensities[0, 0]);
+                    Ieval = intensities.GetLength(1) > 1 ? intensities[0, 0] + polarPortion * (intensities[0, 1] - intensities[0, 0]) : intensities[0, 0];
                 }
             }
             catch (Exception ex)
