@@ -454,9 +454,9 @@ namespace ELVIFEN.GeneralPhotometry.Standards
                 int d = 1; // killernumber
                 for (; d < ldt.Nc; d++)
                 {
-                    // This branch searches Angles, while the other symmetry-3 branches search
-                    // FullAngles; the index found can differ between them.
-                    if (ldt.IntensityDistribution.AzimuthAngles.Angles[d] == 90)
+                    // Like the other symmetry-3 branches, this branch searches FullAngles, so the
+                    // index found is the same for all of them.
+                    if (ldt.IntensityDistribution.AzimuthAngles.FullAngles[d] == 90)
                     {
                         break;
                     }
