@@ -158,9 +158,9 @@ namespace ELVIFEN.GeneralPhotometry.Standards
             {
                 double center = angleList.AngleRanges[i].Center;
                 // When center is 90 degrees the tangent is huge and a exceeds every corner
-                // distance, so the zone counts as 0. Zones above 90 degrees give a negative a,
-                // which passes the all-inside test and counts as 1.
-                double a = lph * Math.Tan(Math.PI / 180.0 * center);
+                // distance, so the zone counts as 0. Zones above 90 degrees never reach the
+                // floor, so a is taken as infinite and they also count as 0.
+                double a = center > 90.0 ? double.PositiveInfinity : lph * Math.Tan(Math.PI / 180.0 * center);
                 if ((a < w) && (a < l) && (a < WiRFw) && (a < LiRFl))
                 {
                     zonemultiplicator[i] = 1.0;
