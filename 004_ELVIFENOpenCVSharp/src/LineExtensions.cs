@@ -34,10 +34,10 @@ namespace ELVIFEN.OpenCVSharp
                 // 多边形点
                 var points = polygon.ToList();
                 // Edge i runs from point i-1 to point i.
-                for (int i = 1; i < polygon.Count(); i++)
+                for (int i = 1; i <= polygon.Count(); i++)
                 {
                     // 每两点之间的线
-                    var line1 = GetLine(polygon.ElementAt(i - 1), polygon.ElementAt(i));
+                    var line1 = GetLine(polygon.ElementAt(i - 1), polygon.ElementAt(i % polygon.Count()));
                     // 两线相交点
                     var cross = line.IntersectsWith(line1);
                     // 两线有焦点（相交）,且交点在每条线之内。
@@ -55,7 +55,7 @@ namespace ELVIFEN.OpenCVSharp
                     {
                         // Sorting by X pairs the crossings left to right. Crossings at x = 1, 3,
                         // 6, 8 give the segments 1–3 and 6–8.
-                        var sIntersects = intersects.OrderBy(p => p.X);
+                        var sIntersects = intersects.OrderBy(p => p.X).ThenBy(p => p.Y);
                         var lineList = new List<Line2D>();
                         // 成对的交点对应的线
                         for (int p = 0; p < sIntersects.Count(); p += 2)
