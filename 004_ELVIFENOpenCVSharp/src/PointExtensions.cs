@@ -645,6 +645,7 @@ namespace ELVIFEN.OpenCVSharp
         public static IEnumerable<Point2f> GetConvexHull(this IEnumerable<Point2f> points)
         {
             var hullPoints = new List<Point2f>();
+            points = points.OrderBy(p => p.X).ThenBy(p => p.Y).ToList();
 
             // Step 1: Build lower hull
             foreach (var point in points)
@@ -711,15 +712,15 @@ namespace ELVIFEN.OpenCVSharp
         {
             double mx = source.Select(p => p.X).Average();
             double my = source.Select(p => p.Y).Average();
-            var loc_pol = source.Select(p => new Point(p.X - mx, p.Y - my)).Select(p => p.ToPolar(false, false));
+            var loc_pol = source.Select(p => new Point2d(p.X - mx, p.Y - my)).Select(p => p.ToPolar(false, false));
             float angularoffset = (float)Math.PI;
-            var offset_loc_pol = loc_pol.Select(p => (p.Y < angularoffset) ? new Point(p.X, p.Y - angularoffset + (float)(2 * Math.PI)) : new Point(p.X, p.Y - angularoffset));
-            IEnumerable<Point> ordered_offset_loc_pol = offset_loc_pol.OrderBy(p => p.Y);
-            List<Point> cartesiantemp = offset_loc_pol.ToList();
+            var offset_loc_pol = loc_pol.Select(p => (p.Y < angularoffset) ? new Point2d(p.X, p.Y - angularoffset + (float)(2 * Math.PI)) : new Point2d(p.X, p.Y - angularoffset));
+            IEnumerable<Point2d> ordered_offset_loc_pol = offset_loc_pol.OrderBy(p => p.Y);
+            List<Point2d> cartesiantemp = offset_loc_pol.ToList();
             List<Point> cartesian_result = new List<Point>();
             for (int i = 0; i < ordered_offset_loc_pol.Count(); i++)
             {
-                Point loc_pol_point = ordered_offset_loc_pol.ElementAt(i);
+                Point2d loc_pol_point = ordered_offset_loc_pol.ElementAt(i);
                 int index = cartesiantemp.IndexOf(loc_pol_point);
                 cartesian_result.Add(source.ElementAt(index));
             }
@@ -779,8 +780,8 @@ namespace ELVIFEN.OpenCVSharp
             {
                 templatesource[0].X<templatesource[1].X ? templatesource[0] : templatesource[1],
                 templatesource[0].X<templatesource[1].X ? templatesource[1] : templatesource[0],
-                templatesource[3],
-                templatesource[2]
+                templatesource[2].X<templatesource[3].X ? templatesource[3] : templatesource[2],
+                templatesource[2].X<templatesource[3].X ? templatesource[2] : templatesource[3]
             };
         }
 
@@ -814,6 +815,7 @@ namespace ELVIFEN.OpenCVSharp
             }
             Point2f rounded = new Point2f((float)Math.Round(toround.X, digits), (float)Math.Round(toround.Y, digits));
             ELVIFEN.OpenCVSharp.Statics.lastresolutionf = resolution;
+            ELVIFEN.OpenCVSharp.Statics.lastresolutiond = double.NaN;
             ELVIFEN.OpenCVSharp.Statics.lastdigits = digits;
             return rounded;
 
@@ -835,6 +837,7 @@ namespace ELVIFEN.OpenCVSharp
             double signy = toround.Y < 0.0 ? -1.0 : 1.0;
             Point2f rounded = new Point2f((float)((signx * Math.Ceiling((Math.Abs(toround.X) * Math.Pow(10, digits)))) / Math.Pow(10, digits)), (float)((signy * Math.Ceiling((Math.Abs(toround.Y) * Math.Pow(10, digits))))) / (float)Math.Pow(10, digits));            
             ELVIFEN.OpenCVSharp.Statics.lastresolutionf = resolution;
+            ELVIFEN.OpenCVSharp.Statics.lastresolutiond = double.NaN;
             ELVIFEN.OpenCVSharp.Statics.lastdigits = digits;
             return rounded;
         }
@@ -853,6 +856,7 @@ namespace ELVIFEN.OpenCVSharp
             }
             Point2d rounded = new Point2d(Math.Round(toround.X, digits), Math.Round(toround.Y, digits));
             ELVIFEN.OpenCVSharp.Statics.lastresolutiond = resolution;
+            ELVIFEN.OpenCVSharp.Statics.lastresolutionf = float.NaN;
             ELVIFEN.OpenCVSharp.Statics.lastdigits = digits;
             return rounded;
 
@@ -1064,8 +1068,8 @@ namespace ELVIFEN.OpenCVSharp
             float miny = Math.Min(Math.Min(outer.TopLeft().Y, outer.TopRight().Y), Math.Min(outer.BottomLeft().Y, outer.BottomRight().Y));
             float maxy = Math.Max(Math.Max(outer.TopLeft().Y, outer.TopRight().Y), Math.Max(outer.BottomLeft().Y, outer.BottomRight().Y));
 
-            float left = minx < 0.0 ? (float)ELVIFEN.Tools.Math.Rounding.Ceiling(minx, rounddecimals) : (float)(ELVIFEN.Tools.Math.Rounding.Floor(minx, rounddecimals));
-            float top = miny < 0.0 ? (float)ELVIFEN.Tools.Math.Rounding.Ceiling(miny, rounddecimals) : (float)(ELVIFEN.Tools.Math.Rounding.Floor(miny, rounddecimals));
+            float left = (float)ELVIFEN.Tools.Math.Rounding.Ceiling(minx, rounddecimals);
+            float top = (float)ELVIFEN.Tools.Math.Rounding.Ceiling(miny, rounddecimals);
             float right = maxx < 0.0 ? (float)ELVIFEN.Tools.Math.Rounding.Ceiling(maxx, rounddecimals) : (float)(ELVIFEN.Tools.Math.Rounding.Floor(maxx, rounddecimals));
             float bottom = maxy < 0.0 ? (float)ELVIFEN.Tools.Math.Rounding.Ceiling(maxy, rounddecimals) : (float)(ELVIFEN.Tools.Math.Rounding.Floor(maxy, rounddecimals));
             return new Rect2f(left, top, right - left, bottom - top);
@@ -2238,11 +2242,7 @@ namespace ELVIFEN.OpenCVSharp
                     }
                     if (source.Count > 4)
                     {
-                        source = new List<Point2f>();
-                        source.Add(new Point2f(25f, 260f));
-                        source.Add(new Point2f(1405f, 268f));
-                        source.Add(new Point2f(1314f, 689f));
-                        source.Add(new Point2f(126f, 683f));
+                        source = source.ToArray().GetBoundingRotatedRect().Points().EnsureTopLeftClockwiseOrder().ToList();
 
                     }
                     result = source.ToArray();
