@@ -109,7 +109,7 @@ namespace ELVIFEN.Tools.General.Log4Net
             {
                 // Raised outside the lock so a slow handler does not block other threads. Handler
                 // exceptions are logged rather than passed to log4net.
-                if (NewMessage != null)
+                if (NewMessage != null && loggingEvent.LoggerName != Log.Logger.Name)
                 {
                     NewMessage(newItem);
                 }
