@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 
 namespace ELVIFEN.Tools.IO
 {
@@ -73,7 +74,15 @@ namespace ELVIFEN.Tools.IO
 
                 foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
                 {
-                    var types = assembly.GetTypes();
+                    Type[] types;
+                    try
+                    {
+                        types = assembly.GetTypes();
+                    }
+                    catch (ReflectionTypeLoadException ex)
+                    {
+                        types = ex.Types.Where(t => t != null).ToArray();
+                    }
                     var implemented =
                         types.Where(
                             t =>
@@ -82,7 +91,15 @@ namespace ELVIFEN.Tools.IO
                     {
                         // Every non-abstract class implementing IDataFile<T> is created through
                         // its parameterless constructor just to read SupportedExtensions.
-                        var instance = (IDataFile<T>)Activator.CreateInstance(type);
+                        IDataFile<T> instance;
+                        try
+                        {
+                            instance = (IDataFile<T>)Activator.CreateInstance(type);
+                        }
+                        catch (Exception)
+                        {
+                            continue;
+                        }
                         foreach (var extension in instance.SupportedExtensions)
                         {
                             var ext = extension.ToLower();
@@ -98,9 +115,8 @@ namespace ELVIFEN.Tools.IO
             }
             catch (Exception e)
             {
-                // Any exception, such as a type-load failure from GetTypes or a missing
-                // constructor, ends the scan. The partly filled dictionary is still returned and
-                // cached.
+                // Any other exception ends the scan. The partly filled dictionary is still
+                // returned and cached.
                 var msg = e.Message;
             }
 
@@ -202,8 +218,12 @@ namespace ELVIFEN.Tools.IO
         {
             IDataFile<T> retfile = null;
             var matchinginstances = GetMatchingTypes(Path.GetExtension(filename));
-            // The first registered type for the extension is used, in assembly scan order. The
-            // extension must be registered, otherwise matchinginstances is null and this throws.
+            // The first registered type for the extension is used, in assembly scan order. An
+            // unregistered extension yields null.
+            if (matchinginstances == null)
+            {
+                return null;
+            }
             var type = matchinginstances.FirstOrDefault();
 
             //because only implementations make sense at this point, the right interface can be used:
