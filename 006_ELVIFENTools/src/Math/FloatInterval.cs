@@ -415,6 +415,11 @@ namespace ELVIFEN.Tools.Math
                 throw new InvalidOperationException("Interval multiplication is only defined for bounded intervals.");
             }
 
+            if (IsEmpty || multiplier.IsEmpty)
+            {
+                return Empty;
+            }
+
             // All four products are needed because signs change which pair gives the smallest and
             // largest value. For [-2; 3] times [4; 5] the products are -8, -10, 12 and 15, so the
             // result is [-10; 15].
@@ -491,8 +496,18 @@ namespace ELVIFEN.Tools.Math
         public FloatInterval Union(FloatInterval other)
         {
             // The result is the smallest interval holding both, so [0; 1] ∪ [3; 4] gives [0; 4].
-            // No empty check is made; the extreme bounds of Empty lose to the other operand's, so
+            // An empty operand adds nothing, so the other operand is returned as it is, and
             // Empty ∪ [0; 1] gives [0; 1].
+            if (IsEmpty)
+            {
+                return other;
+            }
+
+            if (other.IsEmpty)
+            {
+                return this;
+            }
+
             var leftBound = MinLeftBound(_leftBound, other._leftBound);
             var rightBound = MaxRightBound(_rightBound, other._rightBound);
             return new FloatInterval(leftBound, rightBound);
