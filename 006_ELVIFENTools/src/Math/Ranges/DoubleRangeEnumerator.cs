@@ -206,13 +206,13 @@ namespace ELVIFEN.Tools.Math.Ranges
 		}
 
 		/// <summary>
-		/// Casts to int, so any fraction is gone before StepsRounded or StepsRoundedDown see the
-		/// value; both then return the same count.
+		/// Keeps the fraction, so StepsRounded and StepsRoundedDown can each round the value
+		/// their own way.
 		/// </summary>
 		private double Steps() {
-			// dropping the
-			// fractional part (not rounding!)
-			var steps = (int)(Range.Length / System.Math.Abs(Range.Step));
+			// keeping the
+			// fractional part (no rounding here)
+			var steps = Range.Length / System.Math.Abs(Range.Step);
 			return steps;
 		}
 
