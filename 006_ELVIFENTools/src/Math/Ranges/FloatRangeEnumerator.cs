@@ -195,12 +195,12 @@ namespace ELVIFEN.Tools.Math.Ranges
 		}
 
 		/// <summary>
-		/// The division is done in double and then cut to int, so the fraction is dropped here.
+		/// The division is done in double and the fraction is kept; callers round or floor it.
 		/// </summary>
 		private float Steps() {
-			// dropping the
-			// fractional part (not rounding!)
-			var steps = (int)(Range.Length / System.Math.Abs((double)Range.Step));
+			// keeping the
+			// fractional part (callers round or floor)
+			var steps = (float)(Range.Length / System.Math.Abs((double)Range.Step));
 			return steps;
 		}
 
