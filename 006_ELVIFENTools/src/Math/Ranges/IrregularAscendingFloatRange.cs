@@ -126,7 +126,7 @@ namespace ELVIFEN.Tools.Math.Ranges
             IEnumerable<float> in3 = in1.Concat(in2);
             if (additionalValues != null)
             {
-                additionalValues = additionalValues.Where(isInResult).Where(isNotContained);
+                additionalValues = additionalValues.Where(isInResult).Where(isNotContained).Where(x => !other.ContainsSimilarValue(x, epsilon));
                 in3 = in3.Concat(additionalValues);
             }
 
