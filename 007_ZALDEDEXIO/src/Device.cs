@@ -252,7 +252,7 @@ namespace ZALDEDEX.IO
 
 		public async void ConnectAsync()
 		{
-			if(connectAsyncTask != null) {
+			if(connectAsyncTask != null && !connectAsyncTask.IsCompleted) {
 				throw new System.InvalidOperationException("Another ConnectAsync not completet yet.");
 			}
 			// The async void method returns at once; Connect errors reach only OnConnectError.
