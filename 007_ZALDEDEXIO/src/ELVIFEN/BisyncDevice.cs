@@ -129,7 +129,7 @@ namespace ZALDEDEX.IO.ELVIFEN
                     }
                 }
                 catch( Exception exc) {
-                    throw new IOException($"Format [{ResponseString.Substring(19)}] ({exc.GetType().Name}): {exc.Message}");
+                    throw new IOException($"Format [{(ResponseString != null && ResponseString.Length >= 19 ? ResponseString.Substring(19) : ResponseString)}] ({exc.GetType().Name}): {exc.Message}");
                 }
                 quantity.Value = m_val;
                 SetData(quantity);
