@@ -354,8 +354,8 @@ namespace ZALDEDEX.IO.ELVIFEN
 
         /// <summary>
         /// Because this is async void, exceptions from Connect inside the task are only reported
-        /// through OnConnectError. If Connect throws, connectAsyncTask is never reset, and later
-        /// calls are rejected.
+        /// through OnConnectError. connectAsyncTask is reset once the task has finished, whether
+        /// Connect succeeded or threw.
         /// </summary>
         public async void ConnectAsync()
         {
@@ -364,14 +364,24 @@ namespace ZALDEDEX.IO.ELVIFEN
             connectAsyncTask = Task.Run(() =>
             {
                 Connect();
-                connectAsyncTask = null;
             });
+            try
+            {
+                await connectAsyncTask;
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                connectAsyncTask = null;
+            }
         }
 
         public void Disconnect()
         {
-            // On failure the state stays Disconnecting, so neither Connect nor Disconnect is
-            // accepted afterwards.
+            // On failure the control unit is still disconnected and the state returns to
+            // Disconnected.
             if (ConnectionState != ConnectionState.Connected)
             {
                 Log.Error("Cannot disconnect if not connected");
@@ -380,12 +390,19 @@ namespace ZALDEDEX.IO.ELVIFEN
             ConnectionState = ConnectionState.Disconnecting;
             try
             {
-                GUnit?.Disconnect();
-                CUnit?.Disconnect();
+                try
+                {
+                    GUnit?.Disconnect();
+                }
+                finally
+                {
+                    CUnit?.Disconnect();
+                }
                 ConnectionState = ConnectionState.Disconnected;
             }
             catch (Exception exc)
             {
+                ConnectionState = ConnectionState.Disconnected;
                 throw new IOException("Cannot disconnect.", exc);
             }
         }
@@ -504,9 +521,9 @@ namespace ZALDEDEX.IO.ELVIFEN
             moveToAsyncCTS = new CancellationTokenSource();
             try
             {
-                // The move itself runs synchronously on the caller's thread until its first await;
-                // there is none, so the returned task is already complete.
-                res = MoveTo(A1, A2, attemptsA1, attemptsA2, maxSpeed1, maxSpeed2, stopA1, stopA2, moveToAsyncCTS.Token);
+                // The move itself runs on a worker thread, so the caller stays free to cancel it.
+                var token = moveToAsyncCTS.Token;
+                res = await Task.Run(() => MoveTo(A1, A2, attemptsA1, attemptsA2, maxSpeed1, maxSpeed2, stopA1, stopA2, token));
                 OnMoveToDone?.Invoke(this, new EventArgs<bool>(res));
             }
             catch (Exception e)
