@@ -68,9 +68,8 @@ namespace ZALDEDEX.IO.FUG
             set
             {
                 _outputs = value;
-                // BeginInvoke raises the event asynchronously, and it throws when more than one
-                // handler is subscribed. The setters further down use the synchronous Invoke.
-                OnPropertyChanged?.BeginInvoke(this, EventArgs.Empty, null, null);
+                // The event is raised synchronously, as in the setters further down.
+                OnPropertyChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -80,7 +79,7 @@ namespace ZALDEDEX.IO.FUG
             set
             {
                 _trigger = value;
-                OnPropertyChanged?.BeginInvoke(this, EventArgs.Empty, null, null);
+                OnPropertyChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
@@ -238,7 +237,7 @@ namespace ZALDEDEX.IO.FUG
             private set
             {
                 _maxVoltage = value;
-                OnPropertyChanged?.BeginInvoke(this, EventArgs.Empty, null, null);
+                OnPropertyChanged?.Invoke(this, EventArgs.Empty);
             }
         }
         public float MaxCurrent
@@ -250,7 +249,7 @@ namespace ZALDEDEX.IO.FUG
             private set
             {
                 _maxCurrent = value;
-                OnPropertyChanged?.BeginInvoke(this, EventArgs.Empty, null, null);
+                OnPropertyChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
