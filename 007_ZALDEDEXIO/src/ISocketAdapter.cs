@@ -70,7 +70,11 @@ namespace ZALDEDEX.IO
 						if (Listen == 0)
 						{
 							var AsyncResult = socket.BeginConnect(ip, Uri.Port, null, socket);
-							AsyncResult.AsyncWaitHandle.WaitOne(ConnectTimeout /* milliseconds */, true);
+							if (!AsyncResult.AsyncWaitHandle.WaitOne(ConnectTimeout /* milliseconds */, true))
+							{
+								socket.Close();
+								throw new TimeoutException(string.Format("Connect to {0}:{1} timed out", ip, Uri.Port));
+							}
 							socket.EndConnect(AsyncResult);
 							Socket = socket; // needed to be shown as connected
 							break;
@@ -248,7 +252,10 @@ namespace ZALDEDEX.IO
 				Socket.Send(buffer, 0, buffer.Length, SocketFlags.None, out err);
 
 				if (err != SocketError.Success)
+				{
 					Check(err);
+					throw new SocketException((int)err);
+				}
 			}
 			catch (Exception e)
 			{
@@ -267,7 +274,10 @@ namespace ZALDEDEX.IO
 				SocketError err;
 				var count = Socket.Receive(buffer, 0, size, SocketFlags.None, out err);
 				if (err != SocketError.Success)
+				{
 					Check(err);
+					throw new SocketException((int)err);
+				}
 				return count;
 			}
 			catch (Exception e)
