@@ -25,6 +25,9 @@ namespace ZALDEDEX.IO.NI
         private static extern short ThreadIbcnt();
 
         [DllImport(GpibAPI)]
+        private static extern int ThreadIbcntl();
+
+        [DllImport(GpibAPI)]
         private static extern StatusWord ibask (short ud, ushort option, out ushort v);
 
         [DllImport(GpibAPI)]
@@ -428,7 +431,7 @@ namespace ZALDEDEX.IO.NI
         public override int Receive(GpibAddr device, byte[] buffer, int size)
         {
             CheckIBSTA(ibrd(device.Ud, buffer, size));
-            return ThreadIbcnt();
+            return ThreadIbcntl();
         }
         public override void Send(GpibAddr device, byte[] buffer)
         {
