@@ -37,7 +37,7 @@ namespace ZALDEDEX.Data
                 if (r < ColHeadOffset && c < RowHeadOffset)
                     return string.Empty;
                 else if (r >= ColHeadOffset)
-                    return RowHead[r][c - RowHeadOffset];
+                    return RowHead[c][r - ColHeadOffset];
                 else
                     return ColHead[r][c - RowHeadOffset];
             }
@@ -50,7 +50,7 @@ namespace ZALDEDEX.Data
             var sb = new StringBuilder(200);
             for (int c = 0; c < this.TotalCols; c++)
             {
-                var align = this.table.HorizontalAlignments[c];
+                var align = c < RowHeadOffset ? this.table.RowHeaderAlignment : this.table.HorizontalAlignments[c - RowHeadOffset];
                 int span = 0;
                 while (c+span+1 < TotalCols && E(row,c + span + 1) is Table.Span && ((Table.Span)E(row, c + span + 1)).ColSpan)
                     span++;
@@ -128,7 +128,7 @@ namespace ZALDEDEX.Data
             for (int c2 = 1; c1 + c2 < TotalCols; c2++)
             {
                 var l = ColumnWidths[0, c1];
-                        for (int i = c1; i + c2 < TotalCols; i++)
+                        for (int i = c1 + 1; i <= c1 + c2; i++)
                     l += ColumnWidths[0, i];
                 if (l < ColumnWidths[c2, c1])
                 {
@@ -151,9 +151,10 @@ namespace ZALDEDEX.Data
                 for (int c = 0; c < this.TotalCols; c++)
                 {
                     var s2 = new string(this.HeadRowSeparator, this.ColumnWidths[0, c]);
+                    var align = c < RowHeadOffset ? this.table.RowHeaderAlignment : this.table.HorizontalAlignments[c - RowHeadOffset];
                     if (Output == Format.Doxygen
-                        && this.table.HorizontalAlignments[c] != Style.HorizontalAlignment.Left)
-                        s2 = (this.table.HorizontalAlignments[c] == Style.HorizontalAlignment.Center ? ":" : "-")
+                        && align != Style.HorizontalAlignment.Left)
+                        s2 = (align == Style.HorizontalAlignment.Center ? ":" : "-")
                             + new string(this.HeadRowSeparator, this.ColumnWidths[0, c] - 2) + ":";
 
                     s += s2;
