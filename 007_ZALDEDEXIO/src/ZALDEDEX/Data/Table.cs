@@ -88,8 +88,10 @@ namespace ZALDEDEX.Data
             set
             {
 
-                if (value != null && value.Length != Rows)
-                    throw new ArgumentException("The array size must correspond to the number of rows.");
+                if (value != null)
+                    foreach (var line in value)
+                        if (line.Length != Rows)
+                            throw new ArgumentException("The array size must correspond to the number of rows.");
                 _RowHeaderFunc = null;
                 _RowHeader = value;
             }
@@ -143,7 +145,7 @@ namespace ZALDEDEX.Data
 
         public void Add(params object[] obj)
         {
-            if ( RowHeader != null)
+            if ( _RowHeader != null)
                 throw new Exception("Row cannot be added if the number of row headings is fixed ");
             if (obj.Length != Columns)
                 throw new ArgumentException("The number of parameters is not equal to the number of columns");
