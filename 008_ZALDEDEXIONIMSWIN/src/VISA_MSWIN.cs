@@ -124,7 +124,7 @@ namespace ZALDEDEX.IO.NI.MSWIN
             long retCount;
             Ivi.Visa.ReadStatus status;
             // The read status is not passed back; callers see only the byte count.
-            MBS(resource).RawIO.Read(buffer, 0, buffer.Length, out retCount, out status);
+            MBS(resource).RawIO.Read(buffer, 0, size, out retCount, out status);
             return (int)retCount;
         }
 
