@@ -15,7 +15,7 @@ namespace ZALDEDEX.Quantities
     {
         public bool Equals(Quantity<Q, U> other)
         {
-            return CompareTo(other) == 0;
+            return (object)other != null && CompareTo(other) == 0;
         }
 
         public int CompareTo(Quantity<Q, U> other)
@@ -82,13 +82,13 @@ namespace ZALDEDEX.Quantities
 
         public static bool operator ==(Quantity<Q, U> x, Quantity<Q, U> y)
         {
-            // This calls Equals on x, so a null left operand throws NullReferenceException.
-            return x.Equals(y);
+            // A null left operand equals only a null right operand; otherwise this calls Equals on x.
+            return (object)x == null ? (object)y == null : x.Equals(y);
         }
 
         public static bool operator !=(Quantity<Q, U> x, Quantity<Q, U> y)
         {
-            return !x.Equals(y);
+            return !(x == y);
         }
 
         public static bool operator >(Quantity<Q, U> x, Quantity<Q, U> y)
@@ -206,14 +206,15 @@ namespace ZALDEDEX.Quantities
             }
 
             Double Num = 0; 
-            if (s.Length > UnitOK)
-              Double.TryParse(s.Substring (0, s.Length - UnitOK), NumberStyles.Any, provider, out Num);
+            if (s.Length > UnitOK &&
+              !Double.TryParse(s.Substring (0, s.Length - UnitOK), NumberStyles.Any, provider, out Num))
+                return default(Q);
             Q result = Create<Q>(ConvertDict[typeof(Q)][UnitType].Item2(Num), UnitType);
             return result;
         }
 
         /// <summary>
-        /// An invalid unit returns null from Parse without throwing, so this can return true with a
+        /// An invalid unit returns null from Parse without throwing, so this then returns false with a
         /// null result.
         /// </summary>
         public static bool TryParse(String s, out Q result)
@@ -221,7 +222,7 @@ namespace ZALDEDEX.Quantities
             try
             {
                 result = Parse(s);
-                return true;
+                return (object)result != null;
             }
             catch
             {
@@ -235,7 +236,7 @@ namespace ZALDEDEX.Quantities
             try
             {
                 result = Parse(s, provider);
-                return true;
+                return (object)result != null;
             }
             catch
             {
