@@ -222,7 +222,7 @@ namespace ZALDEDEX.WinForms
             // lcdLabel
             // 
             this.lcdLabel.BackColor = Color.FromArgb(9, 0, 0);
-            this.lcdLabel.ColorScheme = ColorScheme.None;
+            this.lcdLabel.ColorScheme = ColorScheme.Red;
             this.lcdLabel.Dock = DockStyle.Fill;
             this.lcdLabel.Font = new Font("ELVIFEN Display", 65.14802F, FontStyle.Italic);
             this.lcdLabel.Location = new Point(0, 0);
