@@ -273,11 +273,11 @@ namespace ZALDEDEX.WinForms
 
                 if (expPosition > 0)
                 {
-                    // With an exponent the text is expected as d.dddE±dd. Keep the first digit and
-                    // drop the dot at index 1 and the four-character exponent tail, so
-                    // "1.234568E+15" (12 characters) gives "1234568" with exponent 15.
+                    // With an exponent the text is d.dddE±dd, or dE±dd for a single digit. Keep the
+                    // digits before the E without the dot, so "1.234568E+15" gives "1234568" and
+                    // "1E+15" gives "1", with exponent 15.
                     expPosition = str.Substring(expPosition + 1).Parse<int>();
-                    str = str[0] + str.Substring(2, str.Length - 6);
+                    str = str.Substring(0, str.IndexOf('E')).Replace(".", "");
                 }
                 else
                 {
@@ -314,6 +314,12 @@ namespace ZALDEDEX.WinForms
                         // Without an exponent, the integer digits plus the fixed decimals must
                         // fit, or dashes are shown.
                         if (expPosition + fixedDecimal > digits) throw new ArgumentOutOfRangeException();
+
+                        if (expPosition < -1)
+                        {
+                            str = new String('0', -expPosition - 1) + str;
+                            expPosition = -1;
+                        }
 
                         str = str.Substring(0, expPosition + 1) + "." + str.Substring(expPosition + 1);
 
