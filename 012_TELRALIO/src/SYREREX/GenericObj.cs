@@ -36,7 +36,7 @@ namespace SYREREX {
 	}
 
 	[ClassInterface(ClassInterfaceType.None)]
-	[ComSourceInterfaces(typeof(IGenericObj), typeof(IGenericObjEvents))]
+	[ComSourceInterfaces(typeof(IGenericObjEvents), typeof(IGenericObj))]
 	[ComVisible(true)]
 	[Guid(TELRALIO.GUIDs.COMC_SYREREX)]
 	public partial class GenericObj : IGenericObj {
