@@ -28,7 +28,8 @@ namespace Tools.Windows.Components
                 m_seconds = value;
                 // Clamped so that values above uint.MaxValue do not wrap in the cast.
                 uint seci = (uint)((m_seconds < uint.MaxValue) ? m_seconds : uint.MaxValue);
-                // Each pass takes the remainder by 60 and carries the quotient. For example, 3723
+                // The first two passes take the remainder by 60 and carry the quotient; the last
+                // keeps all remaining hours. For example, 3723
                 // gives 3 s, then 62 gives 2 m, then 1 gives 1 h.
                 for (int i = 0; i < 3; i++)
                 {
@@ -39,7 +40,7 @@ namespace Tools.Windows.Components
                     {
                         case 0: Secs = rest; break;
                         case 1: Mins = rest; break;
-                        case 2: Hrs = rest; break;
+                        case 2: Hrs = seci; break;
                     }
                     seci = minutes;
                 }
