@@ -35,6 +35,7 @@ namespace Tools.Windows.Components
             // 
             this.m_TextPassword.Location = new System.Drawing.Point(68, 3);
             this.m_TextPassword.Name = "m_TextPassword";
+            this.m_TextPassword.UseSystemPasswordChar = true;
             this.m_TextPassword.Size = new System.Drawing.Size(138, 20);
             this.m_TextPassword.TabIndex = 1;
             this.m_TextPassword.TextChanged += new System.EventHandler(this._TextChanged);
@@ -44,6 +45,7 @@ namespace Tools.Windows.Components
             // 
             this.m_TextConfirm.Location = new System.Drawing.Point(68, 29);
             this.m_TextConfirm.Name = "m_TextConfirm";
+            this.m_TextConfirm.UseSystemPasswordChar = true;
             this.m_TextConfirm.Size = new System.Drawing.Size(138, 20);
             this.m_TextConfirm.TabIndex = 3;
             this.m_TextConfirm.TextChanged += new System.EventHandler(this._TextChanged);
