@@ -296,8 +296,8 @@ namespace ELVIFEN.GeneralPhotometry
         public virtual double GetValueByIndex(double index)
         {
             // The index may be fractional. Example: 1.5 gives the value halfway between Angles[1]
-            // and Angles[2]. An index below 0 or above Count returns -1.
-            if (index < 0 || index > Count)
+            // and Angles[2]. An index below 0 or above Count - 1 returns -1.
+            if (index < 0 || index > Count - 1)
                 return -1;
             double ret = 0;
             try
