@@ -217,6 +217,71 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void DSGoniometer_OffsetMappingRoundTrips()
+        {
+            double a = 2.75, b = 0.8, c = 0.5, d = 25, u = -14.29, r = 25;
+            double photometerD = Math.Asin(u / r) * 180 / Math.PI;
+            // photometer at its nominal angle, with a height offset and a vehicle yaw
+            var hv = DSSystem.ComputeHVFromDSWithOffsets(10, 3, d, a, b, c, u, r, photometerD, 0.2, 1.5, 0, 0);
+            var ds = DSSystem.ComputeDSFromHVWithOffsets(hv.Item1, hv.Item2, d, a, b, c, u, r, photometerD, 0.2, 1.5, 0, 0);
+            Assert.Equal(10, ds.Item1, 6);
+            Assert.Equal(3, ds.Item2, 6);
+        }
+
+        [Fact]
+        public void IlluminanceGrid_FollowsTheTilt()
+        {
+            var lambert = LambertGenerator.GetDistribution(15, 5, 1000);
+            double[] xs = { -1, 0, 1 }, ys = { -1, 0, 1 };
+            var grid = BasicComputations.ComputeIlluminances(xs, ys, 2, 20f, lambert);
+            for (int x = 0; x < xs.Length; x++)
+                for (int y = 0; y < ys.Length; y++)
+                    Assert.Equal(BasicComputations.ComputeIlluminance(xs[x], ys[y], 2, 20f, lambert), grid[x, y], 9);
+        }
+
+        [Fact]
+        public void ScaledDistribution_CloneOfARelativeSourceKeepsItsScale()
+        {
+            var relative = new RelativeIntensityDistribution(LambertGenerator.GetDistribution(15, 5, 500), 500);
+            var scaled = new ScaledIntensityDistribution(relative, 2000);
+            var clone = (ScaledIntensityDistribution)scaled.Clone();
+            Assert.Equal(scaled.DIntensities, clone.DIntensities);
+            Assert.Equal(scaled.TotalFlux, clone.TotalFlux, 6);
+            Assert.Equal(scaled.LightOutputRatio, clone.LightOutputRatio, 6);
+        }
+
+        [Fact]
+        public void Bilinear_SinglePolarSampleAndRepeatedCalls()
+        {
+            // one polar sample: the 1x1 and 2x1 grids the checks accept
+            Assert.Equal(7, SpatialInterpolation.Bilinear(new[] { 10.0 }, new[] { 20.0 }, new double[,] { { 7 } }, 10, 20), 9);
+            Assert.Equal(15, SpatialInterpolation.Bilinear(new[] { 0.0, 10.0 }, new[] { 20.0 }, new double[,] { { 10 }, { 20 } }, 5, 20), 9);
+
+            // a target past the upper angle wraps it for the call only, not in the caller's array
+            double[] azimuths = { 350, 10 };
+            var grid = new double[,] { { 0, 0 }, { 20, 20 } };
+            Assert.Equal(5, SpatialInterpolation.Bilinear(azimuths, new[] { 0.0, 10.0 }, grid, 355, 5), 9);
+            Assert.Equal(10, azimuths[1]);
+        }
+
+        [Fact]
+        public void VeLASGoniometer_GeometryChangeMovesThePose()
+        {
+            var changed = new VeLASGoniometer();
+            changed.SetDS(10, 3);
+            changed.u = -10;
+            changed.a = 3;
+            var fresh = new VeLASGoniometer();
+            fresh.u = -10;
+            fresh.a = 3;
+            fresh.SetDS(10, 3);
+            Assert.Equal(fresh.H, changed.H, 9);
+            Assert.Equal(fresh.V, changed.V, 9);
+            Assert.Equal(fresh.PhotometerAngle, changed.PhotometerAngle, 9);
+            Assert.Equal(fresh.Deff, changed.Deff, 9);
+        }
+
+        [Fact]
         public void Faults_ConversionAndRanges()
         {
             var lambert = LambertGenerator.GetDistribution(5, 5, 1000);
