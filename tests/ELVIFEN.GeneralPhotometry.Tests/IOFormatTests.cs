@@ -213,6 +213,39 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void ParseAtf_EndLinesCloseOnlyTheirOwnSection()
+        {
+            // "[End Lamp]" closes "[Begin Lamp 1]" alone, and an array end that names no open
+            // section still closes the array, so the lines after them stay in their parents
+            string[] lines = { "[Begin Luminaire]", "[Begin Lamp 1]", "{Begin InCd}", "100", "{End Incd}", "Power=20 W",
+                "[End Lamp]", "Count=2", "[End Luminaire]" };
+
+            var root = new ATFSection();
+            for (int i = 0; i < lines.Length; i++)
+                root.ReadATFSection(lines, i);
+
+            Assert.Empty(root.SingleKVPs);
+            Assert.Equal(2, root.FindSection(" Luminaire").Single().FindKey<int>("Count"));
+            Assert.Equal(20m, root.FindSection(" Lamp 1").Single().FindKey<decimal>("Power"));
+        }
+
+        [Fact]
+        public void Ldt_NegativeLampCountSurvivesReadAndWrite_AndCloneWithoutDistribution()
+        {
+            // a negative number of lamps marks absolute photometry
+            var dr = Enumerable.Repeat((object)"0.5", 10).ToArray();
+            string path = WriteText("absolute.ldt", Lines(new object[] { "Lab", 1, 1, 4, 90, 7, 15, "R-1", "Downlight", "D-1", "a.ldt", "01.02.2024 12:00:00 tester",
+                600, 600, 100, 500, 500, 0, 0, 0, 0, 100, 90, 1, 0, 1, -1, "LED", 2000, 3000, 80, 20 }
+                .Concat(dr).Concat(new object[] { 0, 90, 180, 270, 0, 15, 30, 45, 60, 75, 90, 500, 480, 430, 350, 250, 130, 0 }).ToArray()));
+
+            var ldt = (Eulumdat)IIntensityFileHelper.FromFile(path);
+            Assert.Equal(-1, ldt.Lampdata[0].LampCount);
+            Assert.Contains("-1", ldt.WriteString().Split(new[] { "\r\n", "\n" }, StringSplitOptions.None));
+
+            Assert.Null(((Eulumdat)new Eulumdat().Clone()).IntensityDistribution);
+        }
+
+        [Fact]
         public void FaultPaths_RejectWhatTheFormatCannotHold()
         {
             var vh = LambertGenerator.GetDistribution(15, 5, 1000).ConvertTo(new VHSystem(), 5f, 5f, true);

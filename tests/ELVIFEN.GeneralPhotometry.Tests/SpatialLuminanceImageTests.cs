@@ -64,6 +64,19 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void PfFile_ReadWhileOpenInAnotherReader()
+        {
+            var image = Ramp(4, 3);
+            string path = Path.Combine(dir, "open.pf");
+            using (var fs = new FileStream(path, FileMode.Create))
+                Assert.True(new PF(image).WriteFile(path, fs));
+
+            // a viewer holds the file open for reading and lets others only read it
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+                Assert.Equal(image.Values, ILuminanceImageFileHelper.FromFile(path).LuminanceImage.Values);
+        }
+
+        [Fact]
         public void SaveAsPF_WithCaptureInfo_AndGetLuminanceImage()
         {
             var info = CaptureInfo.Parse(new[] { "Success", "CaptureType", "MaxLoad", "CaptureTime", "ModulationFrequency" },
