@@ -4,6 +4,7 @@ using System.Linq;
 using ELVIFEN.GeneralPhotometry.Generators;
 using ELVIFEN.GeneralPhotometry.IO;
 using ELVIFEN.GeneralPhotometry.IO.IES;
+using ELVIFEN.GeneralPhotometry.Operators;
 using ELVIFEN.GeneralPhotometry.Raytracing;
 using ELVIFEN.GeneralPhotometry.Standards;
 using Xunit;
@@ -147,6 +148,53 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.InRange(lit[(int)CIE40.IlluminanceType.VL], direct + 10, 6 * 1000 / 24.0);
             Assert.InRange(lit[(int)CIE40.IlluminanceType.SL], black[(int)CIE40.IlluminanceType.SL] + 10, 1000);
             Assert.InRange(lit[(int)CIE40.IlluminanceType.HL], 10, 1000);
+        }
+
+        [Fact]
+        public void CropWithZeroFill_CopiesEveryMeasuredAngleUpToTheBounds()
+        {
+            var uniform = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 30, 10, 100);
+            // an upper polar bound between 40 and 50 takes the measured 50 row, not a zero one
+            var polar = CropOperators.CropAzimuthAndPolar(uniform, 0, 60, 0, 44, true);
+            Assert.Equal(new double[] { 0, 10, 20, 30, 40, 50 }, polar.PolarAngles.Angles);
+            Assert.All(polar.DIntensities.Cast<double>(), v => Assert.Equal(100, v));
+            // the same for an upper azimuth bound between C30 and C60
+            var azimuth = CropOperators.CropAzimuthAndPolar(uniform, 0, 40, 0, 30, true);
+            Assert.Equal(new double[] { 0, 30, 60 }, azimuth.AzimuthAngles.FullAngles);
+            Assert.All(azimuth.DIntensities.Cast<double>(), v => Assert.Equal(100, v));
+            // a 0.1 step: (0.7 - 0) / 0.1 lies just under 7, and the 0.7 row is still copied
+            var fine = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 30, 0.1, 100, 0, 1);
+            var cropped = CropOperators.CropAzimuthAndPolar(fine, 0, 60, 0, 0.7, true);
+            Assert.Equal(8, cropped.PolarAngles.Count);
+            Assert.All(cropped.DIntensities.Cast<double>(), v => Assert.Equal(100, v));
+        }
+
+        [Fact]
+        public void CorrectDataRange_StoresTheSamplesFoldedOntoC0()
+        {
+            // C-180..C165 folds onto C0..C345; the measured C0 plane must survive
+            var az = Enumerable.Range(0, 24).Select(i => -180 + 15.0 * i).ToArray();
+            var pol = Enumerable.Range(0, 13).Select(j => 15.0 * j).ToArray();
+            var values = new double[24, 13];
+            for (int i = 0; i < 24; i++)
+                for (int j = 0; j < 13; j++)
+                    values[i, j] = 100 + j;
+            Assert.True(DataRangeOperators.CorrectDataRange(az, pol, values, new CGammaSystem(), out var newaz, out var newpol, out var newvalues));
+            Assert.Equal(0, newaz[0]);
+            for (int i = 0; i < newvalues.GetLength(0); i++)
+                for (int j = 0; j < newvalues.GetLength(1); j++)
+                    Assert.Equal(100 + j, newvalues[i, j], 6);
+        }
+
+        [Fact]
+        public void EllipseFitDegreesRot_FindsTheRotation()
+        {
+            var angles = Enumerable.Range(0, 24).Select(i => 15.0 * i).ToArray();
+            var radii = angles.Select(x => EllipseFitOperator.Functionrot_deg(30, 10, 40, x)).ToArray();
+            var fit = EllipseFitOperator.EllipseFitDegreesRot(angles, radii, out var diffs);
+            Assert.Equal(30, fit[0], 1);
+            Assert.Equal(10, fit[1], 1);
+            Assert.Equal(40, fit[2], 1);
         }
     }
 }
