@@ -126,5 +126,60 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.False(room.ContainsPoint(new Point(2, 3, 3.01)));
             Assert.False(room.ContainsPoint(new Point(-0.01, 3, 1)));
         }
+
+        [Fact]
+        public void IntersectionRays_MissHitAndStartOnTheFace()
+        {
+            var room = new RectangularRoom(4, 6, 3);
+
+            // a ray outside the room pointing away from it meets no face: a null-direction ray comes back
+            Assert.Equal(Vector.Null, new Ray(new Point(10, 10, 10), new Vector(1, 0, 0)).IntersectionRay(room).Direction);
+
+            // both overloads point from the origin to the floor below it
+            var down = new Ray(new Point(2, 3, 1.5), new Vector(0, 0, -1));
+            Point hit;
+            Surface face;
+            Assert.Equal(new Vector(0, 0, -1.5), down.IntersectionRay(room).Direction);
+            Assert.Equal(new Vector(0, 0, -1.5), down.IntersectionRay(room, out hit, out face).Direction);
+
+            // a ray starting on the ceiling along its normal meets it where it starts
+            var top = room[FaceDirections.Top];
+            Assert.Equal(new Point(1, 1, 3), new Ray(new Point(1, 1, 3), top.Normal).IntersectsWith(top));
+        }
+
+        [Fact]
+        public void UVOfPointsInObliqueFaces()
+        {
+            var origin = new Point(1, 2, 3);
+            foreach (var v in new[] { new Vector(2, 1, 1), new Vector(0, 0, 2) })
+            {
+                var u = new Vector(1, 2, 3);
+                var face = new Surface(origin, u, v);
+                double[] uv = face.GetUVfromPointInFace((Point)((Vector)origin + 0.3 * u + 0.6 * v));
+                Assert.Equal(0.3, uv[0], 9);
+                Assert.Equal(0.6, uv[1], 9);
+            }
+        }
+
+        [Fact]
+        public void ArrangementsScenesAndRasters_SingleRowsNewListsLongFaces()
+        {
+            var room = new RectangularRoom(4, 6, 3);
+            var luminaire = new Luminaire(Lambert);
+
+            // one fixture across the width with wall offsets: it stands at the offset
+            Assert.Equal(new[] { new[] { 0.5, 1, 3 }, new[] { 0.5, 3, 3 }, new[] { 0.5, 5, 3 } }, Positions(LuminairePositioning.LiTGArrangement(room, 3, luminaire, 1, 3, 0.5, 1)));
+
+            // replacing the luminaire list recomputes the flux sums
+            var scene = new Scene(room, LuminairePositioning.LiTGArrangement(room, 3, luminaire, 2, 3));
+            Assert.Equal(6 * Lambert.TotalFlux, scene.TotalFlux, 6);
+            scene.Luminaires = LuminairePositioning.LiTGArrangement(room, 3, luminaire, 1, 1);
+            Assert.Equal(Lambert.TotalFlux, scene.TotalFlux, 6);
+
+            // a 2 m x 6 m floor: the grid spacing p = 0.2·5^log10(2) comes from the short side,
+            // the point counts from each side's own length
+            var floor = new RectangularRoom(2, 6, 3)[FaceDirections.Bottom];
+            Assert.Equal(new[] { 18, 6 }, new[] { floor.DIN12464Raster.GetLength(0), floor.DIN12464Raster.GetLength(1) });
+        }
     }
 }
