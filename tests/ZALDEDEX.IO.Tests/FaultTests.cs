@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using GpibSim;
 using Xunit;
 using ZALDEDEX.IO.BelektroniG;
 using ZALDEDEX.IO.ELVIFEN;
+using ZALDEDEX.IO.FUG;
 using ZALDEDEX.IO.Keithley;
 using ZALDEDEX.IO.Tinkerforge;
 
@@ -149,6 +154,103 @@ namespace ZALDEDEX.IO.Tests
             Assert.Equal(new[] { -12.5, 0, 45.25 }, angles);
             Assert.False(AngleCorrection.CorrectAngles(ref angles, 0, AngularEncoder.A13pm180, out error));
             Assert.IsType<ArgumentException>(error);
+        }
+
+        [Fact]
+        public void TablesWithRowHeadersTransformToText()
+        {
+            var computed = new Data.Table("A", "B");
+            computed.RowHeaderFunc = i => "r" + i;
+            computed.Add(1, "x");                        // the computed header is not a fixed one
+            computed.Add(22, "yy");
+            Assert.Equal("   A  B \n-- -- --\nr0 1  x \nr1 22 yy\n",
+                new Data.StringTransformer().Transform(computed).Replace(Environment.NewLine, "\n"));
+
+            var fixedHeads = new Data.Table("A", "B");
+            fixedHeads.Add(1, 2);
+            fixedHeads.Add(3, 4);
+            fixedHeads.RowHeader = new[] { new object[] { "a", "b" } };   // one header line, one entry per row
+            Assert.Equal("  A B\n- - -\na 1 2\nb 3 4\n",
+                new Data.StringTransformer().Transform(fixedHeads).Replace(Environment.NewLine, "\n"));
+        }
+
+        [Fact]
+        public void BisyncReplyTooShortToParseIsAnIOException()
+        {
+            Func<string, byte[]> frame = t => new byte[] { 0x10, 0x02 }.Concat(Encoding.ASCII.GetBytes(t))
+                .Concat(new byte[] { 0x10, 0x03, Encoding.ASCII.GetBytes(t).Aggregate((byte)0x13, (b, c) => (byte)(b ^ c)) }).ToArray();
+            var ack = new byte[] { 0x06 };
+            SimulatedSerialLine.Instruments["SIMB510F1"] = cmd =>
+            {
+                var c = Encoding.ASCII.GetString(cmd, 2, cmd.Length - 5).TrimEnd();
+                return c == "V" ? ack.Concat(frame("ELVIFEN B510,4711")).ToArray()
+                    : c == "v" ? frame("2.01")
+                    : c == "E" ? ack.Concat(frame("OK")).Concat(frame("1,-----")).ToArray()   // F1 reply with no number
+                    : ack.Concat(frame("OK")).ToArray();
+            };
+            var b510 = (B510)Device.Parse("B510");
+            b510.Connect("SIMB510F1:");
+            var e = Assert.Throws<IOException>(() => b510.GetData());
+            Assert.StartsWith("Format [1,-----]", e.Message);
+            b510.Disconnect();
+        }
+
+        [Fact]
+        public void ConnectAsyncAgainAfterAFailedConnect()
+        {
+            GpibSimBoard.Instruments.Remove(6);        // no instrument on the bus yet
+            var u1000 = new U1000 { Connection = "GPIB0:6" };
+            var failed = new ManualResetEventSlim();
+            var done = new ManualResetEventSlim();
+            u1000.OnConnectError += (s, e) => failed.Set();
+            u1000.OnConnectDone += (s, e) => done.Set();
+            u1000.ConnectAsync();
+            Assert.True(failed.Wait(5000), "the first connect does not fail");
+            Thread.Sleep(100);                         // the connect task ends after its error event
+
+            GpibSimBoard.Instruments[6] = new SimInstrument { OnTrigger = () => "+1.2345E-03\n" };
+            u1000.ConnectAsync();
+            Assert.True(done.Wait(5000), "the second connect does not run");
+            Assert.Equal(ConnectionState.Connected, u1000.ConnectionState);
+            u1000.Disconnect();
+        }
+
+        [Fact]
+        public async Task FugInitializeNotifiesEverySubscriber()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            var simulator = Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                using (var stream = client.GetStream())
+                {
+                    var reader = new StreamReader(stream, Encoding.ASCII);
+                    string line;
+                    while ((line = reader.ReadLine()) != null)
+                    {
+                        // queries answer "<name>:<value>", other commands "E0"
+                        var name = line.TrimStart('>').TrimEnd('?');
+                        var reply = !line.EndsWith("?") ? "E0"
+                            : name + ":" + (name == "KE" ? "0" : name == "H1" ? new string('0', 32) : name.StartsWith("D") ? "1" : "100");
+                        var b = Encoding.ASCII.GetBytes(reply + "\n");
+                        stream.Write(b, 0, b.Length);
+                    }
+                }
+            });
+
+            var fug = new PowerSupply_FUG2();
+            int first = 0, second = 0;
+            fug.OnPropertyChanged += (s, e) => first++;
+            fug.OnPropertyChanged += (s, e) => second++;
+            fug.Initialize("TCP://127.0.0.1:" + port, false, false, "");
+            Assert.Equal(100f, fug.MaxVoltage);
+            Assert.Equal(100f, fug.MaxCurrent);
+            Assert.True(first >= 2 && second == first, $"{first} {second}");
+            fug.Disconnect();
+            await simulator;
+            listener.Stop();
         }
     }
 }
