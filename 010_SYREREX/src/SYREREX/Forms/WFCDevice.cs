@@ -10,7 +10,7 @@ namespace SYREREX.Forms
     /// raises 'data available events' once data is aquired by the device.
     /// </summary>
     [ClassInterface(ClassInterfaceType.None)]
-    [ComSourceInterfaces(typeof(IWFCDevice), typeof(IWFCDevice_Events), typeof(IAOBase))]
+    [ComSourceInterfaces(typeof(IWFCDevice_Events), typeof(IWFCDevice), typeof(IAOBase))]
     [ComVisible(true)]
     [Guid("F392A88E-7C22-424F-8595-FDB7A34438EC")]
     public class WFCDevice : AOControl, IWFCDevice, IAOBase
