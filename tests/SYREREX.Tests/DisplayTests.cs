@@ -60,6 +60,28 @@ namespace SYREREX.Tests
         }
 
         [Fact]
+        public void SegmentDisplayShowsSmallValuesAndPowersOfTen()
+        {
+            var display = new SegmentDisplay();
+            using (Show(display))
+            {
+                var lcd = Field<LCDValue>(display, "vd42");
+                var number = Field<LCDLabel>(lcd, "number");
+                var exponent = Field<LCDLabel>(lcd, "E");
+
+                display.Digits = 5;
+                display.FixedDecimal = 2;
+                display.Value = 0.05f;
+                Assert.Equal("   0.05", number.Text);
+
+                display.ShowExponent = SYREREX.Exponent.TwoDigitsWithSign;
+                display.Value = 1e15f;
+                Assert.Equal("   0.01", number.Text);
+                Assert.Equal("17", exponent.Text);
+            }
+        }
+
+        [Fact]
         public void WFCDeviceShowsPolledDeviceDataAndRaisesDataAvailable()
         {
             var sensor = new Sensor("TFHumidity");

@@ -77,6 +77,19 @@ namespace Tools.Windows.Tests
         }
 
         [Fact]
+        public void HMSboxKeepsHoursOfSixtyAndMore()
+        {
+            var box = new HMSbox();
+            using (Show(box))
+            {
+                box.Seconds = 100 * 3600 + 5 * 60 + 7;
+                Assert.Equal((100u, 5u, 7u), (box.Hrs, box.Mins, box.Secs));
+                Assert.Equal("100", Field<TextBox>(box, "ED_Hours").Text);
+                Assert.Equal(360307ul, box.Seconds);
+            }
+        }
+
+        [Fact]
         public void ObjectBoxRaisesItsEventsWhenTheUserTypes()
         {
             var box = new ObjectBox();

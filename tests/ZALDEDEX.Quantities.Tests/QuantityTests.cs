@@ -25,5 +25,24 @@ namespace ZALDEDEX.Quantities.Tests
             Assert.Equal(typeof(Meter), Length.Parse("2").Unit);
             Assert.Null(Length.Parse("2 parsec"));
         }
+
+        [Fact]
+        public void NullComparesUnequalAndFailedParsesReturnFalse()
+        {
+            Length l = Length.Parse("2");
+            Length none = null;
+            Assert.False(l == null);
+            Assert.True(l != null);
+            Assert.False(none == l);
+            Assert.True(none == null);
+
+            Length result;
+            Assert.False(Length.TryParse("2 parsec", out result));
+            Assert.Null(result);
+            Assert.False(Length.TryParse("1.2.3 Meter", CultureInfo.InvariantCulture, out result));
+            Assert.Null(result);
+            Assert.True(Length.TryParse("50 Millimeter", out result));
+            Assert.Equal(0.05, result.Value, 12);
+        }
     }
 }
