@@ -33,7 +33,25 @@ namespace ELVIFEN.OpenCVSharp.Tests
             // a scale-and-shift homography moves a rectangle; the result is rounded to the inner pixels
             var h = new double[,] { { 2, 0, 0.5 }, { 0, 2, 0.5 }, { 0, 0, 1 } };
             Assert.Equal(new Rect(1, 1, 19, 9), RectExtensions.PerspectiveTransform(new Rect2f(0, 0, 10.2f, 5.2f), h));
-            Assert.Equal(new Rect2f(0, 0, 20, 10), RectExtensions.PerspectiveTransform(new Rect(0, 0, 10, 5), h, 0));
+            Assert.Equal(new Rect2f(1, 1, 19, 9), RectExtensions.PerspectiveTransform(new Rect(0, 0, 10, 5), h, 0));
+        }
+
+        [Fact]
+        public void LineThroughAnOpenOrConcaveOutlineGivesTheInnerSegments()
+        {
+            // an open vertex list is closed by the edge from its last point back to its first
+            var open = new[] { new Point2f(0, 0), new Point2f(10, 0), new Point2f(10, 10), new Point2f(0, 10) };
+            Line2D[] across = LineExtensions.GetLine(new Point2d(-5, 4), new Point2d(15, 4)).IntersectsWith(open);
+            Assert.Single(across);
+            Assert.Equal(new Point2d(0, 4), across[0].StartPoint());
+            Assert.Equal(new Point2d(10, 4), across[0].EndPoint());
+
+            // a vertical line crosses a C-shaped outline four times: two pieces, bottom to top
+            var c = new[] { new Point2f(10, 0), new Point2f(10, 3), new Point2f(3, 3), new Point2f(3, 7), new Point2f(10, 7),
+                new Point2f(10, 10), new Point2f(0, 10), new Point2f(0, 0), new Point2f(10, 0) };
+            Line2D[] inside = LineExtensions.GetLine(new Point2d(5, -5), new Point2d(5, 15)).IntersectsWith(c);
+            Assert.Equal(new[] { new Point2d(5, 0), new Point2d(5, 7) }, inside.Select(l => l.StartPoint()));
+            Assert.Equal(new[] { new Point2d(5, 3), new Point2d(5, 10) }, inside.Select(l => l.EndPoint()));
         }
 
         [Fact]

@@ -73,5 +73,26 @@ namespace ELVIFEN.OpenCVSharp.Tests
                 for (int j = 0; j < 3; j++)
                     Assert.Equal(new Point2f(100 * i, 100 * j).PerspectiveTransform(h), grid[i, j]);
         }
+
+        [Fact]
+        public void QuadCornersAreOrderedFromTopLeftClockwise()
+        {
+            // integer corners near the centre: their angles must not be cut to whole radians
+            var ints = new[] { new Point(3, 1), new Point(0, 0), new Point(1, 3), new Point(4, 4) };
+            Assert.Equal(new[] { new Point(0, 0), new Point(3, 1), new Point(4, 4), new Point(1, 3) }, ints.EnsureTopLeftClockwiseOrder());
+
+            // the bottom-left corner lies lower than the bottom-right one
+            var doubles = new[] { new Point2d(0, 10), new Point2d(10, 9), new Point2d(10, 0), new Point2d(0, 0) };
+            Assert.Equal(new[] { new Point2d(0, 0), new Point2d(10, 0), new Point2d(10, 9), new Point2d(0, 10) }, doubles.EnsureTopLeftClockwiseOrder());
+        }
+
+        [Fact]
+        public void FloatAndDoublePointsRoundToTheirOwnResolution()
+        {
+            var f = new Point2f(1.23456f, 2.34567f);
+            Assert.Equal(new Point2f(1.2f, 2.3f), f.Round(0.1f));
+            Assert.Equal(new Point2d(1.235, 2.346), new Point2d(1.23456, 2.34567).Round(0.001));
+            Assert.Equal(new Point2f(1.2f, 2.3f), f.Round(0.1f));
+        }
     }
 }

@@ -53,6 +53,31 @@ namespace ELVIFEN.Tools.Tests
         }
 
         [Fact]
+        public void EmptyIntervalsStayEmptyInProductsAndAddNothingToUnions()
+        {
+            Assert.True(DoubleInterval.Empty.Multiply(new DoubleInterval(1, 2)).IsEmpty);
+            Assert.True(new DoubleInterval(1, 2).Divide(new DoubleInterval(5, 3)).IsEmpty);
+            Assert.True(FloatInterval.Empty.Multiply(new FloatInterval(1, 2)).IsEmpty);
+
+            // the intersection of disjoint intervals is empty, so the union gives the other operand
+            var noneD = new DoubleInterval(0, 1).Intersection(new DoubleInterval(3, 4));
+            Assert.Equal(new DoubleInterval(5, 6), noneD.Union(new DoubleInterval(5, 6)));
+            var noneF = new FloatInterval(0, 1).Intersection(new FloatInterval(3, 4));
+            Assert.Equal(new FloatInterval(5, 6), noneF.Union(new FloatInterval(5, 6)));
+        }
+
+        [Fact]
+        public void RangesWhoseStepDividesTheLengthEndAtTo()
+        {
+            // 0.3 / 0.1 and 1 / 0.1f fall just below 3 and 10; without AlwaysIncludeTo To is still listed
+            var doubles = new DoubleRangeEnumerator(new DoubleRange(0, 0.3, 0.1), false, 1e-9);
+            Assert.Equal(new[] { 0, 0.1, 0.2, 0.3 }, doubles.Select(v => System.Math.Round(v, 12)));
+            var floats = new FloatRangeEnumerator(new FloatRange(0, 1, 0.1f), false, 1e-6f);
+            Assert.Equal(11, floats.Count());
+            Assert.Equal(1f, floats.Last(), 5);
+        }
+
+        [Fact]
         public void ButterworthLowpassMatchesTheBilinearDesign()
         {
             // Second order at fs/4: b = (1, 2, 1) / (2 + sqrt 2), a = (1, 0, 3 - 2 sqrt 2) / ... = (1, 0, 0.1716).
