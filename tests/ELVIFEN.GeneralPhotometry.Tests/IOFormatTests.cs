@@ -10,7 +10,7 @@ using Xunit;
 namespace ELVIFEN.GeneralPhotometry.Tests
 {
     /// <summary>
-    /// The photometric file jobs of issue 5: read, write and convert LDT, IES, CSV and KRS files and
+    /// The photometric file jobs: read, write and convert LDT, IES, CSV and KRS files and
     /// parse ATF files, all through the files' own classes and IIntensityFileHelper.
     /// </summary>
     public class IOFormatTests : IDisposable

@@ -9,7 +9,7 @@ using Xunit;
 namespace ELVIFEN.GeneralPhotometry.Tests
 {
     /// <summary>
-    /// The jobs of the photometry core (issue 4), through the library as its callers use it.
+    /// The jobs of the photometry core, through the library as its callers use it.
     /// </summary>
     public class PhotometryCoreTests
     {

@@ -12,7 +12,7 @@ using Vector = ELVIFEN.GeneralPhotometry.Raytracing.Vector;
 namespace ELVIFEN.GeneralPhotometry.Tests
 {
     /// <summary>
-    /// Indoor lighting (issue 6): rooms, luminaire arrangements, scenes, rasters, CIE 40 and LiTG 3.5.
+    /// Indoor lighting: rooms, luminaire arrangements, scenes, rasters, CIE 40 and LiTG 3.5.
     /// </summary>
     public class RaytracingIndoorLightingTests
     {

@@ -9,7 +9,7 @@ using Xunit;
 namespace ELVIFEN.GeneralPhotometry.Tests
 {
     /// <summary>
-    /// Luminance images (issue 5): arithmetic, rotation, Lxy, and the PF file format.
+    /// Luminance images: arithmetic, rotation, Lxy, and the PF file format.
     /// </summary>
     public class SpatialLuminanceImageTests : IDisposable
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace SYREREX.Tests
 {
-    /// <summary>Issue 9: flicker analysis through SYREREX's BlinkSignal over the Tools.Lighting stand-in.</summary>
+    /// <summary>Flicker analysis through SYREREX's BlinkSignal over the Tools.Lighting stand-in.</summary>
     public class FlickerTests
     {
         readonly SYREREXSystem AOSystem = new SYREREXSystem();

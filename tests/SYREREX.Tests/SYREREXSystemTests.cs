@@ -8,7 +8,7 @@ using Xunit;
 namespace SYREREX.Tests
 {
     /// <summary>
-    /// The system object as a script uses it: one test per job of issue 11.
+    /// The system object as a script uses it: one test per job.
     /// </summary>
     public class SYREREXSystemTests
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace SYREREX.Tests
 {
     /// <summary>
-    /// Issue 9: spectral evaluation and CIE XYZ vectors through SYREREX's wrappers over the
+    /// Spectral evaluation and CIE XYZ vectors through SYREREX's wrappers over the
     /// Tools.Lighting stand-in (CIE data from Debian's colord-data).
     /// </summary>
     public class SpectralEvaluationTests
