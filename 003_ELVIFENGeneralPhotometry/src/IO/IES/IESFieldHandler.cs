@@ -18,8 +18,6 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
             // Empty entries are removed, so runs of delimiters never produce empty tokens. The
             // result is returned whatever LineLength is.
             var res = tosplit.Split(IES.iesdelimiters, StringSplitOptions.RemoveEmptyEntries);
-            int num = res.Length;
-            int num2 = LineLength;
             return res;
         }
 
