@@ -180,22 +180,22 @@ namespace Tools.Windows.Components {
         /// the index must be 0–7 or the list lookup throws.
         /// </summary>
         public bool SetBit (int index) {
-            bool flag = BitSet(index);
-            if (!flag) {
+            bool wasSet = BitSet(index);
+            if (!wasSet) {
                 this.m_Byte |= (byte)(1L << (index & 255));
                 this.LB_Bits[index].ForeColor = this.m_trueColor;
                 this.LB_Bits[index].BackColor = this.m_trueColor;
             }
             UpdateText();
-            return flag;
+            return wasSet;
         }
         /// <summary>
         /// Clears one bit and returns its state before the call. When the bit is set, the index
         /// must be 0–7 or the list lookup throws.
         /// </summary>
         public bool ClearBit (int index) {
-            bool flag = BitSet(index);
-            if (flag) {
+            bool wasSet = BitSet(index);
+            if (wasSet) {
                 // Masking the complement with 255 keeps the value within byte range before the
                 // cast.
                 this.m_Byte &= (byte)(~(1L << index) & 255L);
@@ -203,7 +203,7 @@ namespace Tools.Windows.Components {
                 this.LB_Bits[index].BackColor = this.m_falseColor;
             }
             UpdateText();
-            return flag;
+            return wasSet;
         }
         /// <summary>
         /// Toggles the bit of the clicked square, then reports the whole byte to listeners after
