@@ -14,7 +14,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
-using Error = System.Exception;
 
 namespace ELVIFEN.GeneralPhotometry
 {
@@ -556,7 +555,7 @@ namespace ELVIFEN.GeneralPhotometry
                 offsetx = P1_rot.Y;
                 offsety = c;
             }
-            catch (Error err)
+            catch (Exception err)
             {
                 Log.Error(err.Message, err);
             }
@@ -768,7 +767,7 @@ namespace ELVIFEN.GeneralPhotometry
                 maxHDelta_V_inV = vv;
                 maxVDelta_H_inV = hh;
         }
-            catch (Error error)
+            catch (Exception error)
             {
                 string message = error.Message;
             }
@@ -922,7 +921,7 @@ namespace ELVIFEN.GeneralPhotometry
                 maxHDelta_V_inV = vv;
                 maxVDelta_H_inV = hh;
         }
-            catch (Error error)
+            catch (Exception error)
             {
                 string message = error.Message;
             }
@@ -1060,7 +1059,7 @@ namespace ELVIFEN.GeneralPhotometry
                 maxD += Derror;
                 maxS += Sfinal;
             }
-            catch (Error error)
+            catch (Exception error)
             {
                 string message = error.Message;
             }
@@ -1189,7 +1188,7 @@ namespace ELVIFEN.GeneralPhotometry
                 maxD += Derror;
                 maxS += Sfinal;
             }
-            catch (Error error)
+            catch (Exception error)
             {
                 string message = error.Message;
             }
@@ -1276,7 +1275,7 @@ namespace ELVIFEN.GeneralPhotometry
 
                 result_HV_dist = InterpolateRegularDStoRegularHV(distribution_in_DS, a, b, c, d, u, r, (float)fromH2, (float)toH2, (float)fromV2, (float)toV2, (float)hresolution, (float)vresolution, h_decimals, v_decimals, DSRAWDataInLux, DScorrectedDataInLux, clipboardcopy, originX, originY);
             }
-            catch (Error err)
+            catch (Exception err)
             {
                 string message = err.Message;
                 throw;
@@ -1360,7 +1359,7 @@ namespace ELVIFEN.GeneralPhotometry
 
                 result_HV_dist = InterpolateRegularDStoRegularHVWithOffsets(distribution_in_DS, a, b, c, d, u, r, photometerOffsetD, photometerOffsetS, carOffsetD, (float)fromH2, (float)toH2, (float)fromV2, (float)toV2, (float)hresolution, (float)vresolution, h_decimals, v_decimals, DSRAWDataInLux, DScorrectedDataInLux, clipboardcopy, originX, originY);
             }
-            catch (Error err)
+            catch (Exception err)
             {
                 string message = err.Message;
                 throw;
@@ -1578,7 +1577,7 @@ namespace ELVIFEN.GeneralPhotometry
                                     Console.WriteLine("InterpolateRegularDStoRegularHV: " + percentage.ToString("f0") + "% (" + count.ToString("N0") + " of " + area.ToString("N0") + "), finished approx. at " + finishTime.ToLongTimeString() + " in " + new TimeSpan((long)(totalticks - ticksPassed)).ToString("hh\\:mm\\:ss\\.fff"));
                                 }
                             }
-                            catch (Error e)
+                            catch (Exception e)
                             {
                                 Log.Error(e.Message, e);
                             }
@@ -1618,7 +1617,7 @@ namespace ELVIFEN.GeneralPhotometry
                 }
             }
 
-            catch (Error err)
+            catch (Exception err)
             {
                 string message = err.Message;
                 throw;
@@ -1823,7 +1822,7 @@ namespace ELVIFEN.GeneralPhotometry
                                     Console.WriteLine("InterpolateRegularDStoRegularHV: " + percentage.ToString("f1") + "% (" + count.ToString("N0") + " of " + area.ToString("N0") + "), finished approx. at " + finishTime.ToLongTimeString() + " in " + new TimeSpan((long)(totalticks - ticksPassed)).ToString("hh\\:mm\\:ss\\.fff"));
                                 }
                             }
-                            catch (Error e)
+                            catch (Exception e)
                             {
                                 Log.Error(e.Message, e);
                             }
@@ -1861,7 +1860,7 @@ namespace ELVIFEN.GeneralPhotometry
                 }
             }
 
-            catch (Error err)
+            catch (Exception err)
             {
                 string message = err.Message;
                 throw;
@@ -2198,7 +2197,7 @@ namespace ELVIFEN.GeneralPhotometry
                       true);
                 }
             }
-            catch (Error error)
+            catch (Exception error)
             {
                 string message = error.Message;
                 throw;
@@ -2520,7 +2519,7 @@ namespace ELVIFEN.GeneralPhotometry
                       true);
                 }
             }
-            catch (Error error)
+            catch (Exception error)
             {
                 string message = error.Message;
                 throw;

@@ -1,5 +1,4 @@
 using ELVIFEN.Tools.Math;
-using Pir = MathNet.Spatial.Euclidean.Plane;
 using Plane = MathNet.Spatial.Euclidean.Plane;
 using System;
 using System.Collections.Generic;
