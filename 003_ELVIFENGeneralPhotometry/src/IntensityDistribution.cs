@@ -3678,21 +3678,21 @@ namespace ELVIFEN.GeneralPhotometry
                         // chosen here.
                         if (t.Name.ToLower().Contains("ies") || t.Name.ToLower().Contains("cie") || t.Name.ToLower().Contains("rcssyste")) continue;
 
-                        var sss = (ISystemOfPlanes)Activator.CreateInstance(t);
-                        string txt = lines_cells[0, 0].ToLower();
-                        Match tsm = Regex.Match(txt, sss.SimpleName.ToLower());
+                        var candidateSystem = (ISystemOfPlanes)Activator.CreateInstance(t);
+                        string cornerCell = lines_cells[0, 0].ToLower();
+                        Match simpleNameMatch = Regex.Match(cornerCell, candidateSystem.SimpleName.ToLower());
                         // The names go into the pattern unescaped and are joined by ".", which
                         // matches any one character. So for names x and y, "x/y" or "x-y" both
                         // match.
-                        Match tisp = Regex.Match(txt, (sss.PlaneAngleName + "." + sss.PolarAngleName).ToLower());
+                        Match planePolarMatch = Regex.Match(cornerCell, (candidateSystem.PlaneAngleName + "." + candidateSystem.PolarAngleName).ToLower());
 
-                        Match m = Regex.Match(txt, sss.PlaneAngleName + "*." + sss.PolarAngleName + "*");
+                        Match m = Regex.Match(cornerCell, candidateSystem.PlaneAngleName + "*." + candidateSystem.PolarAngleName + "*");
 
                         // A hit must be longer than one character, so a single stray letter does
                         // not select a system.
-                        if (tsm.Success && tsm.Length > 1 || ((tisp.Success && tisp.Length > 1)))
+                        if (simpleNameMatch.Success && simpleNameMatch.Length > 1 || ((planePolarMatch.Success && planePolarMatch.Length > 1)))
                         {
-                            coordinatesystem = sss;
+                            coordinatesystem = candidateSystem;
                             break;
                         }
                     }

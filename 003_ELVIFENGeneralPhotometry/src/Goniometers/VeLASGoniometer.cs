@@ -327,10 +327,10 @@ namespace ELVIFEN.GeneralPhotometry.Goniometers
             // The vertical-axis point lies on a circle of radius r in XY, raised by S along Z.
             Point3D p2 = new Point3D(-u, sqr, cplane.Z + S);
             Vector3D v2 = new Vector3D(u, -sqr, 0);
-            Plane rr2 = new Plane(p2, v2.Normalize());
-            Ray3D ip2 = new Ray3D(p1, p2 - p1);
+            Plane ip2 = new Plane(p2, v2.Normalize());
+            Ray3D rr2 = new Ray3D(p1, p2 - p1);
             // This result is also discarded.
-            ip2.IntersectionWith(rr2);
+            rr2.IntersectionWith(ip2);
 
             // rotate as a function of D
             Point3D p1r = p1.Rotate(cplanedirection, Angle.FromDegrees(D));
@@ -341,7 +341,7 @@ namespace ELVIFEN.GeneralPhotometry.Goniometers
             rr1.Rotate(cplanedirection, Angle.FromDegrees(D));
 
             rr1r.IntersectionWith(ip1);
-            rr1r.IntersectionWith(rr2);
+            rr1r.IntersectionWith(ip2);
 
             // create final vector photocenter to lamp
             Vector3D resvector = p2 - p1r;

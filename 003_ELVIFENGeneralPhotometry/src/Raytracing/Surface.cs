@@ -924,11 +924,11 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 			{
 				// With four points, interpolation runs along edges 0→1 and 2→3 at x, then between
 				// those two points at y.
-				Ray rt = new Ray(Points[0], Points[1]);
-				Ray rtm = new Ray(Points[2], Points[3]);
-				var schn = rt.GetPointAbsX(x);
-				var schng = rtm.GetPointAbsX(x);
-				var r = new Ray(schn, schng);
+				Ray edge01 = new Ray(Points[0], Points[1]);
+				Ray edge23 = new Ray(Points[2], Points[3]);
+				var pointOnEdge01 = edge01.GetPointAbsX(x);
+				var pointOnEdge23 = edge23.GetPointAbsX(x);
+				var r = new Ray(pointOnEdge01, pointOnEdge23);
 				schnittpunkt = r.GetPointAbsY(y);
 			}
 			else

@@ -365,15 +365,15 @@ namespace ELVIFEN.GeneralPhotometry.Standards
                         break;
                     }
                 }
-                int ddd = d + 1;
-                for (int c = 1; c < ldt.Mc; c++, ddd++)
+                int planeIndex = d + 1;
+                for (int c = 1; c < ldt.Mc; c++, planeIndex++)
                 {
-                    ret += 2 * (ldt.IntensityDistribution.AzimuthAngles.FullAngles[ddd] - ldt.IntensityDistribution.AzimuthAngles.FullAngles[ddd - 1]) * downwardForPlaneDFL(ldt, c - 1, arc);
+                    ret += 2 * (ldt.IntensityDistribution.AzimuthAngles.FullAngles[planeIndex] - ldt.IntensityDistribution.AzimuthAngles.FullAngles[planeIndex - 1]) * downwardForPlaneDFL(ldt, c - 1, arc);
                 }
                 // This steps back to the last used azimuth, so the final plane extends up to 270
                 // degrees.
-                ddd--;
-                ret += 2 * (270 - ldt.IntensityDistribution.AzimuthAngles.FullAngles[ddd]) * downwardForPlaneDFL(ldt, ldt.Mc - 1, arc);
+                planeIndex--;
+                ret += 2 * (270 - ldt.IntensityDistribution.AzimuthAngles.FullAngles[planeIndex]) * downwardForPlaneDFL(ldt, ldt.Mc - 1, arc);
                 ret = ret / 360.0;
             }
             else if (ldt.Symmetry == 4)
@@ -461,13 +461,13 @@ namespace ELVIFEN.GeneralPhotometry.Standards
                         break;
                     }
                 }
-                int ddd = d + 1;
-                for (int c = 1; c < ldt.Mc; c++, ddd++)
+                int planeIndex = d + 1;
+                for (int c = 1; c < ldt.Mc; c++, planeIndex++)
                 {
-                    ret += 2 * (ldt.IntensityDistribution.AzimuthAngles.FullAngles[ddd] - ldt.IntensityDistribution.AzimuthAngles.FullAngles[ddd - 1]) * downwardForPlane(ldt, c - 1);
+                    ret += 2 * (ldt.IntensityDistribution.AzimuthAngles.FullAngles[planeIndex] - ldt.IntensityDistribution.AzimuthAngles.FullAngles[planeIndex - 1]) * downwardForPlane(ldt, c - 1);
                 }
-                ddd--;
-                ret += 2 * (270 - ldt.IntensityDistribution.AzimuthAngles.FullAngles[ddd]) * downwardForPlane(ldt, ldt.Mc - 1);
+                planeIndex--;
+                ret += 2 * (270 - ldt.IntensityDistribution.AzimuthAngles.FullAngles[planeIndex]) * downwardForPlane(ldt, ldt.Mc - 1);
                 ret = ret / 360.0;
             }
             else if (ldt.Symmetry == 4)
@@ -541,13 +541,13 @@ namespace ELVIFEN.GeneralPhotometry.Standards
                         break;
                     }
                 }
-                int ddd = d + 1;
-                for (int c = 1; c < ldt.Mc; c++, ddd++)
+                int planeIndex = d + 1;
+                for (int c = 1; c < ldt.Mc; c++, planeIndex++)
                 {
-                    ret += 2 * (ldt.IntensityDistribution.AzimuthAngles.FullAngles[ddd] - ldt.IntensityDistribution.AzimuthAngles.FullAngles[ddd - 1]) * outputForPlane(ldt, c - 1);
+                    ret += 2 * (ldt.IntensityDistribution.AzimuthAngles.FullAngles[planeIndex] - ldt.IntensityDistribution.AzimuthAngles.FullAngles[planeIndex - 1]) * outputForPlane(ldt, c - 1);
                 }
-                ddd--;
-                ret += 2 * (270 - ldt.IntensityDistribution.AzimuthAngles.FullAngles[ddd]) * outputForPlane(ldt, ldt.Mc - 1);
+                planeIndex--;
+                ret += 2 * (270 - ldt.IntensityDistribution.AzimuthAngles.FullAngles[planeIndex]) * outputForPlane(ldt, ldt.Mc - 1);
                 ret = ret / 360.0;
             }
             else if (ldt.Symmetry == 4)

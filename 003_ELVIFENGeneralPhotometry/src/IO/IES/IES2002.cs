@@ -296,13 +296,13 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                 GC.Collect();
 
                 
-                double[,] num;
-                num=IESHelper.ParseDoubles2D(distributionlines.Skip(counter), numhorangles, numverangles,true);
+                double[,] candelas;
+                candelas=IESHelper.ParseDoubles2D(distributionlines.Skip(counter), numhorangles, numverangles,true);
                 // The multiplier is applied only when it differs from 1. The trailing 8 is passed
                 // through to ArrayMultiply.
                 if (param.CandelaMultiplier != 1)
                 {
-                    num = Arrays.ArrayMultiply(num, param.CandelaMultiplier, 8);
+                    candelas = Arrays.ArrayMultiply(candelas, param.CandelaMultiplier, 8);
                 }
 
                 Symmetries sym = Symmetries.NoSymmetry;
@@ -319,7 +319,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                         verangleslist = new CircularAngleList(horangles, true);
                         horangleslist = new AngleList(verangles);
 
-                        this.SetIntensityDistribution(new IntensityDistribution(new AAlphaSystem(), (CircularAngleList)verangleslist, horangleslist, Arrays.Transpose(num),true));
+                        this.SetIntensityDistribution(new IntensityDistribution(new AAlphaSystem(), (CircularAngleList)verangleslist, horangleslist, Arrays.Transpose(candelas),true));
                         break;
                     case PhotometryParameters.PhotometricTypes.B:
                         // In type B the vertical angles form the circular list, and the matrix is
@@ -327,7 +327,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                         verangleslist = new AngleList(horangles);
                         horangleslist = new CircularAngleList(verangles, true);
 
-                        this.SetIntensityDistribution(new IntensityDistribution(new BBetaSystem(), (CircularAngleList)horangleslist, verangleslist, num,true));
+                        this.SetIntensityDistribution(new IntensityDistribution(new BBetaSystem(), (CircularAngleList)horangleslist, verangleslist, candelas,true));
                         break;
                     case PhotometryParameters.PhotometricTypes.C:
                         verangleslist = new AngleList(verangles);
@@ -355,7 +355,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
                         horangleslist = CircularAngleList.FromFullAngleList(horangles, sym);
 
-                        double[,] mat = Arrays.Transpose(num);
+                        double[,] mat = Arrays.Transpose(candelas);
                         // When both 0 and 360 are present, the matrix is cut to
                         // horangleslist.Count rows. For example, angles 0,90,180,270,360 keep the
                         // first rows only as far as the list built by FromFullAngleList.
