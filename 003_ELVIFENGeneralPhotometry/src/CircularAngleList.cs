@@ -36,10 +36,10 @@ namespace ELVIFEN.GeneralPhotometry
             int resdecs = Rounding.GetNumberOfDecimalPlaces((decimal)res);
 
             //first determine the number of decimal places
-            int decimals = (int)Math.Max(Math.Max(Math.Max(fromdecs, todecs), resdecs),0);
+            int decimals = Math.Max(Math.Max(Math.Max(fromdecs, todecs), resdecs),0);
             // Decimals are the most decimals found in from, to and resolution, capped by
             // rounddecimals. For example, 0, 345 and 7.5 give 1 decimal.
-            decimals = (int)Math.Min(decimals, rounddecimals);
+            decimals = Math.Min(decimals, rounddecimals);
 
             Log.Debug($"rounddecimals determined to be {decimals}");
             double from2 = Math.Round((double)from, decimals);
@@ -77,8 +77,8 @@ namespace ELVIFEN.GeneralPhotometry
             int resdecs = Rounding.GetNumberOfDecimalPlaces((decimal)resolution);
 
             //first determine the number of decimal places
-            int decimals = (int)Math.Max(Math.Max(Math.Max(fromdecs, todecs), resdecs), 0);
-            decimals = (int)Math.Min(decimals, rounddecimals);
+            int decimals = Math.Max(Math.Max(Math.Max(fromdecs, todecs), resdecs), 0);
+            decimals = Math.Min(decimals, rounddecimals);
             Log.Debug($"rounddecimals determined to be {decimals}");
             double from2 = Math.Round(from, decimals);
             double to2 = Math.Round(to, decimals);

@@ -1750,7 +1750,7 @@ namespace ELVIFEN.OpenCVSharp
                 List<double> ybincounts = new List<double>();
                 yhistogram.GetNotNullCount(ref ybincounts);
                 int ycluster_count = new Histogram(ybincounts, ybincounts.Count).GetNotNullCount();
-                int counttolerance = (int)Math.Max(xcluster_count, ycluster_count) / 2;
+                int counttolerance = Math.Max(xcluster_count, ycluster_count) / 2;
                 result = ClassifyPoints(points, homographymatrix, new Size(xcluster_count, ycluster_count), counttolerance);
             }
             catch (Exception e)
@@ -1778,7 +1778,7 @@ namespace ELVIFEN.OpenCVSharp
                 List<double> ybincounts = new List<double>();
                 yhistogram.GetNotNullCount(ref ybincounts);
                 int ycluster_count = new Histogram(ybincounts, ybincounts.Count).GetNotNullCount();
-                int counttolerance = (int)Math.Max(xcluster_count, ycluster_count) / 2;
+                int counttolerance = Math.Max(xcluster_count, ycluster_count) / 2;
                 result = PointExtensions.ClassifyPoints(points, PointExtensions.DefaultHomographyMatrix, new Size(xcluster_count, ycluster_count), counttolerance);
             }
             catch (Exception e)

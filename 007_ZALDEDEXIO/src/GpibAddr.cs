@@ -39,7 +39,7 @@ namespace ZALDEDEX.IO
 		{
 			SetAddr(pa, sa);
 		}
-		public static implicit operator GpibAddr(int pa) => new GpibAddr((int)pa);
+		public static implicit operator GpibAddr(int pa) => new GpibAddr(pa);
 
 		// convert to gpib.dll address format
 		public override string ToString() => $"{PA}{(SA == 0 ? string.Empty : "," + SA.ToString())}";

@@ -445,7 +445,7 @@ namespace ELVIFEN.GeneralPhotometry.IO
 
                             for (int i1 = 0; i1 < wertdlarry.Length; i1++)
                             {
-                                string wertdlarryi1 = ELVIFEN.Tools.Math.Rounding.Round((double)wertdlarry[i1], euitem.Digits).ToString(CultureInfo.InvariantCulture);
+                                string wertdlarryi1 = ELVIFEN.Tools.Math.Rounding.Round(wertdlarry[i1], euitem.Digits).ToString(CultureInfo.InvariantCulture);
 
                                 sb.Append(wertdlarryi1);
                                 // No newline is added after the last element, so splitting yields

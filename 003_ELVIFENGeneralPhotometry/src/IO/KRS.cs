@@ -313,13 +313,13 @@ namespace ELVIFEN.GeneralPhotometry.IO
                     bw. Write(header.Revision);
                     bw.Write(header.Xnos);
                     bw.Write(header.Ynos);
-                    bw.Write((float)header.Xlow);
-                    bw.Write((float)header.Xupp);
-                    bw.Write((float)header.Ylow);
-                    bw.Write((float)header.Yupp);
-                    bw.Write((float)header.Xstep);
-                    bw.Write((float)header.Ystep);
-                    bw.Write((float)header.Distance);
+                    bw.Write(header.Xlow);
+                    bw.Write(header.Xupp);
+                    bw.Write(header.Ylow);
+                    bw.Write(header.Yupp);
+                    bw.Write(header.Xstep);
+                    bw.Write(header.Ystep);
+                    bw.Write(header.Distance);
 
                     // Inverse of the read conversion: 1250 at distance 25 gives 1250 / 625 = 2.
                     float distancesquare = header.Distance* header.Distance;

@@ -22,7 +22,7 @@ namespace ZALDEDEX.IO.ELVIFEN
             buffer[len + 2] = DLE;
             buffer[len + 3] = ETX;
             buffer[len + 4] = (byte)'\x13';
-            for (   int i = 2; i < (int)len + 2; i++)
+            for (   int i = 2; i < len + 2; i++)
                 buffer[len + 4] ^= buffer[i] = data[i - 2];
 
             conn.Send(buffer);

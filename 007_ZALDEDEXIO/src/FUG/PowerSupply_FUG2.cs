@@ -471,7 +471,7 @@ namespace ZALDEDEX.IO.FUG
             var u = BitConverter.ToInt16(bArr, 0) / 65535.0 * this.MaxVoltage;
             var maxV = BitConverter.ToInt16(bArr, 2) / 65535.0 * this.MaxVoltage;
             // The serial number sits at bytes 10 to 13, in the byte order of the machine.
-            var sRNR = (Int32)BitConverter.ToInt32(bArr, 10); // Serial number answer
+            var sRNR = BitConverter.ToInt32(bArr, 10); // Serial number answer
             // Only the digits of the serial from the identity query are compared, so this check
             // runs only when IdQuery set SerialNumber.
             if (!string.IsNullOrEmpty(SerialNumber) && SerialNumber.GetNumbers() != sRNR.ToString())

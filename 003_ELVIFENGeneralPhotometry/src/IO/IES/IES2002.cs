@@ -253,7 +253,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
                 
 
-                char[] delim = new char[1] { (char)' '};
+                char[] delim = new char[1] { ' '};
                 string[] delimlines = new string[1] { ("\r\n") };
 
 
