@@ -42,7 +42,6 @@ namespace ELVIFEN.GeneralPhotometry
             decimals = Math.Min(decimals, rounddecimals);
 
             Log.Debug($"rounddecimals determined to be {decimals}");
-            double from2 = Math.Round((double)from, decimals);
             double to2 = Math.Round((double)to, decimals);
             double res2 = Math.Round((double)res, decimals);
 
@@ -80,7 +79,6 @@ namespace ELVIFEN.GeneralPhotometry
             int decimals = Math.Max(Math.Max(Math.Max(fromdecs, todecs), resdecs), 0);
             decimals = Math.Min(decimals, rounddecimals);
             Log.Debug($"rounddecimals determined to be {decimals}");
-            double from2 = Math.Round(from, decimals);
             double to2 = Math.Round(to, decimals);
             double res2 = Math.Round(resolution, decimals);
 

@@ -47,10 +47,7 @@ namespace ELVIFEN.GeneralPhotometry
             // turns with the platform.
             Vector2D middleP = platformOrigin + new Vector2D(r * Math.Cos(U_degrees * ((2 * Math.PI) / 360)), r * Math.Sin(U_degrees * ((2 * Math.PI) / 360)));
             Vector2D startP = platformOrigin + new Vector2D(a, b);
-            double startPangle = Math.Atan(b / d);
 
-            var startPangle2 = startP - platformOrigin;
-            var startPangle2a = startPangle2.GetAngle();
 
 
 
@@ -64,9 +61,6 @@ namespace ELVIFEN.GeneralPhotometry
             // gives the lamp's forward direction after rotation.
             Point2D D1_in_my_new_system = new Point2D( a + lx * D1.X, b + lx*D1.Y);
 
-            Vector2D middleV = middleP - startP;
-            double middleVAngle = middleV.GetAngle();
-            double U = middleV.GetLength();
 
             // Rotates the lamp's mounting point about the coordinate origin, not about
             // platformOrigin. A nonzero origin therefore shifts only middleP and startP before
@@ -130,8 +124,6 @@ namespace ELVIFEN.GeneralPhotometry
             Vector2D platformOrigin = new Vector2D(platformOriginX, platformOriginY);
             
             double U_degrees = 180 / Math.PI * Math.Asin(u / r);
-            double dummynv = Math.Round(photometerOffsetD, 3);
-            double dummyvs = Math.Round(U_degrees, 3);
 
             //here D should just be D+the car error angle
             //S = S +the photometer offset
@@ -142,10 +134,7 @@ namespace ELVIFEN.GeneralPhotometry
             // is not used for the position.
             Vector2D middleP = platformOrigin + new Vector2D(r * Math.Cos( (photometerOffsetD) * ((2 * Math.PI) / 360)), r * Math.Sin( (photometerOffsetD) * ((2 * Math.PI) / 360)));
             Vector2D startP = platformOrigin + new Vector2D(a, b);
-            double startPangle = Math.Atan(b / d);
 
-            var startPangle2 = startP - platformOrigin;
-            var startPangle2a = startPangle2.GetAngle();
 
 
 
@@ -157,9 +146,6 @@ namespace ELVIFEN.GeneralPhotometry
 
             Point2D D1_in_my_new_system = new Point2D(a + lx * D1.X, b + lx * D1.Y);
 
-            Vector2D middleV = middleP - startP;
-            double middleVAngle = middleV.GetAngle();
-            double U = middleV.GetLength();
 
             Vector2D angledStartPAroundOrigin = startP.Rotate(D);
 
@@ -256,7 +242,6 @@ namespace ELVIFEN.GeneralPhotometry
             {
                 tooFarOff = true;
             }
-            var pluckerDistance = headLamp.GetLength();
             // In-plane distance of the photometer along X. It is real only while |u| <= r.
             double hipotenuse = Math.Sqrt(r * r - u * u);
 
@@ -309,11 +294,7 @@ namespace ELVIFEN.GeneralPhotometry
 
             Point2D pointRotatedAroundTheLampByNewAngle = headLamp.Rotate(realAngle);
 
-            Point2D P0 = new Point2D(headLamp.X, headLamp.Y);
-            var p0Angle = P0.GetAngle();
-            var newp0Angle = pointRotatedAroundTheLampByNewAngle.GetAngle();
 
-            double dCheck = (photometerPose - pointRotatedAroundTheLampByNewAngle).GetLength();
 
             // The same rotation as headLamp.Rotate, written out explicitly in radians. d2 uses
             // this form.
@@ -396,7 +377,6 @@ namespace ELVIFEN.GeneralPhotometry
             {
                 tooFarOff = true;
             }
-            var pluckerDistance = headLamp.GetLength();
             double hipotenuse = Math.Sqrt(r * r - u * u);
             double photometerOffsetAngle = 180 / Math.PI * Math.Asin(u / r);
 
@@ -450,13 +430,9 @@ namespace ELVIFEN.GeneralPhotometry
 
             Point2D pointRotatedAroundTheLampByNewAngle = headLamp.Rotate(realAngle);
 
-            Point2D P0 = new Point2D(headLamp.X, headLamp.Y);
-            var p0Angle = P0.GetAngle();
-            var newp0Angle = pointRotatedAroundTheLampByNewAngle.GetAngle();
 
 
 
-            double dCheck = (photometerPose - pointRotatedAroundTheLampByNewAngle).GetLength();
 
             Point2D pointRotatedAroundOriginByNewAngle = new Point2D(headLamp.X * Math.Cos(realAngle * ((2 * Math.PI) / 360)) - headLamp.Y * Math.Sin(realAngle * ((2 * Math.PI) / 360)), headLamp.X * Math.Sin(realAngle * ((2 * Math.PI) / 360)) + headLamp.Y * Math.Cos(realAngle * ((2 * Math.PI) / 360)));
 
@@ -772,9 +748,7 @@ namespace ELVIFEN.GeneralPhotometry
                 string message = error.Message;
             }
 
-            var rrr= new Tuple<float, float, float, float, float, float>(minH, maxH, minV, maxV, maxHDelta_V_inV, maxVDelta_H_inV);
-
-            return rrr;
+            return new Tuple<float, float, float, float, float, float>(minH, maxH, minV, maxV, maxHDelta_V_inV, maxVDelta_H_inV);
         }
         /// <summary>
         /// Offset-aware signature of FindMinMaxHVfromDS. The edge samples below call
@@ -926,9 +900,7 @@ namespace ELVIFEN.GeneralPhotometry
                 string message = error.Message;
             }
 
-            var rrr= new Tuple<float, float, float, float, float, float>(minH, maxH, minV, maxV, maxHDelta_V_inV, maxVDelta_H_inV);
-
-            return rrr;
+            return new Tuple<float, float, float, float, float, float>(minH, maxH, minV, maxV, maxHDelta_V_inV, maxVDelta_H_inV);
         }
 
 
@@ -1064,11 +1036,7 @@ namespace ELVIFEN.GeneralPhotometry
                 string message = error.Message;
             }
 
-            var rrr = new Tuple<float, float, float, float, float, float>(minD, maxD, minS, maxS, Derror, Sfinal);
-
-
-
-            return rrr;
+            return new Tuple<float, float, float, float, float, float>(minD, maxD, minS, maxS, Derror, Sfinal);
         }
 
         /// <summary>
@@ -1193,11 +1161,7 @@ namespace ELVIFEN.GeneralPhotometry
                 string message = error.Message;
             }
 
-            var rrr = new Tuple<float, float, float, float, float, float>(minD, maxD, minS, maxS, Derror, Sfinal);
-
-
-
-            return rrr;
+            return new Tuple<float, float, float, float, float, float>(minD, maxD, minS, maxS, Derror, Sfinal);
         }
 
         /// <summary>

@@ -2116,9 +2116,6 @@ namespace ELVIFEN.GeneralPhotometry
             AnglePosition[,] aps = new AnglePosition[targetazimuthangles.Count, targetpolarangles.Count];
             AnglePosition[,] apt = new AnglePosition[targetazimuthangles.Count, targetpolarangles.Count];
 
-            AngleCorrespondence[,] acs = new AngleCorrespondence[targetazimuthangles.Count, targetpolarangles.Count];
-            AngleCorrespondence[,] act = new AngleCorrespondence[targetazimuthangles.Count, targetpolarangles.Count];
-
             Quaternion[,] qintensities = new Quaternion[targetazimuthangles.Count, targetpolarangles.Count];
             double[,] intensities = new double[targetazimuthangles.Count, targetpolarangles.Count];
 
@@ -3643,7 +3640,6 @@ namespace ELVIFEN.GeneralPhotometry
                 {
                     cAngle = cAngleo;
                     rAngle = rAngleo;
-                    vales = vales;
                 }
                 else if (isinorder && isdecreasinglyorderr)
                 {

@@ -71,7 +71,6 @@ namespace ELVIFEN.GeneralPhotometry
             double totalflux = TotalFlux;
             double normalized = normalizedto;
             double factor = totalflux / normalized;
-            double error = Math.Abs(factor - 1);
             this.NormalizedTo = normalizedto;
             // Keeps the unscaled input as the absolute distribution, so AbsoluteDistribution still
             // has the original intensities.

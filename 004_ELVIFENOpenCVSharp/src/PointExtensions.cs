@@ -274,8 +274,6 @@ namespace ELVIFEN.OpenCVSharp
 
         public static double GetAngleBetweenVectors(Point3d vector1, Point3d vector2)
         {
-            double l1 = vector1.GetLength();
-            double l2 = vector2.GetLength();
             double alpha = Math.Acos((vector1.X * vector2.X + vector1.Y * vector2.Y + vector1.Z * vector2.Z) / (vector1.GetLength() * vector2.GetLength()));
             if(double.IsNaN(alpha))
             {

@@ -58,9 +58,8 @@ namespace ELVIFEN.GeneralPhotometry.IO
 
         public object Clone()
         {
-            object obj = null;
             // Always returns null rather than a copy.
-            return obj;
+            return null;
         }
 
 

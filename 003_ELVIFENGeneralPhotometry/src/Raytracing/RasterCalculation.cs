@@ -247,8 +247,6 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 
            var stepX =face.u*(rasterwidth/face.u.Length);
             var stepY = face.v*(rasterwidth/face.v.Length);
-            Vector halfStepX = stepX / 2;
-            Vector halfStepY = stepY / 2;
 
             double dx = 1.0 / Raster.GetLength(0);
             double dy = 1.0 / Raster.GetLength(1);
@@ -283,8 +281,6 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                     }
                 }
             }
-            double res1 = Arrays.Max2D(d1);
-            double res2 = Arrays.Max2D(d2);
             return Raster;
 
         }

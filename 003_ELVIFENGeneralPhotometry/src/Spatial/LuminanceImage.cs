@@ -236,8 +236,6 @@ namespace ELVIFEN.GeneralPhotometry.Spatial
                 this.VerticalTo = Height - 1;
             }
 
-            double resH = (_verticalTo - _verticalFrom) / (Width - 1);
-            double resV = (_horizontalTo - _horizontalFrom) / (Height - 1);
         }
 
         public static LuminanceImage Rotate90(LuminanceImage source, bool cw)

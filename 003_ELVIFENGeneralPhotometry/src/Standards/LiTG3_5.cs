@@ -205,7 +205,6 @@ namespace ELVIFEN.GeneralPhotometry.Standards
                         double a_alpha5bc = alpha5b;
                         double a_alpha5cd = alpha5c;
                         double a_alpha5de = alpha5d;
-                        double a_alpha5ef = alpha5a;
                         double a_o2 = Math.Min(90.0, alpha5a + alpha5b);
                         double a_o3 = Math.Min(90.0, a_alpha5bc + alpha5c);
                         double a_o4 = Math.Min(90.0, a_alpha5cd + alpha5d);

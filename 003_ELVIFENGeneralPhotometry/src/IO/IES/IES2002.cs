@@ -428,7 +428,6 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
             ret.Add(sb4.ToString());
 
 
-            int num = 0;
             int entriescount = 0;
             StringBuilder sb5 = new StringBuilder();
             while (counter < restlines.Count())
@@ -439,7 +438,6 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                 if (entriescount == height)
                 {
                     entriescount = 0;
-                    num++;
                     string val = sb5.ToString();
                     ret.Add(val);
                     sb5 = new StringBuilder();
