@@ -295,7 +295,7 @@ namespace ELVIFEN.OpenCVSharp
 
         public static Point2d Rotate(this Point2d point, double angle)
         {
-            double alpha = 0.01745329251994329600 * angle;
+            double alpha = ELVIFEN.GeneralPhotometry.Conversions.Deg2Rad * angle;
             double x = (point.X * Math.Cos(alpha)) - (point.Y * Math.Sin(alpha));
             double y = (point.X * Math.Sin(alpha)) + (point.Y * Math.Cos(alpha));
             return new Point2d(x,y);

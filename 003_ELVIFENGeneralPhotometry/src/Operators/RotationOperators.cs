@@ -245,11 +245,10 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                   var vRotAxis = cSys.AzimuthVector;
                   Vector<double> vNinetyNew = vNinetyPlane.Rotate(vRotAxis, azimuthDeltaAngle_clockwise_positive);
                   Quaternion rotation90180_elvifen = Quaternion.FromVectors(vZeroPlane, vNinetyNew);
-                  // 0.017453292519943295 is pi/180, converting degrees to radians. R uses the
-                  // negated angle so that each output point is mapped back to where it came from
-                  // in the source.
-                  double[,] Rpositive = vRotAxis.BuildFreeRad(0.017453292519943295 * azimuthDeltaAngle_clockwise_positive);
-                  R = vRotAxis.BuildFreeRad(0.017453292519943295 * -azimuthDeltaAngle_clockwise_positive);
+                  // R uses the negated angle so that each output point is mapped back to where it
+                  // came from in the source.
+                  double[,] Rpositive = vRotAxis.BuildFreeRad(Conversions.Deg2Rad * azimuthDeltaAngle_clockwise_positive);
+                  R = vRotAxis.BuildFreeRad(Conversions.Deg2Rad * -azimuthDeltaAngle_clockwise_positive);
                   // Rpositive is thresholded but not used afterwards.
                   Tools.Data.Arrays.ThresholdToZero(Rpositive, 0.000000000001, 0);
                   // Entries below 1e-12 are set to zero so that values such as cos 90° produce
@@ -265,8 +264,8 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                   var vRotAxis = vZeroPlane.CrossProduct(vNinetyPlane);
                   Vector<double> vNinetyNew = vZeroPlane.Rotate(vRotAxis, polarDeltaAngle_rearwards_clockwise_positive);
                   Quaternion rotation90180_m = Quaternion.FromVectors(vZeroPlane, vNinetyNew);
-                  double[,] Rpositive = vRotAxis.BuildFreeRad(0.017453292519943295 * polarDeltaAngle_rearwards_clockwise_positive);
-                  R = vRotAxis.BuildFreeRad(0.017453292519943295 * -polarDeltaAngle_rearwards_clockwise_positive);
+                  double[,] Rpositive = vRotAxis.BuildFreeRad(Conversions.Deg2Rad * polarDeltaAngle_rearwards_clockwise_positive);
+                  R = vRotAxis.BuildFreeRad(Conversions.Deg2Rad * -polarDeltaAngle_rearwards_clockwise_positive);
                   Tools.Data.Arrays.ThresholdToZero(Rpositive, 0.000000000001, 0);
                   R = Tools.Data.Arrays.ThresholdToZero(R, 0.000000000001, 0);
                 }

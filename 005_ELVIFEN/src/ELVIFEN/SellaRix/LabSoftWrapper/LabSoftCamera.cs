@@ -2040,7 +2040,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             }
         }
 
-        private List<ColorFilter> InitColorFilters(int count = 6)
+        private List<ColorFilter> InitColorFilters(int count = maxfiltercount)
         {
             List<ColorFilter> result = new List<ColorFilter>();
             log.Debug($"InitColorFilters");
