@@ -646,7 +646,6 @@ namespace SYREREX
         /// <param name="x">x coordinate to correct</param>
         /// <param name="y">y coordinate to correct</param>
         /// <returns>distorted radius/distance to center</returns>
-        /// <remarks>Task 83801</remarks>
         [DispId(620)]
         float ProjectionCorrect(float x, float y);
 
@@ -809,7 +808,6 @@ namespace SYREREX
     /// <summary>
     /// Interface for a Mars Teleunit
     /// </summary>
-    /// <remarks>Task 78283</remarks>
     [ComVisible(true)]
     [Guid("156C28B0-EC86-418B-AEDD-80BB788892DF")]
     [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
