@@ -76,8 +76,11 @@ namespace ZALDEDEX.IO.Tests
             Assert.Equal("MCU2 READY", tele.GetValidReading().DataObj);
         }
 
-        [Fact]
-        public async Task C1210OverTcpSimulator()
+        /// <summary>
+        /// A one-client instrument on a free loopback TCP port: each line it receives is answered
+        /// with answer(line), or not at all when that is null.
+        /// </summary>
+        internal static (TcpListener listener, int port, Task simulator) TcpLineSimulator(Func<string, string> answer)
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -91,12 +94,20 @@ namespace ZALDEDEX.IO.Tests
                     string line;
                     while ((line = reader.ReadLine()) != null)
                     {
-                        var reply = line == "*IDN?" ? "ELVIFEN,IB1ETH_C1210,0,1.0\n"
-                            : line == "*TRG" ? "01,0,00,0,3,0,00,00,  1.23E+01,  2.50E+01,  3.00E+00,0.3127,0.3290,\n" : null;
+                        var reply = answer(line);
                         if (reply != null) { var b = Encoding.ASCII.GetBytes(reply); stream.Write(b, 0, b.Length); }
                     }
                 }
             });
+            return (listener, port, simulator);
+        }
+
+        [Fact]
+        public async Task C1210OverTcpSimulator()
+        {
+            var (listener, port, simulator) = TcpLineSimulator(line =>
+                line == "*IDN?" ? "ELVIFEN,IB1ETH_C1210,0,1.0\n"
+                : line == "*TRG" ? "01,0,00,0,3,0,00,00,  1.23E+01,  2.50E+01,  3.00E+00,0.3127,0.3290,\n" : null);
 
             var c1210 = new C1210();
             c1210.Connect("TCP://127.0.0.1:" + port);

@@ -218,26 +218,12 @@ namespace ZALDEDEX.IO.Tests
         [Fact]
         public async Task FugInitializeNotifiesEverySubscriber()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            var simulator = Task.Run(() =>
+            var (listener, port, simulator) = DeviceJobTests.TcpLineSimulator(line =>
             {
-                using (var client = listener.AcceptTcpClient())
-                using (var stream = client.GetStream())
-                {
-                    var reader = new StreamReader(stream, Encoding.ASCII);
-                    string line;
-                    while ((line = reader.ReadLine()) != null)
-                    {
-                        // queries answer "<name>:<value>", other commands "E0"
-                        var name = line.TrimStart('>').TrimEnd('?');
-                        var reply = !line.EndsWith("?") ? "E0"
-                            : name + ":" + (name == "KE" ? "0" : name == "H1" ? new string('0', 32) : name.StartsWith("D") ? "1" : "100");
-                        var b = Encoding.ASCII.GetBytes(reply + "\n");
-                        stream.Write(b, 0, b.Length);
-                    }
-                }
+                // queries answer "<name>:<value>", other commands "E0"
+                var name = line.TrimStart('>').TrimEnd('?');
+                return (!line.EndsWith("?") ? "E0"
+                    : name + ":" + (name == "KE" ? "0" : name == "H1" ? new string('0', 32) : name.StartsWith("D") ? "1" : "100")) + "\n";
             });
 
             var fug = new PowerSupply_FUG2();
