@@ -182,14 +182,9 @@ namespace ELVIFEN.GeneralPhotometry.Operators
                                 {
                                     OperatorBase.Log.Debug(string.Format("polar angle {0} not found in {1}", okpolarangle, correct_polar_angles));
                                 }
-                                newvalues[okazimuthindex, okpolarindex] = luminance;
-                                validvalues[okazimuthindex, okpolarindex] = true;
                             }
-                            else
-                            {
-                                newvalues[okazimuthindex, okpolarindex] = luminance;
-                                validvalues[okazimuthindex, okpolarindex] = true;
-                            }
+                            newvalues[okazimuthindex, okpolarindex] = luminance;
+                            validvalues[okazimuthindex, okpolarindex] = true;
 
                         }
                         catch (Exception ex)

@@ -207,19 +207,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                         bool z = (v.Z == d.Z) && (d.Z != 0);
                         if (x | y | z)
                         {
-                            double l = 0;
-                            if (x)
-                            {
-                                l = a / b;
-                            }
-                            if (y)
-                            {
-                                l = a / b;
-                            }
-                            if (z)
-                            {
-                                l = a / b;
-                            }
+                            double l = a / b;
                             p = this.GetPoint(l);
                             return p;
                         }
