@@ -132,10 +132,10 @@ namespace ZALDEDEX.Quantities
 
               // let's find its Parse method and create it!
               object x = qty.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)
-                .Where(m=>m.Name.Contains("Parse"))
-                .Where(m => (m.GetParameters().Length == 1))
+                .Where(m=>m.Name == "Parse")
+                .Where(m => (m.GetParameters().Length == 2))
                 .First()
-                .Invoke(s, new object[] { s });
+                .Invoke(s, new object[] { s, provider });
 
               if (x != null) {
                 Quantity qx = x as Quantity;

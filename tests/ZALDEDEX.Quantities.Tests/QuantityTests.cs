@@ -20,6 +20,14 @@ namespace ZALDEDEX.Quantities.Tests
         }
 
         [Fact]
+        public void ParseStringReadsNumbersInTheGivenCulture()
+        {
+            Quantity q = Quantity.ParseString("2,5 Millimeter", new CultureInfo("de-DE"));
+            Assert.IsType<Length>(q);
+            Assert.Equal(0.0025, ((Length)q).Value, 12);
+        }
+
+        [Fact]
         public void BareNumberTakesDefaultUnitAndUnknownUnitGivesNull()
         {
             Assert.Equal(typeof(Meter), Length.Parse("2").Unit);
