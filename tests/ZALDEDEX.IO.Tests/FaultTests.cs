@@ -127,6 +127,11 @@ namespace ZALDEDEX.IO.Tests
             var buffer = new byte[60];
             var count = rs232.Receive(buffer, buffer.Length);
             Assert.Equal("PING", Encoding.ASCII.GetString(buffer, 0, count));
+            // WriteBuffer sends only the first count bytes of the buffer
+            typeof(TFRS232).GetMethod("WriteBuffer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(rs232, new object[] { Encoding.ASCII.GetBytes("PONG\0\0"), 4 });
+            count = rs232.Receive(buffer, buffer.Length);
+            Assert.Equal("PONG", Encoding.ASCII.GetString(buffer, 0, count));
         }
 
         [Fact]

@@ -45,6 +45,7 @@ namespace ZALDEDEX.IO.Tinkerforge
 
         internal override void WriteBuffer(byte[] buffer, int count)
         {
+            Array.Resize(ref buffer, count);
             Send(buffer);
         }
 
