@@ -50,10 +50,10 @@ namespace LMTAOCLI
         int errors = 0;
         foreach (string type in new string[] {"Interface","CLSID"})
         {
-          RegistryKey typekey = keyRoot.OpenSubKey(type, true);
+          RegistryKey typekey = keyRoot.OpenSubKey(type, oDelete);
           // A registry without this class key (Mono's file registry starts empty) has nothing to match.
           if (typekey is null) continue;
-          foreach (string subName in keyRoot.OpenSubKey(type, true).GetSubKeyNames())
+          foreach (string subName in keyRoot.OpenSubKey(type, oDelete).GetSubKeyNames())
           {
             RegistryKey subkey = typekey.OpenSubKey(subName);
             try
