@@ -120,6 +120,8 @@ namespace SYREREX.Tests
             Assert.NotEmpty(lid.DirectRatios);
 
             double[] c = lid.AnglesAzimuth.AngleArray, g = lid.AnglesPolar.AngleArray;
+            Assert.Equal(g, lid.PolarAngles.AngleArray);
+            Assert.Equal(c, lid.AzimuthAngles.AngleArray);
             double[,] I = lid.DIntensities;
             var bb = AOSystem.ConvertSystemOfPlanes(ref I, PlaneSystemId.CGamma, ref c, ref g, PlaneSystemId.BBeta, 15, 5, true);
             double[] b = Enumerable.Range(0, bb.GetLength(0)).Select(i => -180.0 + i * 15).ToArray();

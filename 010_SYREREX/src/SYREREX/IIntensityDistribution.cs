@@ -18,14 +18,14 @@ namespace SYREREX
         double[,] DIntensities { get; }
 
         /// <summary>
-        /// PolarAngles and AnglesAzimuth return circular lists, while AzimuthAngles and AnglesPolar
+        /// AzimuthAngles and AnglesAzimuth return circular lists, while PolarAngles and AnglesPolar
         /// return plain angle lists.
         /// </summary>
         [DispId(15)]
-        CircularAngleList PolarAngles { get; }
+        AngleList PolarAngles { get; }
 
         [DispId(20)]
-        AngleList AzimuthAngles { get; }
+        CircularAngleList AzimuthAngles { get; }
 
         [DispId(25)]
         CircularAngleList AnglesAzimuth { get; }

@@ -53,14 +53,14 @@ namespace SYREREX
         }
 
         /// <summary>
-        /// Gets the CircularAngleList containing the AngleList to each AzimueAngle.
-        /// </summary>
-        public CircularAngleList PolarAngles => new CircularAngleList(_intensityDistribution.AzimuthAngles);
-        
-        /// <summary>
         /// Gets the AngleList containing the AngleList to each PolarAngle.
         /// </summary>
-        public AngleList AzimuthAngles => new AngleList(_intensityDistribution.PolarAngles);
+        public AngleList PolarAngles => new AngleList(_intensityDistribution.PolarAngles);
+        
+        /// <summary>
+        /// Gets the CircularAngleList containing the AngleList to each AzimueAngle.
+        /// </summary>
+        public CircularAngleList AzimuthAngles => new CircularAngleList(_intensityDistribution.AzimuthAngles);
 
         /// <summary>
         /// alias for the PolarAngles property
