@@ -197,13 +197,13 @@ namespace SYREREX.DataProcessor.Tests
             dp.Id = "CamA";    // not <CamID:LensID>
             Assert.Equal("", dp.Id);
             float[,] positions = new float[1, 3];
-            Within(() => dp.Initialize(1, 10, 1, 0, false, -8, 24, 1, -4, 4, 1, true, ref positions));
+            Assert.False(Within(() => dp.Initialize(1, 10, 1, 0, false, -8, 24, 1, -4, 4, 1, true, ref positions)));
             Assert.Null(positions);
 
             // after Initialize but before Stitching there is no grid yet
             dp.CalibrationFolder = root;
             dp.Id = "CamA:Lens25";
-            Within(() => dp.Initialize(1, 10, 1, 0, false, -8, 24, 1, -4, 4, 1, true, ref positions));
+            Assert.True(Within(() => dp.Initialize(1, 10, 1, 0, false, -8, 24, 1, -4, 4, 1, true, ref positions)));
             Assert.NotNull(positions);
             Within(() => dp.GetLID(ref lid));
             Assert.Null(lid);

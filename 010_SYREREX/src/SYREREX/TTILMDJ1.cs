@@ -200,8 +200,8 @@ namespace SYREREX
             try
             {
                 Logger.Log.Debug("Pipe.Write(DataProcessor.Commands.TTILMD_Initialize)");
-                // The result of this write is not checked; a failure shows up only as a later
-                // exception.
+                // The result of this write is not checked; a failure shows up only as a reply
+                // that can't be read.
                 Pipe.Write(Commands.TTILMD_Initialize);
 
                 Logger.Log.Debug("Create Parameter List");
@@ -216,11 +216,11 @@ namespace SYREREX
                 Pipe.Write( prm );
 
                 Logger.Log.Debug("Pipe.Read(out positions)");
-                // The result of the read is ignored, so true can be returned while positions is
-                // still null.
+                // A reply that can't be read, or the helper's null reply (initialization failed),
+                // leaves positions null and returns false.
                 Pipe.Read( out positions );
 
-                return true;
+                return positions != null;
             }
             catch (Exception ex)
             {
