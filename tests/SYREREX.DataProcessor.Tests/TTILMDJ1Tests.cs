@@ -191,7 +191,7 @@ namespace SYREREX.DataProcessor.Tests
             var dp = new TTILMDJ1();
             float[,] lid = null;
             Assert.False(Within(() => dp.Stitching(out _, out _, out _, out _)));
-            Within(() => dp.GetLID(ref lid));
+            Assert.False(Within(() => dp.GetLID(ref lid)));
             Assert.Null(lid);
             Assert.True(Within(() => dp.GetPicture()));
             dp.Id = "CamA";    // not <CamID:LensID>
@@ -205,7 +205,7 @@ namespace SYREREX.DataProcessor.Tests
             dp.Id = "CamA:Lens25";
             Assert.True(Within(() => dp.Initialize(1, 10, 1, 0, false, -8, 24, 1, -4, 4, 1, true, ref positions)));
             Assert.NotNull(positions);
-            Within(() => dp.GetLID(ref lid));
+            Assert.False(Within(() => dp.GetLID(ref lid)));
             Assert.Null(lid);
         }
     }

@@ -320,15 +320,16 @@ namespace SYREREX
         /// <returns></returns>
         public bool GetLID(ref float[,] lid)
         {
-            // Starts as an empty grid, so callers never get null back on failure.
+            // Starts as an empty grid; a reply that can't be read, or the helper's null reply (no
+            // grid yet), leaves it null.
             lid = new float[0, 0];
             try
             {
                 if (Pipe.Write(Commands.TTILMD_GetLID))
                 {
-                    // The read result is ignored, so true is returned even if no grid arrived.
+                    // False when no grid arrived.
                     Pipe.Read<float[,]>(out lid);
-                    return true;
+                    return lid != null;
                 }
             }
             catch (Exception ex)
