@@ -181,5 +181,13 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var floor = new RectangularRoom(2, 6, 3)[FaceDirections.Bottom];
             Assert.Equal(new[] { 18, 6 }, new[] { floor.DIN12464Raster.GetLength(0), floor.DIN12464Raster.GetLength(1) });
         }
+
+        [Fact]
+        public void Din12464Raster_LiesOnTheFace()
+        {
+            // a 6 m x 4 m work plane at desk height, its corner at (1, 2): the points lie on it
+            var desk = new Surface(new Point(1, 2, 0.8), 6, 4);
+            Assert.Equal(new[] { 4 / 3.0, 20 / 3.0, 2.25, 5.75, 0.8, 0.8 }.Select(v => Math.Round(v, 9)), desk.DIN12464RasterLimits.Select(v => Math.Round(v, 9)));
+        }
     }
 }

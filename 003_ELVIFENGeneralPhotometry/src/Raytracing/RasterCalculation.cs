@@ -86,7 +86,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                     xtmp = xtmp + (i * (x / xelements));
                     ytmp = ytmp + (j * (y / yelements));
 
-                    Raster[i, j] = TwoDtoThreeD(xtmp, ytmp, ignoreindex);
+                    Raster[i, j] = TwoDtoThreeD(xtmp, ytmp, ignoreindex) + face.MinVector;
                 }
             }
 
