@@ -49,7 +49,7 @@ namespace ELVIFEN.GeneralPhotometry.Tests
 
             var bottom = room[FaceDirections.Bottom];
             Assert.Equal(new[] { 9, 8 }, new[] { bottom.DIN12464Raster.GetLength(0), bottom.DIN12464Raster.GetLength(1) });
-            Assert.Equal(new[] { 1 / 3.0, 17 / 3.0, 0.25, 3.75, 0, 0 }.Select(v => Math.Round(v, 9)), bottom.DIN12464RasterLimits.Select(v => Math.Round(v, 9)));
+            Assert.Equal(new[] { 0.25, 3.75, 1 / 3.0, 17 / 3.0, 0, 0 }.Select(v => Math.Round(v, 9)), bottom.DIN12464RasterLimits.Select(v => Math.Round(v, 9)));
 
             // mean work-plane illuminance: the CIE 40 working-plane flux per luminaire, all luminaires, over the floor
             double e = 6 * CIE40.ComputeWorkingPlaneFlux(scene) / (4 * 6);
@@ -188,6 +188,9 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             // a 6 m x 4 m work plane at desk height, its corner at (1, 2): the points lie on it
             var desk = new Surface(new Point(1, 2, 0.8), 6, 4);
             Assert.Equal(new[] { 4 / 3.0, 20 / 3.0, 2.25, 5.75, 0.8, 0.8 }.Select(v => Math.Round(v, 9)), desk.DIN12464RasterLimits.Select(v => Math.Round(v, 9)));
+            // turned by 90°, 4 m along X and 6 m along Y: the long raster side follows Y
+            desk = new Surface(new Point(1, 2, 0.8), 4, 6);
+            Assert.Equal(new[] { 1.25, 4.75, 7 / 3.0, 23 / 3.0, 0.8, 0.8 }.Select(v => Math.Round(v, 9)), desk.DIN12464RasterLimits.Select(v => Math.Round(v, 9)));
         }
     }
 }

@@ -86,7 +86,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                     xtmp = xtmp + (i * (x / xelements));
                     ytmp = ytmp + (j * (y / yelements));
 
-                    Raster[i, j] = TwoDtoThreeD(xtmp, ytmp, ignoreindex) + face.MinVector;
+                    Raster[i, j] = TwoDtoThreeD(a > b ? xtmp : ytmp, a > b ? ytmp : xtmp, ignoreindex) + face.MinVector;
                 }
             }
 
