@@ -192,5 +192,16 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             desk = new Surface(new Point(1, 2, 0.8), 4, 6);
             Assert.Equal(new[] { 1.25, 4.75, 7 / 3.0, 23 / 3.0, 0.8, 0.8 }.Select(v => Math.Round(v, 9)), desk.DIN12464RasterLimits.Select(v => Math.Round(v, 9)));
         }
+
+        [Fact]
+        public void SubLuminaires_SpreadOverTheFixtureLength()
+        {
+            // a 1.2 m fixture cut in three: the parts' centres are 0.4 m apart along Y
+            var luminaire = new Luminaire(new DenseVector(new double[] { 2, 3, 3 }), 0.2, 1.2, 0.1, Lambert);
+            var split = typeof(Luminaire).GetMethod("BuildSubLuminaires", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+            var parts = (List<Luminaire>)split.Invoke(luminaire, new object[] { 3 });
+            Assert.Equal(new[] { new[] { 2.0, 2.6, 3 }, new[] { 2.0, 3, 3 }, new[] { 2.0, 3.4, 3 } }, Positions(parts));
+            Assert.All(parts, p => Assert.Equal(0.4, p.Length, 9));
+        }
     }
 }

@@ -265,15 +265,14 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                     var sublength = this.Length / divisor;
                     var subpos = new MathNet.Numerics.LinearAlgebra.Double.DenseVector(new double[] { 0, 1, 0 });
                     // mod is the centre index: (divisor-1)/2 truncated. For divisor 3, mod is 1
-                    // and the offsets are -1/3, 0 and 1/3. For even divisors the row is not
-                    // centred; for divisor 2 the offsets are 0 and 1/2.
+                    // and the offsets are -1/3, 0 and 1/3 of Length. For even divisors the row is
+                    // not centred; for divisor 2 the offsets are 0 and 1/2 of Length.
                     int mod = (int)((double)(divisor - 1) / 2);
 
                     for (int i = 0; i < divisor; i++)
                     {
-                        // Offsets are along world Y in units of the fraction 1/divisor, not scaled
-                        // by Length.
-                        var x = (double)(i - mod) / (double)divisor;
+                        // Offsets are along world Y in units of the part length Length/divisor.
+                        var x = (double)(i - mod) * sublength;
                         Luminaire lumi = new Luminaire(this.Position + x * subpos, this.Width, this.Length / divisor, this.Height, intdist);
 
                         list.Add(lumi);
