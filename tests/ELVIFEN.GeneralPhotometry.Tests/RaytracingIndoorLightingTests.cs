@@ -202,6 +202,8 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var parts = (List<Luminaire>)split.Invoke(luminaire, new object[] { 3 });
             Assert.Equal(new[] { new[] { 2.0, 2.6, 3 }, new[] { 2.0, 3, 3 }, new[] { 2.0, 3.4, 3 } }, Positions(parts));
             Assert.All(parts, p => Assert.Equal(0.4, p.Length, 9));
+            // cut in two, the halves sit either side of the centre
+            Assert.Equal(new[] { new[] { 2.0, 2.7, 3 }, new[] { 2.0, 3.3, 3 } }, Positions((List<Luminaire>)split.Invoke(luminaire, new object[] { 2 })));
         }
     }
 }

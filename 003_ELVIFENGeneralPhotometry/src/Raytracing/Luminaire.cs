@@ -264,10 +264,10 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                     var intdist = this.IntensityDistribution / divisor;
                     var sublength = this.Length / divisor;
                     var subpos = new MathNet.Numerics.LinearAlgebra.Double.DenseVector(new double[] { 0, 1, 0 });
-                    // mod is the centre index: (divisor-1)/2 truncated. For divisor 3, mod is 1
-                    // and the offsets are -1/3, 0 and 1/3 of Length. For even divisors the row is
-                    // not centred; for divisor 2 the offsets are 0 and 1/2 of Length.
-                    int mod = (int)((double)(divisor - 1) / 2);
+                    // mod is the centre index: (divisor-1)/2. For divisor 3, mod is 1 and the
+                    // offsets are -1/3, 0 and 1/3 of Length; for divisor 2, mod is 1/2 and the
+                    // offsets are -1/4 and 1/4 of Length.
+                    double mod = (double)(divisor - 1) / 2;
 
                     for (int i = 0; i < divisor; i++)
                     {
