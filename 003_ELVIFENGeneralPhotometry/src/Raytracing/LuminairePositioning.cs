@@ -193,8 +193,8 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
         /// CIE 190 2010 method
         /// Calculate positions of Luminaires for FCEN method.
         /// </summary>
-        /// <param name="x_h">Room width. </param>
-        /// <param name="y_h">Room Length in m. </param>
+        /// <param name="x_h">Room width X/H, in units of the mounting height H. </param>
+        /// <param name="y_h">Room length Y/H, in units of the mounting height H. </param>
         /// <param name="defaultluminaire"></param>
         /// <param name="RSH"></param>
         /// <param name="H"></param>
