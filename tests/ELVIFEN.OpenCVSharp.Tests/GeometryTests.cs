@@ -87,6 +87,23 @@ namespace ELVIFEN.OpenCVSharp.Tests
         }
 
         [Fact]
+        public void SegmentToPolarGivesTheLinesNormalForm()
+        {
+            // a horizontal segment at y = 1: its line is 1 from the origin, the normal points along y
+            var horizontal = new LineSegmentPoint(new Point(2, 1), new Point(7, 1)).ToLineSegmentPolar();
+            Assert.Equal(1, horizontal.Rho, 5);
+            Assert.Equal(System.Math.PI / 2, horizontal.Theta, 5);
+
+            // both ends of a slanted segment lie on its polar line x cos(theta) + y sin(theta) = rho
+            foreach (var segment in new[] { new LineSegmentPoint(new Point(0, 0), new Point(3, 4)), new LineSegmentPoint(new Point(1, 2), new Point(4, 6)) })
+            {
+                var polar = segment.ToLineSegmentPolar();
+                foreach (var p in new[] { segment.P1, segment.P2 })
+                    Assert.Equal(polar.Rho, p.X * System.Math.Cos(polar.Theta) + p.Y * System.Math.Sin(polar.Theta), 4);
+            }
+        }
+
+        [Fact]
         public void FloatAndDoublePointsRoundToTheirOwnResolution()
         {
             var f = new Point2f(1.23456f, 2.34567f);
