@@ -1167,7 +1167,7 @@ namespace ELVIFEN.GeneralPhotometry
 
             if (!_allFWHMAngles.ContainsKey(maximumDefinition))
             {
-                var result = FWHMOperators.ComputeFWHMAngles(this, MaximumDefinition.CenterBeamIntensity, 0.5);
+                var result = FWHMOperators.ComputeFWHMAngles(this, maximumDefinition, 0.5);
                 if (result != null)
                     _allFWHMAngles.Add(maximumDefinition, result);
             }
@@ -1184,7 +1184,7 @@ namespace ELVIFEN.GeneralPhotometry
 
             if (!_allFWTMAngles.ContainsKey(maximumDefinition))
             {
-                var result = FWHMOperators.ComputeFWHMAngles(this, MaximumDefinition.CenterBeamIntensity, 0.1);
+                var result = FWHMOperators.ComputeFWHMAngles(this, maximumDefinition, 0.1);
 
                 _allFWTMAngles.Add(maximumDefinition, result);
             }

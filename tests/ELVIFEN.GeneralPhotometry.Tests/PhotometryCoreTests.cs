@@ -164,6 +164,22 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void AllFWHMAngles_UseTheAskedMaximum()
+        {
+            // beam tilted 20° towards C0: maximum 1000 cd, centre beam 1000·cos 20° = 940 cd
+            var tilted = Tilted(20);
+            int c180 = tilted.AzimuthAngles.GetIndex(180);
+            // half of the beam maximum lies 60° off the beam: γ = 80° in C0, 40° in C180
+            Assert.Equal(80, tilted.AllFWHMAngles()[0], 1);
+            Assert.Equal(40, tilted.AllFWHMAngles(MaximumDefinition.BeamMaximum)[c180], 1);
+            // half of the centre beam intensity lies further out, 62° off the beam
+            Assert.Equal(82, tilted.AllFWHMAngles(MaximumDefinition.CenterBeamIntensity)[0], 0);
+            // a tenth of the beam maximum lies 84.3° off the beam
+            Assert.Equal(104.3, tilted.AllFWTMAngles()[0], 0);
+            Assert.Equal(64.3, tilted.AllFWTMAngles()[c180], 0);
+        }
+
+        [Fact]
         public void Generators_BuildTheirDistributions()
         {
             var constant = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 15, 5, 100);
