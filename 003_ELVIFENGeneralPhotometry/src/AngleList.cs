@@ -45,6 +45,7 @@ namespace ELVIFEN.GeneralPhotometry
                 // element, so one out-of-place value is enough to log the warning and mark the
                 // list unsorted.
                 double[] sorted = _angles.ToList().OrderBy(v => v).ToArray();
+                this.IsSortedAscending = true;
                 for (int i = 0; i < sorted.Length; i++)
                 {
                     if (sorted[i] != _angles[i])

@@ -187,6 +187,14 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void AngleList_ReportsWhetherItsAnglesAreSorted()
+        {
+            Assert.True(new AngleList(0, 180, 5.0).IsSortedAscending);
+            Assert.True(new CircularAngleList(0, 345, 15.0).IsSortedAscending);
+            Assert.False(new AngleList(new double[] { 0, 10, 5 }).IsSortedAscending);
+        }
+
+        [Fact]
         public void EllipseFitDegreesRot_FindsTheRotation()
         {
             var angles = Enumerable.Range(0, 24).Select(i => 15.0 * i).ToArray();
