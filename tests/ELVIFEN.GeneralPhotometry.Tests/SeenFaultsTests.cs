@@ -195,6 +195,19 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void Symmetrize_RaisesItsFailureInsteadOfAnEmptyResult()
+        {
+            // a grid one polar column short of its angle list
+            var az = new CircularAngleList(0, 345, 15.0);
+            var pol = new AngleList(0, 180, 5.0);
+            var shortgrid = new IntensityDistribution(new CGammaSystem(), az, pol, new double[24, pol.Count - 1], false);
+            Assert.ThrowsAny<Exception>(() => SymmetryOperators.Symmetrize(shortgrid, Symmetries.C0_C180));
+            // C90-C270 symmetry of a 20° grid, which has no C90 plane, gave planes of zeros
+            var grid20 = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 20, 5, 100);
+            Assert.ThrowsAny<Exception>(() => SymmetryOperators.Symmetrize(grid20, Symmetries.C90_C270));
+        }
+
+        [Fact]
         public void EllipseFitDegreesRot_FindsTheRotation()
         {
             var angles = Enumerable.Range(0, 24).Select(i => 15.0 * i).ToArray();

@@ -40,6 +40,7 @@ namespace ELVIFEN.GeneralPhotometry.Operators
             catch (Exception e)
             {
                 string msg = e.Message;
+                throw;
             }
             return result;
         }
@@ -146,6 +147,7 @@ namespace ELVIFEN.GeneralPhotometry.Operators
           catch(Exception e)
           {
             string msg = e.Message;
+            throw;
           }
           return symmetrized_intensities;
         }
