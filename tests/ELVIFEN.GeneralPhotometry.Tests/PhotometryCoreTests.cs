@@ -295,6 +295,13 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.Equal(fresh.V, changed.V, 9);
             Assert.Equal(fresh.PhotometerAngle, changed.PhotometerAngle, 9);
             Assert.Equal(fresh.Deff, changed.Deff, 9);
+
+            // a luminaire at the platform origin stays at the nominal distance r at every D
+            var centred = new VeLASGoniometer() { a = 0, b = 0, c = 0 };
+            centred.SetDS(0, 0);
+            Assert.Equal(1, centred.DistanceCorrectionFactor, 9);
+            centred.SetDS(30, 0);
+            Assert.Equal(1, centred.DistanceCorrectionFactor, 9);
         }
 
         [Fact]

@@ -276,10 +276,10 @@ namespace ELVIFEN.GeneralPhotometry.Goniometers
 
 
         /// <summary>
-        /// The factor is undefined (division by zero) when D is 0. For example, Deff 30 and D 25
-        /// give 900/625 = 1.44.
+        /// Deff squared over the squared track radius r, the nominal distance of the photometer.
+        /// For example, Deff 30 and r 25 give 900/625 = 1.44.
         /// </summary>
-        public double DistanceCorrectionFactor => Deff * Deff / (D * D);
+        public double DistanceCorrectionFactor => Deff * Deff / (r * r);
 
         #endregion
         #region methods
