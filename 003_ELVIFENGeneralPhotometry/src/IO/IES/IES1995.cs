@@ -414,7 +414,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                     }
                 }
             }
-            Debugger.Break();
+            if (Debugger.IsAttached) Debugger.Break();
             return dic;
         }
 
@@ -716,7 +716,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
             string result = "";
             try
             {
-                Debugger.Break();
+                if (Debugger.IsAttached) Debugger.Break();
                 // The switch compares the full runtime type name. A nullable or derived type goes
                 // to the default branch and uses ToString.
                 string type = wert.GetType().ToString();
