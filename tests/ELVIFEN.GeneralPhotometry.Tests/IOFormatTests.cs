@@ -124,6 +124,20 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void ReadIes_BallastFactorIsKeptApartFromThePowerFactor()
+        {
+            string body = Lines("[TEST] T-4", "TILT=NONE", "2 1000 1 3 1 1 2 0 0 0", "0.9 1 40", "0 45 90", "0", "500 354 0");
+            var old = Assert.IsType<IES1995>(IIntensityFileHelper.FromFile(WriteText("b95.ies", Lines("IESNA:LM-63-1995") + body)));
+            var now = Assert.IsType<IES2002>(IIntensityFileHelper.FromFile(WriteText("b02.ies", Lines("IESNA:LM-63-2002") + body)));
+            Assert.Equal(1, old.PowerFactor);
+            Assert.Equal(1, now.PowerFactor);
+            Assert.Equal(0.9, old.BallastFactor);
+            Assert.Equal(0.9, now.BallastFactor);
+            Assert.Contains("0.9 1 40", old.WriteString());
+            Assert.Contains("0.9 1 40", now.WriteString());
+        }
+
+        [Fact]
         public void ReadCsvAndKrs()
         {
             string csv = WriteText("t.csv", Lines("C/γ;0;90;180;270", "0;100;100;100;100", "45;80;70;60;70", "90;0;0;0;0"));

@@ -146,13 +146,19 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
         /// <summary>
         /// This starts at 1, so when no electrical line is read the power is taken as fully real.
-        /// ReadString later overwrites it with the ballast factor.
         /// </summary>
         double _powerFactor = 1;/// Total power factor of the ballast (a ratio of [InputWatts/ ComplexPower]). (Some users may find it convenient to use [LampWatts/ ComplexPower] if hardware manufacturers do not report InputWatts.
         public double PowerFactor
         {
             get { return _powerFactor; }
             set { _powerFactor = value; }
+        }
+
+        double _ballastFactor = 1;/// Ballast factor, the first value of the electrical parameters line.
+        public double BallastFactor
+        {
+            get { return _ballastFactor; }
+            set { _ballastFactor = value; }
         }
 
         string _test;/// Test report number
@@ -518,9 +524,9 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
 
                 ElectricalParameters par = new ElectricalParameters(tokens[1]);
-                // The ballast factor from the electrical line is stored in PowerFactor, and the
+                // The ballast factor from the electrical line is stored in BallastFactor, and the
                 // input watts are stored in RealPower.
-                PowerFactor = par.BallastFactor;
+                BallastFactor = par.BallastFactor;
                 RealPower = par.InputWatts;
 
                 // read angles

@@ -247,9 +247,10 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
                 
                 Lampdata = new LampData[1];
-                // Only one lamp entry is created. Its PowerFactor takes the ballast factor from
-                // the electrical line, and its RealPower takes the input watts.
-                Lampdata[0] = new LampData() { LampCount = param.NumberOfLamps, TotalLampFlux = param.Lumens, PowerFactor=param3.BallastFactor,RealPower=param3.InputWatts};
+                // Only one lamp entry is created. Its RealPower takes the input watts; the ballast
+                // factor from the electrical line goes to BallastFactor.
+                Lampdata[0] = new LampData() { LampCount = param.NumberOfLamps, TotalLampFlux = param.Lumens, RealPower=param3.InputWatts};
+                BallastFactor = param3.BallastFactor;
 
                 
 
@@ -759,6 +760,14 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
             }
         }
         /// <summary>
+        /// Ballast factor, the first value of the electrical line
+        /// </summary>
+        public double BallastFactor
+        {
+            get { return _ballastFactor; }
+            set { _ballastFactor = value; }
+        }
+        /// <summary>
         /// Reserved for future use (must be  1)
         /// </summary>
         public int FutureUse
@@ -1029,6 +1038,8 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
 
         int _futureUse = 1;
+
+        double _ballastFactor = 1;
 
         string _measurementprotocolnumber;
         string _operator;

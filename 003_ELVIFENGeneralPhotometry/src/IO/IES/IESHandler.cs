@@ -95,16 +95,16 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
         }
 
         /// <summary>
-        /// Ballast factor (1 without lamp data), future use 1, input watts.
+        /// Ballast factor, future use 1, input watts.
         /// </summary>
         public static string GetElectricalString(IES2002 ies)
         {
-            return Join(" ", ies.Lampdata != null ? ies.PowerFactor : 1, ies.FutureUse, ies.RealPower);
+            return Join(" ", ies.BallastFactor, ies.FutureUse, ies.RealPower);
         }
 
         public static string GetElectricalString(IES1995 ies)
         {
-            return Join(" ", ies.PowerFactor, 1, ies.RealPower);
+            return Join(" ", ies.BallastFactor, 1, ies.RealPower);
         }
 
         public static string GetAnglesString(AngleList angles, string separator)
