@@ -138,6 +138,13 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void ReadIes2002_NumberOfLampsIsTheDeclaredCount()
+        {
+            string path = WriteText("two.ies", Lines("IESNA:LM-63-2002", "[TEST] T-5", "TILT=NONE", "2 1000 1 3 1 1 2 0 0 0", "1 1 40", "0 45 90", "0", "500 354 0"));
+            Assert.Equal(2, Assert.IsType<IES2002>(IIntensityFileHelper.FromFile(path)).NumberOfLamps);
+        }
+
+        [Fact]
         public void ReadCsvAndKrs()
         {
             string csv = WriteText("t.csv", Lines("C/γ;0;90;180;270", "0;100;100;100;100", "45;80;70;60;70", "90;0;0;0;0"));

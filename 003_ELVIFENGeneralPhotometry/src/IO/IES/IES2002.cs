@@ -780,11 +780,11 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
         /// </summary>
         public int NumberOfLamps
         {
-            // This returns the number of lamp entries, not LampCount, and 1 when Lampdata is null.
-            // After ReadString it is 1.
+            // This returns the LampCount of the first lamp entry (the lamp count ReadString read),
+            // and 1 without lamp data.
             get {
-                if (Lampdata != null)
-                    return Lampdata.Length;
+                if (Lampdata != null && Lampdata.Length > 0)
+                    return Lampdata[0].LampCount;
                 else
                     return 1;
             }
