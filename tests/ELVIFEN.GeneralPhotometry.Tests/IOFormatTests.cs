@@ -1,7 +1,9 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using ELVIFEN.GeneralPhotometry.Generators;
 using ELVIFEN.GeneralPhotometry.IO;
 using ELVIFEN.GeneralPhotometry.IO.IES;
@@ -142,6 +144,24 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         {
             string path = WriteText("two.ies", Lines("IESNA:LM-63-2002", "[TEST] T-5", "TILT=NONE", "2 1000 1 3 1 1 2 0 0 0", "1 1 40", "0 45 90", "0", "500 354 0"));
             Assert.Equal(2, Assert.IsType<IES2002>(IIntensityFileHelper.FromFile(path)).NumberOfLamps);
+        }
+
+        [Fact]
+        public void WriteIes1995_IssueDateReadsBackInAnyLocale()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var ies = new IES1995() { Test = "T-6", IssueDate = new DateTime(2024, 2, 13) };
+                var back = Assert.IsType<IES1995>(RoundTrip(ies, LambertGenerator.GetDistribution(15, 5, 1000), "date95.ies"));
+                Assert.Equal(new DateTime(2024, 2, 13), back.IssueDate);
+                Assert.NotNull(back.IntensityDistribution);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -751,6 +751,10 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                     case "System.String":
                         result = ((string)wert);
                         break;
+                    case "System.DateTime":
+                        // Dates as yyyyMMdd, the form ReadString tries first, whatever the locale.
+                        result = ((DateTime)wert).ToString("yyyyMMdd", CultureInfo.InvariantCulture);
+                        break;
                     default:
                         Debugger.Break();
                         result = wert.ToString();
