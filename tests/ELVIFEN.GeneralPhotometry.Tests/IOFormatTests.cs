@@ -304,8 +304,10 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             ies.SetIntensityDistribution(lambert);
             Assert.StartsWith("IESNA:LM-63-1995", ies.WriteString());
 
-            // a file that is no IES file, and a file type nobody reads
+            // a file that is no IES file, IES files cut off in the angles, and a file type nobody reads
             Assert.Null(IIntensityFileHelper.FromFile(WriteText("bad.ies", "not an ies file\r\n")));
+            foreach (string version in new[] { "IESNA:LM-63-1995", "IESNA:LM-63-2002" })
+                Assert.Null(IIntensityFileHelper.FromFile(WriteText("cut.ies", Lines(version, "[TEST] T-7", "TILT=NONE", "1 -1 1 3 2 1 2 0 0 0", "1 1 40", "0 45"))));
             Assert.Null(IIntensityFileHelper.FromFile(WriteText("x.xyz", "1;2")));
         }
     }

@@ -185,8 +185,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 					case "IESNA:LM-63-1995":
 						if (this is IES1995)
 						{
-							((IES1995)this).ReadString(allines);
-							ok = true;
+							ok = ((IES1995)this).ReadString(allines);
 						}
 						else
 						{
@@ -196,8 +195,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 					case "IESNA:LM-63-2002":
 						if (this is IES2002)
 						{
-							((IES2002)this).ReadString(allines);
-							ok = true;
+							ok = ((IES2002)this).ReadString(allines);
 						}
 						else
 						{
