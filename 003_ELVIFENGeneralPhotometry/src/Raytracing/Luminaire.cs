@@ -272,7 +272,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
                     for (int i = 0; i < divisor; i++)
                     {
                         // Offsets are along world Y in units of the part length Length/divisor.
-                        var x = (double)(i - mod) * sublength;
+                        var x = (i - mod) * sublength;
                         Luminaire lumi = new Luminaire(this.Position + x * subpos, this.Width, this.Length / divisor, this.Height, intdist);
 
                         list.Add(lumi);

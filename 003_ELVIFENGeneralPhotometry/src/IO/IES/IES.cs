@@ -46,6 +46,11 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
 		public abstract string IdentifierLine { get; }
 
+		/// <summary>
+		/// Ballast factor, the first value of the electrical parameters line.
+		/// </summary>
+		public double BallastFactor { get; set; } = 1;
+
 		private string _name;
 		public string Name
 		{

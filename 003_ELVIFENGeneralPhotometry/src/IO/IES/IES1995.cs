@@ -154,13 +154,6 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
             set { _powerFactor = value; }
         }
 
-        double _ballastFactor = 1;/// Ballast factor, the first value of the electrical parameters line.
-        public double BallastFactor
-        {
-            get { return _ballastFactor; }
-            set { _ballastFactor = value; }
-        }
-
         string _test;/// Test report number
         [IESKeyword("TEST", IESKeywordContain.Required, "Test report number")]
         public string Test

@@ -760,14 +760,6 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
             }
         }
         /// <summary>
-        /// Ballast factor, the first value of the electrical line
-        /// </summary>
-        public double BallastFactor
-        {
-            get { return _ballastFactor; }
-            set { _ballastFactor = value; }
-        }
-        /// <summary>
         /// Reserved for future use (must be  1)
         /// </summary>
         public int FutureUse
@@ -1038,8 +1030,6 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
 
         int _futureUse = 1;
-
-        double _ballastFactor = 1;
 
         string _measurementprotocolnumber;
         string _operator;
