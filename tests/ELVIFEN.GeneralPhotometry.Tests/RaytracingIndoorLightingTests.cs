@@ -204,6 +204,9 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.All(parts, p => Assert.Equal(0.4, p.Length, 9));
             // cut in two, the halves sit either side of the centre
             Assert.Equal(new[] { new[] { 2.0, 2.7, 3 }, new[] { 2.0, 3.3, 3 } }, Positions((List<Luminaire>)split.Invoke(luminaire, new object[] { 2 })));
+            // a fixture without a position or a distribution can't be split: that is raised, not an empty list
+            Assert.ThrowsAny<Exception>(() => split.Invoke(new Luminaire(Lambert), new object[] { 2 }));
+            Assert.ThrowsAny<Exception>(() => split.Invoke(new Luminaire(new DenseVector(new double[] { 2, 3, 3 }), 0.2, 1.2, 0.1, null), new object[] { 2 }));
         }
     }
 }

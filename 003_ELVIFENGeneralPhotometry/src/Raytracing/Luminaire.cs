@@ -282,6 +282,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
             catch (Exception ex)
             {
                 string m = ex.Message;
+                throw;
             }
 
             return list;
