@@ -162,6 +162,13 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void SurfaceFromANormal_RaisesWhatItCannotBuild()
+        {
+            // an oblique normal gives no edge vectors: that is raised, not a surface without points
+            Assert.ThrowsAny<Exception>(() => new Surface(new Vector(1, 2, 3), new Vector(1, 1, 1)));
+        }
+
+        [Fact]
         public void ArrangementsScenesAndRasters_SingleRowsNewListsLongFaces()
         {
             var room = new RectangularRoom(4, 6, 3);

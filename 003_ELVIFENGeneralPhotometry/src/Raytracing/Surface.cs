@@ -266,8 +266,8 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 		public Surface(Vector origin, Vector normalvector)
 		{
 			Vector[] normalform = { normalvector, origin };
-			// Any exception leaves Points unset, so members that read Points fail later rather
-			// than here.
+			// Any exception, such as from an oblique normal that NormalFormToParametricForm gives
+			// no u and v for, is raised here rather than leaving Points unset.
 			try
 			{
 				Vector[] paramform = Surface.NormalFormToParametricForm(normalform);
@@ -279,6 +279,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 		}
 
