@@ -166,6 +166,7 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         {
             // an oblique normal gives no edge vectors: that is raised, not a surface without points
             Assert.ThrowsAny<Exception>(() => new Surface(new Vector(1, 2, 3), new Vector(1, 1, 1)));
+            Assert.ThrowsAny<Exception>(() => new Surface(new Vector(1, 2, 3), new Vector(1, 1, 1), 2, 3));
         }
 
         [Fact]

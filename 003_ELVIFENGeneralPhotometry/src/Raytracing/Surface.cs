@@ -314,6 +314,7 @@ namespace ELVIFEN.GeneralPhotometry.Raytracing
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 		}
 
