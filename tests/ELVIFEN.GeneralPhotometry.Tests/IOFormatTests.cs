@@ -147,6 +147,20 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void ReadIes_SkipsTheTiltDataAfterTiltInclude()
+        {
+            // lamp-to-luminaire geometry, 3 angle and factor pairs, the angles wrapped over two lines
+            string body = Lines("[TEST] T-8", "TILT=INCLUDE", "1", "3", "0 45", "90", "1.0 0.9 0.8", "1 -1 1 3 1 1 2 0.5 0.6 0.1", "1 1 20", "0 45 90", "0", "300 200 0");
+            foreach (string version in new[] { "IESNA:LM-63-1995", "IESNA:LM-63-2002" })
+            {
+                var id = IIntensityFileHelper.FromFile(WriteText("tilt.ies", Lines(version) + body)).IntensityDistribution;
+                Assert.Equal(new double[] { 0, 45, 90 }, id.PolarAngles.Angles);
+                Assert.Equal(300, id[0.0, 0.0], 6);
+                Assert.Equal(200, id[180.0, 45.0], 6);
+            }
+        }
+
+        [Fact]
         public void WriteIes1995_IssueDateReadsBackInAnyLocale()
         {
             var culture = Thread.CurrentThread.CurrentCulture;

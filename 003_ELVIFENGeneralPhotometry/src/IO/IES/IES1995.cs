@@ -467,9 +467,10 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
                 #region Lamp,Photometric and Electrical
                 // Everything after the TILT line (the lamp, electrical and geometry data, the
-                // angles and the intensities) is split into non-empty lines. tokens[0] is the lamp
-                // and geometry line, tokens[1] the electrical line, tokens[2] the vertical angles,
-                // tokens[3] the horizontal angles, and tokens[4] onward the intensities.
+                // angles and the intensities) is split into non-empty lines. Past any tilt data
+                // (skipped below), tokens[0] is the lamp and geometry line, tokens[1] the electrical
+                // line, tokens[2] the vertical angles, tokens[3] the horizontal angles, and
+                // tokens[4] onward the intensities.
                 string payload = alllines.Substring(indexendofkeywordsection, alllines.Length - indexendofkeywordsection);
                 string[] tokens = payload.Split(ieslinedelimiters, StringSplitOptions.RemoveEmptyEntries);
                 PhotometricTiltTypes tilttype = PhotometricTiltTypes.Unknown;
@@ -481,6 +482,8 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                 {
                     case tiltinclude:
                         tilttype = PhotometricTiltTypes.Include;
+                        // the tilt data lines come before the lamp line
+                        tokens = tokens.Skip(IESHelper.TiltLineCount(tokens)).ToArray();
                         break;
                     case tiltnone:
                         tilttype = PhotometricTiltTypes.NONE;

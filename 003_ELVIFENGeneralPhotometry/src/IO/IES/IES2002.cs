@@ -204,14 +204,17 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
                 string tiltline = alllines.Substring(tiltindex, tiltendindex-tiltindex);
                 if (tiltline == tiltinclude)
                 {
-                    //luminaire has options
+                    //luminaire has options: the tilt data lines come before the lamp line
+                    for (int i = IESHelper.TiltLineCount(alllines.Substring(endindex).Split(ieslinedelimiters, StringSplitOptions.None)); i > 0; i--)
+                        endindex = alllines.IndexOf(ieslinedelimiters[0], endindex) + 2;
                 }
                 else if (tiltline == tiltnone)
                 {
                     //no tilt options                
                 }
 
-                // The two characters before endindex are the delimiter that ended the TILT line.
+                // The two characters before endindex are the delimiter that ended the TILT line
+                // (or its tilt data).
                 // The same sequence is then used to cut out the next two lines, so those lines
                 // must end with the same delimiter.
                 string seq = alllines.Substring(endindex-2, 2);
@@ -236,7 +239,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
 
                 // Skip the delimiter to reach the electrical line, which is the second line after
-                // TILT.
+                // TILT and its tilt data.
                 endindex = otherendindex + 2;
                 otherendindex = alllines.IndexOf(seq,endindex);
                 string other2 = alllines.Substring(endindex, otherendindex-endindex);

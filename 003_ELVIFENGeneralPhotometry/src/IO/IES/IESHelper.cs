@@ -47,6 +47,23 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
         }
 
         /// <summary>
+        /// The number of lines the TILT=INCLUDE data takes at the start of lines: the
+        /// lamp-to-luminaire geometry, the pair count n, n angles and n multiplying factors.
+        /// </summary>
+        public static int TiltLineCount(string[] lines)
+        {
+            int count = 0;
+            for (int taken = 0, needed = 2; taken < needed; count++)
+            {
+                string[] values = Values(lines[count]);
+                if (taken < 2 && taken + values.Length >= 2)
+                    needed += 2 * int.Parse(values[1 - taken], CultureInfo.InvariantCulture);
+                taken += values.Length;
+            }
+            return count;
+        }
+
+        /// <summary>
         /// Regroups the two lines after TILT: 10 values on the lamp line, 3 on the electrical line.
         /// </summary>
         public static string[] CheckLineLength(string[] lines)
