@@ -317,6 +317,9 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var ies = new IES1995() { Test = "T-9", Manufacturer = "Lab" };
             ies.SetIntensityDistribution(lambert);
             Assert.StartsWith("IESNA:LM-63-1995", ies.WriteString());
+            // IES without a distribution: not written, where 2002 wrote its keyword lines alone
+            Assert.False(new IES2002() { MeasurementProtocolNumber = "T-9" }.WriteFile("x.ies", new MemoryStream()));
+            Assert.False(new IES1995() { Test = "T-9" }.WriteFile("x.ies", new MemoryStream()));
 
             // a file that is no IES file, IES files cut off in the angles, and a file type nobody reads
             Assert.Null(IIntensityFileHelper.FromFile(WriteText("bad.ies", "not an ies file\r\n")));

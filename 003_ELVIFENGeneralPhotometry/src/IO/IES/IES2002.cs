@@ -521,7 +521,7 @@ namespace ELVIFEN.GeneralPhotometry.IO.IES
 
             }
             catch (Exception ex)
-            { string s = ex.Message; }
+            { string s = ex.Message; throw; }
             return sb.ToString();
         }
 
