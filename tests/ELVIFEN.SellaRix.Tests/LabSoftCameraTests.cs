@@ -96,6 +96,18 @@ namespace ELVIFEN.SellaRix.Tests
         }
 
         [Fact]
+        public void ReadsTheLIDFileOfACameraWithoutFilterWheel()
+        {
+            var camera = LabSoftCamera.GetAvailableCameras(root).Single(c => c.CameraName == "CamA").LensFolders[0].GetLabsoftCamera();
+            // the simulated camera has a wheel: this one answers as if none were fitted
+            typeof(LabSoftCamera).GetField("_colorfilterwheelavailable", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(camera, false);
+            Initialised(camera);
+            Assert.Equal("VL", camera.ColorFilters.Single().Name);
+            Assert.True(camera.SupportsLIDConversion);
+            Assert.Equal((-10.0, 10.0), (camera.LID_XFrom, camera.LID_XTo));
+        }
+
+        [Fact]
         public void CapturesSingleMultiAndHighDyn()
         {
             var camera = Connected();

@@ -155,8 +155,8 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             get
             {
                 if (string.IsNullOrEmpty(FullLensPath)) { return new string[] { }; }
-                string[] files = new string[this.ColorFilterCount];
-                for (int i = 0; i < this.ColorFilterCount; i++)
+                string[] files = new string[this.ColorFilters.Count];
+                for (int i = 0; i < this.ColorFilters.Count; i++)
                 {
                     string entryname = this.ColorFilters[i].Name;
                     files[i] = System.IO.Path.Combine(FullLensPath, shadingfilename + "_" + this.CameraName + "_" + this.LensName + "_" + entryname + ".pf");
