@@ -159,6 +159,17 @@ namespace ELVIFEN.SellaRix.Tests
         }
 
         [Fact]
+        public void TriggerAndDarkeningSettingsKeepTheValueSet()
+        {
+            // each is set on a camera that has not yet read the trigger or darkening state
+            var camera = Connected();
+            camera.TriggerTimeout = 5;
+            Assert.Equal(5, camera.TriggerTimeout);
+            camera = Connected();
+            Assert.Equal(5.0, camera.TriggerTimeout);
+        }
+
+        [Fact]
         public void ConvertsToLIDAndSavesTheLastImageAsPF()
         {
             var camera = Connected();

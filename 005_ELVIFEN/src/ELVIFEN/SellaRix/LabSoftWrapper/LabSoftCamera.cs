@@ -970,8 +970,10 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             }
             set
             {
+                // Trigger is read first, as its query also fills _triggerTimeout when it is not cached.
+                var trigger = this.Trigger;
                 _triggerTimeout = value;
-                SetTrigger(this.Trigger);
+                SetTrigger(trigger);
             }
         }
 
