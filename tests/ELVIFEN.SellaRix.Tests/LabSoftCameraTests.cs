@@ -166,7 +166,10 @@ namespace ELVIFEN.SellaRix.Tests
             camera.TriggerTimeout = 5;
             Assert.Equal(5, camera.TriggerTimeout);
             camera = Connected();
-            Assert.Equal(5.0, camera.TriggerTimeout);
+            camera.MonitorSwitchOff = true;
+            Assert.True(camera.MonitorSwitchOff);
+            camera = Connected();
+            Assert.Equal((5.0, true), (camera.TriggerTimeout, camera.MonitorSwitchOff));
         }
 
         [Fact]

@@ -1071,11 +1071,12 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             }
             set
             {
+                // The monitor flag is sent only together with darkening. Darkening is read first,
+                // as its query also fills the monitor flag when it is not cached.
+                var darkening = Darkening;
                 this._monitorSwitchOff = value;
 
-                // The monitor flag is sent only together with darkening. Reading Darkening here
-                // also re-queries both values if they are not cached.
-                SetDarkening(Darkening);
+                SetDarkening(darkening);
             }
         }
 
