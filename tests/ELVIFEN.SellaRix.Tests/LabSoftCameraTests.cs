@@ -161,15 +161,18 @@ namespace ELVIFEN.SellaRix.Tests
         [Fact]
         public void TriggerAndDarkeningSettingsKeepTheValueSet()
         {
-            // each is set on a camera that has not yet read the trigger or darkening state
-            var camera = Connected();
+            // each is set on a new camera, which has not yet read the trigger or darkening state
+            var camera = Initialised(new LabSoftCamera(lensFolder));
             camera.TriggerTimeout = 5;
             Assert.Equal(5, camera.TriggerTimeout);
-            camera = Connected();
+            camera = Initialised(new LabSoftCamera(lensFolder));
             camera.MonitorSwitchOff = true;
             Assert.True(camera.MonitorSwitchOff);
-            camera = Connected();
-            Assert.Equal((5.0, true), (camera.TriggerTimeout, camera.MonitorSwitchOff));
+            camera = Initialised(new LabSoftCamera(lensFolder));
+            camera.DarkeningTimeout = 7;
+            Assert.Equal(7, camera.DarkeningTimeout);
+            camera = Initialised(new LabSoftCamera(lensFolder));
+            Assert.Equal((5.0, true, 7.0), (camera.TriggerTimeout, camera.MonitorSwitchOff, camera.DarkeningTimeout));
         }
 
         [Fact]

@@ -1093,8 +1093,10 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             }
             set
             {
+                // Darkening is read first, as its query also fills _darkeningTimeout when it is not cached.
+                var darkening = this.Darkening;
                 _darkeningTimeout = value;
-                SetDarkening(this.Darkening);
+                SetDarkening(darkening);
             }
         }
 
