@@ -172,7 +172,10 @@ namespace ELVIFEN.SellaRix.Tests
             camera.DarkeningTimeout = 7;
             Assert.Equal(7, camera.DarkeningTimeout);
             camera = Initialised(new LabSoftCamera(lensFolder));
-            Assert.Equal((5.0, true, 7.0), (camera.TriggerTimeout, camera.MonitorSwitchOff, camera.DarkeningTimeout));
+            camera.Trigger = true;
+            Assert.True(camera.Trigger);
+            camera = Initialised(new LabSoftCamera(lensFolder));
+            Assert.Equal((true, 5.0, true, 7.0), (camera.Trigger, camera.TriggerTimeout, camera.MonitorSwitchOff, camera.DarkeningTimeout));
         }
 
         [Fact]

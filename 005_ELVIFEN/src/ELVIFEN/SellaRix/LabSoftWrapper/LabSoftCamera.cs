@@ -964,7 +964,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
                 {
                     // GetTrigger fills _triggerTimeout as a side effect, and that field is what
                     // this getter returns.
-                    _trigger = GetTrigger();
+                    GetTrigger();
                 }
                 return _triggerTimeout;
             }
