@@ -175,7 +175,10 @@ namespace ELVIFEN.SellaRix.Tests
             camera.Trigger = true;
             Assert.True(camera.Trigger);
             camera = Initialised(new LabSoftCamera(lensFolder));
-            Assert.Equal((true, 5.0, true, 7.0), (camera.Trigger, camera.TriggerTimeout, camera.MonitorSwitchOff, camera.DarkeningTimeout));
+            camera.Darkening = true;
+            Assert.True(camera.Darkening);
+            camera = Initialised(new LabSoftCamera(lensFolder));
+            Assert.Equal((true, 5.0, true, true, 7.0), (camera.Trigger, camera.TriggerTimeout, camera.Darkening, camera.MonitorSwitchOff, camera.DarkeningTimeout));
         }
 
         [Fact]

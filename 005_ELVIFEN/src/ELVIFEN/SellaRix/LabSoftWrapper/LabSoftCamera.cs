@@ -1061,7 +1061,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
                 {
                     // The backend returns the darkening and monitor flags in one call.
                     // GetDarkening fills _monitorSwitchOff and _darkeningTimeout as a side effect.
-                    _darkening = GetDarkening(); // called here, because the backend doesnt differentiate the two properties but only gives back a single boolean
+                    GetDarkening(); // called here, because the backend doesnt differentiate the two properties but only gives back a single boolean
                     if (!_monitorSwitchOff.HasValue)
                     {
                         return false;
@@ -1087,7 +1087,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             {
                 if (_darkeningTimeout < 0)
                 {
-                    _darkening = GetDarkening();
+                    GetDarkening();
                 }
                 return _darkeningTimeout;
             }
