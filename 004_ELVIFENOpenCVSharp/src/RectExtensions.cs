@@ -13,7 +13,7 @@ namespace ELVIFEN.OpenCVSharp
     public static class RectExtensions
     {
         public static Rect2d ToRect2d(this Rect2f rectangle) => new Rect2d(Left(rectangle), Top(rectangle), rectangle.Width, rectangle.Height);
-        public static Rect2f ToRect2f(this Rect2d rectangle) => new Rect2f((float)Left(rectangle), (float)Top(rectangle), (float)rectangle.Width, (float)rectangle.Height);
+        public static Rect2f ToRect2f(this Rect2d rectangle) => new Rect2f((float)Left(rectangle), (float)Top(rectangle), (float)Math.Abs(rectangle.Width), (float)Math.Abs(rectangle.Height));
 
 
         /// <summary>
@@ -254,8 +254,8 @@ namespace ELVIFEN.OpenCVSharp
         }
 
         /// <summary>
-        /// The "to" values may be smaller than the "from" values, giving a negative width or
-        /// height.
+        /// The "to" values may be smaller than the "from" values; the rectangle then starts at the
+        /// smaller value and its width or height is the positive distance.
         /// </summary>
         public static Rect2f Rect2fFromXYMinMax(double horizontalFrom, double horizontalTo, double verticalFrom, double verticalTo)
         {

@@ -62,5 +62,12 @@ namespace ELVIFEN.OpenCVSharp.Tests
             Assert.Equal(10.0, RectExtensions.Right(new Rect2d(10, 0, -4, 2)));
             Assert.Equal(6.0, RectExtensions.Left(new Rect2d(10, 0, -4, 2)));
         }
+
+        [Fact]
+        public void RectFromDecreasingBoundsCoversTheSpanBetweenThem()
+        {
+            Assert.Equal(new Rect2f(6, 1, 4, 2), RectExtensions.Rect2fFromXYMinMax(10, 6, 3, 1));
+            Assert.Equal(new Rect2f(6, 1, 4, 2), new Rect2d(10, 3, -4, -2).ToRect2f());
+        }
     }
 }
