@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using ELVIFEN.Tools.Data;
+using ELVIFEN.Tools.IO;
 using ELVIFEN.Tools.Math.Enums;
 using Xunit;
 
@@ -65,6 +66,24 @@ namespace ELVIFEN.Tools.Tests
             Assert.Equal(new System.DateTime(2026, 12, 13, 10, 15, 0), date);
             Assert.Equal("Miller", value.Remove(value.IndexOf(rest), rest.Length).Trim());
             Assert.Null(Parsing.FindDateTime("no date", out rest));
+        }
+
+        public class Unreadable { }
+
+        // a format whose reader fails on every stream
+        public class UnreadableFile : DataFile<Unreadable>
+        {
+            public override Unreadable Data => new Unreadable();
+            public override Unreadable[] DataArray { get; set; }
+            public override List<string> SupportedExtensions => new List<string> { "unreadable" };
+        }
+
+        [Fact]
+        public void AStreamTheReaderCannotParseGivesNoData()
+        {
+            var stream = new System.IO.MemoryStream(new byte[] { 1, 2, 3 });
+            Assert.Null(DataFile<Unreadable>.DataFromStream("a.unreadable", stream));
+            Assert.Null(DataFile<Unreadable>.SingleDataFromStream("a.unreadable", stream));
         }
     }
 }

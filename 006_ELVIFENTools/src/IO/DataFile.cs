@@ -284,8 +284,11 @@ namespace ELVIFEN.Tools.IO
         public static T SingleDataFromStream(string filename, Stream stream)
         {
             var datafile = FromStream(filename, stream);
-            // There is no null check here, so a failed read throws NullReferenceException instead
-            // of returning a default.
+            if (datafile == null)
+            {
+                return default(T);
+            }
+
             return datafile.Data;
         }
 
