@@ -765,8 +765,8 @@ namespace ELVIFEN.OpenCVSharp
         /// <param name="zeromin">Start display at 0 or at lowest value</param>
         public static void SaveColorImage(this Mat image, string filename, double exp = 1 / 3.0, bool zeromin = true)
         {
-            // Errors, including a null result from a converter, are logged and not rethrown, so
-            // the caller is not told that nothing was saved.
+            // Errors, including a null result from a converter or a file OpenCV cannot write, are
+            // logged and rethrown, so the caller is told that nothing was saved.
             try
             {
                 MatType matType = image.Type();
@@ -775,7 +775,7 @@ namespace ELVIFEN.OpenCVSharp
                 // extension.
                 if (matType == MatType.CV_8UC3)
                 {
-                    image.SaveImage(filename);
+                    if (!image.SaveImage(filename)) throw new System.IO.IOException("Could not write " + filename);
                     return;
                 }
 
@@ -784,30 +784,31 @@ namespace ELVIFEN.OpenCVSharp
                 // so the exp and zeromin parameters do not apply to them.
                 if (matType == MatType.CV_8UC1)
                 {
-                    image.ToGreyByteImage(exp:1,maxclip:0).SaveImage(filename);
+                    if (!image.ToGreyByteImage(exp:1,maxclip:0).SaveImage(filename)) throw new System.IO.IOException("Could not write " + filename);
                     return;
                 }
 
 
                 if (matType == MatType.CV_32FC1)
                 {
-                    image.ToGreyByteImage(exp:1,maxclip:0).SaveImage(filename);
+                    if (!image.ToGreyByteImage(exp:1,maxclip:0).SaveImage(filename)) throw new System.IO.IOException("Could not write " + filename);
                     return;
                 }
 
                 if (matType == MatType.CV_64FC1)
                 {
-                    image.ToGreyByteImage(exp:1,maxclip:0).SaveImage(filename);
+                    if (!image.ToGreyByteImage(exp:1,maxclip:0).SaveImage(filename)) throw new System.IO.IOException("Could not write " + filename);
                     return;
                 }
 
                 //only works for double values, others should be scaled before
-                image.ToColorByteImage(exp, zeromin).SaveImage(filename);
+                if (!image.ToColorByteImage(exp, zeromin).SaveImage(filename)) throw new System.IO.IOException("Could not write " + filename);
             }
             catch (Exception ex)
             {
                 var message = ex.Message;
                 Log.Error(message, ex);
+                throw;
             }
         }
     }

@@ -134,5 +134,18 @@ namespace ELVIFEN.OpenCVSharp.Tests
                 Assert.Equal(new byte[] { 0, 100, 200 }, new[] { array[0, 0, 0], array[1, 0, 0], array[2, 0, 0] });
             }
         }
+
+        [OpenCvFact]
+        public void AnImageThatCannotBeSavedRaisesTheFailure()
+        {
+            string missingfolder = Path.Combine(Path.GetDirectoryName(TempFile("x")), "missing", "spot.png");
+            using (Mat mat = Ramp().LuminanceImage2Mat())
+            {
+                Assert.ThrowsAny<Exception>(() => mat.SaveColorImage(missingfolder));
+                Assert.ThrowsAny<Exception>(() => mat.SaveColorImage(TempFile("spot.unknownformat")));
+                using (Mat colour = mat.ToColorByteImage())
+                    Assert.ThrowsAny<Exception>(() => colour.SaveColorImage(missingfolder));
+            }
+        }
     }
 }
