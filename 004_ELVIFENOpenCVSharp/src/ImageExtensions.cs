@@ -380,8 +380,11 @@ namespace ELVIFEN.OpenCVSharp
 
                 var delta = max - min;
 
-                using (Mat matone = zeromin? (Mat)vec3bvaluemat / max : ((Mat)vec3bvaluemat - (Scalar)min) / delta)
+                // Scaled in double, so the bytes are not cut to 0 and 1, and min is taken off every
+                // channel.
+                using (Mat matone = new Mat())
                 {
+                    ((Mat)vec3bvaluemat).ConvertTo(matone, MatType.CV_64FC3, zeromin ? 1.0 / max : 1.0 / delta, zeromin ? 0 : -min / delta);
                     matone.MinMaxLoc(out  min, out  max);
 
                     using (Mat matpow = matone.Pow(exp))

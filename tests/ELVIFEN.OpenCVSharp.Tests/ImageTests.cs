@@ -136,6 +136,19 @@ namespace ELVIFEN.OpenCVSharp.Tests
         }
 
         [OpenCvFact]
+        public void ColourByteImagesKeepTheirLevelsInEveryChannel()
+        {
+            using (var bytes = new Mat<Vec3b>(1, 3))
+            {
+                bytes.Set(0, 0, new Vec3b(40, 40, 40)); bytes.Set(0, 1, new Vec3b(100, 50, 20)); bytes.Set(0, 2, new Vec3b(255, 255, 255));
+                using (Mat colour = bytes.ToColorByteImage(exp: 1))
+                    Assert.Equal(new Vec3b(100, 50, 20), colour.At<Vec3b>(0, 1));     // 100 / 255 * 255 ..., not 0
+                using (Mat colour = bytes.ToColorByteImage(exp: 1, zeromin: false))
+                    Assert.Equal(new Vec3b(87, 33, 0), colour.At<Vec3b>(0, 1));       // (100 - 20) / 235 * 255 ...
+            }
+        }
+
+        [OpenCvFact]
         public void AnImageThatCannotBeSavedRaisesTheFailure()
         {
             string missingfolder = Path.Combine(Path.GetDirectoryName(TempFile("x")), "missing", "spot.png");
