@@ -929,7 +929,9 @@ namespace ELVIFEN.GeneralPhotometry
             if (value.From >= this.To)
                 return false;
 
-            bool a = this.IsInRange(value.From);
+            // Past the edge checks an equal or enclosing range overlaps too, though neither of its
+            // ends lies strictly inside this one: then this range starts inside it.
+            bool a = this.IsInRange(value.From) || value.IsInRange(this.From, true);
             bool b = this.IsInRange(value.To);
             if (a && b)
                 return true;

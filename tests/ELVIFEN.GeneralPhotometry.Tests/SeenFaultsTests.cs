@@ -217,5 +217,14 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.Equal(10, fit[1], 1);
             Assert.Equal(40, fit[2], 1);
         }
+
+        [Fact]
+        public void AngleRange_OverlapsAnEqualOrEnclosingRange()
+        {
+            var range = new AngleRange(10, 0, 20);
+            Assert.True(range.IsOverlapping(new AngleRange(10, 0, 20)));
+            Assert.True(range.IsOverlapping(new AngleRange(10, -10, 30)));
+            Assert.False(range.IsOverlapping(new AngleRange(20, 10, 30)));
+        }
     }
 }
