@@ -40,6 +40,12 @@ namespace ELVIFEN.GeneralPhotometry
                 _min = double.MinValue;
                 _max = double.MinValue;
                 _range = double.MinValue;
+                // The step size, equidistance, index dictionary and angle ranges were computed for
+                // the old array, so they are computed anew from the new one as well.
+                _equidistant = null;
+                _stepsize = -1;
+                indexdict = null;
+                _angleRanges = null;
 
                 // The sort check compares a sorted copy against the stored array element by
                 // element, so one out-of-place value is enough to log the warning and mark the
@@ -91,8 +97,8 @@ namespace ELVIFEN.GeneralPhotometry
         {
             get
             {
-                // The cache is rebuilt whenever the angle count differs from the count used at the
-                // last build.
+                // The cache is rebuilt after new angles are set and whenever the angle count differs
+                // from the count used at the last build.
                 if (_angleRanges == null | this.rangecalccount != this.Angles.Length)
                 {
                     _angleRanges = GenerateAngleRanges(this.Angles.ToArray());

@@ -175,9 +175,10 @@ namespace ELVIFEN.GeneralPhotometry
                 Symmetry = symmetry;
             }
             else Symmetry = symmetry;
-            // A single given plane (IES: one horizontal angle) steps by the rotational delta its
-            // full list is built with; reading Equidistant first fills the step cache it replaces.
-            if (angles.Length == 1 && Equidistant) StepSize = rotationalcirculardelta;
+            // A single plane, given (IES: one horizontal angle) or left by the reduction to rotational
+            // symmetry, steps by the rotational delta its full list is built with; reading
+            // Equidistant first fills the step cache it replaces.
+            if (Angles.Length == 1 && Equidistant) StepSize = rotationalcirculardelta;
         }
 
         private double rotationalcirculardelta = 15;

@@ -226,5 +226,23 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.True(range.IsOverlapping(new AngleRange(10, -10, 30)));
             Assert.False(range.IsOverlapping(new AngleRange(20, 10, 30)));
         }
+
+        [Fact]
+        public void AngleList_NewAnglesReplaceTheCachedStepIndexAndRanges()
+        {
+            var list = new AngleList(new double[] { 0, 10, 20 });
+            Assert.Equal(10, list.StepSize);
+            Assert.Equal(10, list.AngleRanges[1].Center);
+            list.Angles = new double[] { 0, 5, 20 };
+            Assert.False(list.Equidistant);
+            Assert.Equal(5, list.AngleRanges[1].Center);
+            Assert.Equal(2, list.GetIndex(20));
+            list.Angles = new double[] { 0, 20, 40 };
+            Assert.Equal(20, list.StepSize);
+            Assert.Equal(2, list.GetIndex(40));
+            // a full circle reduced to one rotational plane keeps its measured step
+            var full = Enumerable.Range(0, 24).Select(i => 15.0 * i).ToArray();
+            Assert.Equal(15, CircularAngleList.FromFullAngleList(full, Symmetries.Rotational).StepSize);
+        }
     }
 }
