@@ -263,9 +263,10 @@ namespace ELVIFEN.GeneralPhotometry
 
         public object Clone()
         {
-            // Passing a copy of the array keeps this list's array from being rounded in place by
-            // the constructor.
-            AngleList ret = new AngleList(this.Angles.ToArray());
+            // The clone gets a copy of the angles as they are: the array constructor would round
+            // them to roundlength decimals and reject a full-circle span.
+            AngleList ret = new AngleList();
+            ret.Angles = this.Angles.ToArray();
 
             return ret;
         }

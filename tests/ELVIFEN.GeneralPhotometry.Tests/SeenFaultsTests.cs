@@ -244,5 +244,14 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var full = Enumerable.Range(0, 24).Select(i => 15.0 * i).ToArray();
             Assert.Equal(15, CircularAngleList.FromFullAngleList(full, Symmetries.Rotational).StepSize);
         }
+
+        [Fact]
+        public void AngleListClone_KeepsTheAnglesOfTheRoundingDecimalsList()
+        {
+            var fine = new AngleList(new double[] { 0, 0.1234567, 0.2469134 }, 7);
+            Assert.Equal(fine.Angles, ((AngleList)fine.Clone()).Angles);
+            var circle = new AngleList(new double[] { 0, 90, 180, 270, 360 }, 5);
+            Assert.Equal(circle.Angles, ((AngleList)circle.Clone()).Angles);
+        }
     }
 }
