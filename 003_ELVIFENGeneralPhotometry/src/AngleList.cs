@@ -465,17 +465,26 @@ namespace ELVIFEN.GeneralPhotometry
                     if (nextiseven)
                         nextindex = index + starti;
 
-                    // Indices past either end wrap around the array, so the list is treated as
-                    // circular.
-                    while (nextindex < 0)
-                        nextindex += this.Angles.Length;
-                    if (nextindex >= this.Angles.Length)
-                        nextindex %= this.Angles.Length;
+                    // The list is open: an index past either end takes that end's data, placed one
+                    // end gap further out per index so that the values keep increasing.
+                    double center = 0;
+                    if (nextindex < 0)
+                    {
+                        center = this.Angles[0] + nextindex * (this.Angles[1] - this.Angles[0]);
+                        nextindex = 0;
+                    }
+                    else if (nextindex >= this.Angles.Length)
+                    {
+                        center = this.Angles[this.Count - 1] + (nextindex - this.Count + 1) * (this.Angles[this.Count - 1] - this.Angles[this.Count - 2]);
+                        nextindex = this.Count - 1;
+                    }
+                    else
+                        center = this.AngleRanges[nextindex].Center;
 
                     if (nextiseven)
-                        angles.Add(new Tuple<double, int>(this.AngleRanges[nextindex].Center, nextindex));
+                        angles.Add(new Tuple<double, int>(center, nextindex));
                     else
-                        angles.Insert(0, new Tuple<double, int>(this.AngleRanges[nextindex].Center, nextindex));
+                        angles.Insert(0, new Tuple<double, int>(center, nextindex));
 
                     nextiseven = !nextiseven;
                     if (nextiseven == evenpassed)
@@ -595,8 +604,8 @@ namespace ELVIFEN.GeneralPhotometry
                 List<int> toindices = new List<int>();
                 for (int i = 0; i < neighbourindices.Length; i++)
                 {
-                    // Indices outside 0..Length-1 are wrapped back into range, which treats the
-                    // grid as circular.
+                    // Indices outside 0..Length-1 are wrapped back into range and noted, so that
+                    // their angles can be shifted below.
                     if (neighbourindices[i] < 0)
                     {
                         neighbourindices[i] += angles.Length;
@@ -619,21 +628,25 @@ namespace ELVIFEN.GeneralPhotometry
                 {
                     try
                     {
-                        if (neighbourindices[i] < 0)
+                        // A wrapped neighbour gets an angle value shifted by the full circle, so the
+                        // sequence of values keeps increasing. An open list has no data past its
+                        // ends: there the end angle's data stands a step further out per index.
+                        if (fromindices.Contains(i))
                         {
-                            neighbours[i] = new Tuple<double, int>(angles[0], 0);
+                            if (exceedsmaxvalue)
+                                neighbours[i] = new Tuple<double, int>(angles[neighbourindices[i]] - range, neighbourindices[i]);
+                            else
+                                neighbours[i] = new Tuple<double, int>(angles[0] - (angles.Length - neighbourindices[i]) * stepsize, 0);
                         }
-                        else if (neighbourindices[i] > angles.Length - 1)
+                        else if (toindices.Contains(i))
                         {
                             if (exceedsmaxvalue)
                             {
-                                // The wrapped neighbour gets an angle value shifted by max, so the
-                                // sequence of values keeps increasing.
-                                neighbours[i] = new Tuple<double, int>(angles[0] + max, 0);
+                                neighbours[i] = new Tuple<double, int>(angles[neighbourindices[i]] + range, neighbourindices[i]);
                             }
                             else
                             {
-                                neighbours[i] = new Tuple<double, int>(angles[angles.Length - 1], angles.Length - 1);
+                                neighbours[i] = new Tuple<double, int>(angles[angles.Length - 1] + (neighbourindices[i] + 1) * stepsize, angles.Length - 1);
                             }
                         }
                         else

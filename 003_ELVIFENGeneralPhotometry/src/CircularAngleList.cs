@@ -535,6 +535,9 @@ namespace ELVIFEN.GeneralPhotometry
                             {
                                 otherindex = Leftindex + width;
                             }
+                            // A wrapped neighbour lies a full turn below or above its stored angle,
+                            // so the values keep increasing.
+                            double turn = 360 * Math.Floor((double)otherindex / Angles.Length);
                             while (otherindex < 0)
                             {
                                 otherindex += Angles.Length;
@@ -543,9 +546,9 @@ namespace ELVIFEN.GeneralPhotometry
 
 
                             if (left)
-                                newret.Add(new Tuple<double, int>(AngleRanges[otherindex].Center, otherindex));
+                                newret.Add(new Tuple<double, int>(AngleRanges[otherindex].Center + turn, otherindex));
                             else
-                                newret.Insert(0, new Tuple<double, int>(AngleRanges[otherindex].Center, otherindex));
+                                newret.Insert(0, new Tuple<double, int>(AngleRanges[otherindex].Center + turn, otherindex));
                             left = !left;
                             if (left == first)
                             {

@@ -7,6 +7,7 @@ using ELVIFEN.GeneralPhotometry.IO.IES;
 using ELVIFEN.GeneralPhotometry.Operators;
 using ELVIFEN.GeneralPhotometry.Raytracing;
 using ELVIFEN.GeneralPhotometry.Standards;
+using ELVIFEN.Tools.Math.Interpolations;
 using Xunit;
 
 namespace ELVIFEN.GeneralPhotometry.Tests
@@ -252,6 +253,35 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             Assert.Equal(fine.Angles, ((AngleList)fine.Clone()).Angles);
             var circle = new AngleList(new double[] { 0, 90, 180, 270, 360 }, 5);
             Assert.Equal(circle.Angles, ((AngleList)circle.Clone()).Angles);
+        }
+
+        [Fact]
+        public void BicubicNeighbours_AtTheGridEndsStayInAscendingOrder()
+        {
+            var polar = new AngleList(0, 180, 5.0).GetNeighbourAngles(2.5, 4);
+            Assert.Equal(new double[] { -5, 0, 5, 10 }, polar.Select(x => x.Item1));
+            Assert.Equal(new[] { 0, 0, 1, 2 }, polar.Select(x => x.Item2));
+            var azimuth = new CircularAngleList(0, 345, 15.0).GetNeighbourAngles(350, 4);
+            Assert.Equal(new double[] { 330, 345, 360, 375 }, azimuth.Select(x => x.Item1));
+            Assert.Equal(new[] { 22, 23, 0, 1 }, azimuth.Select(x => x.Item2));
+            Assert.Equal(new double[] { -15, 0, 15 }, new CircularAngleList(0, 345, 15.0).GetNeighbourAngles(5, 3).Select(x => x.Item1));
+            // the same on irregular grids
+            Assert.Equal(new double[] { -2, 0, 2, 5 }, new AngleList(new double[] { 0, 2, 5, 10, 90 }).GetNeighbourAngles(1, 4).Select(x => x.Item1));
+            Assert.Equal(new double[] { 300, 350, 360, 370 }, new CircularAngleList(new double[] { 0, 10, 90, 180, 300, 350 }).GetNeighbourAngles(355, 4).Select(x => x.Item1));
+
+            // I = 100 + γ + 10 cos C, bicubic between the last and first azimuth and next to γ = 0
+            double I(double c, double g) => 100 + g + 10 * Math.Cos(c * Math.PI / 180);
+            var values = new double[24, 37];
+            for (int i = 0; i < 24; i++)
+                for (int j = 0; j < 37; j++)
+                    values[i, j] = I(15 * i, 5 * j);
+            var id = new IntensityDistribution(new CGammaSystem(), new CircularAngleList(0, 345, 15.0), new AngleList(0, 180, 5.0), values, false);
+            foreach (var method in new[] { InterpolationMethods.BicubicHermite, InterpolationMethods.BicubicLagrange })
+            {
+                id.Interpolation = method;
+                Assert.Equal(I(350, 90), id.InterpolateDirect(Tuple.Create(350.0, 90.0)), 2);
+                Assert.InRange(id.InterpolateDirect(Tuple.Create(7.5, 2.5)), I(7.5, 2.5) - 0.5, I(7.5, 2.5) + 0.5);
+            }
         }
     }
 }
