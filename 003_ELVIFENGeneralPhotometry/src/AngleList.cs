@@ -556,6 +556,13 @@ namespace ELVIFEN.GeneralPhotometry
                                 neighbourindices[1] = roundedindexint;
                             }
                         }
+                        else if (roundedindexint > angles.Length - 1 && !maxequalsmax)
+                        {
+                            // The closing angle of a full circle (360 for 0..345) lies between the
+                            // last angle and the first one, as a wrapped pair.
+                            neighbourindices[0] = angles.Length - 1;
+                            neighbourindices[1] = 0;
+                        }
                         else if (roundedindexint > angles.Length - 1)
                         {
                             Log.Error($"roundedindex({roundedindexint}) > angles.Length ({angles.Length}) - 1");

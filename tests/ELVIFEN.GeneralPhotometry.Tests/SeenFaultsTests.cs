@@ -283,5 +283,16 @@ namespace ELVIFEN.GeneralPhotometry.Tests
                 Assert.InRange(id.InterpolateDirect(Tuple.Create(7.5, 2.5)), I(7.5, 2.5) - 0.5, I(7.5, 2.5) + 0.5);
             }
         }
+
+        [Fact]
+        public void BilinearAtC360_ReadsTheC0Plane()
+        {
+            var values = new double[24, 37];
+            for (int j = 0; j < 37; j++)
+                values[0, j] = 500;
+            var id = new IntensityDistribution(new CGammaSystem(), new CircularAngleList(0, 345, 15.0), new AngleList(0, 180, 5.0), values, false);
+            Assert.Equal(500, id.InterpolateDirect(Tuple.Create(360.0, 47.5)), 6);
+            Assert.Equal(250, id.InterpolateDirect(Tuple.Create(352.5, 47.5)), 6);
+        }
     }
 }
