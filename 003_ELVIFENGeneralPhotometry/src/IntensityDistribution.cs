@@ -781,7 +781,7 @@ namespace ELVIFEN.GeneralPhotometry
                         _downwardFluxFraction = null;
                     }
                 }
-                return (double)_downwardFluxFraction;
+                return _downwardFluxFraction ?? double.NaN;
             }
             set
             {

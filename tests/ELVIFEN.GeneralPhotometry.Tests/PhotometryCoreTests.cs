@@ -180,6 +180,16 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         }
 
         [Fact]
+        public void FluxFractions_OfAZeroDistributionAreNaN()
+        {
+            // 0 lm in total: the downward fraction 0/0 is NaN, and so no direction threshold is passed
+            var zero = new IntensityDistribution(new CGammaSystem(), new CircularAngleList(0, 345, 15.0), new AngleList(0, 180, 5.0), new double[24, 37]);
+            Assert.True(double.IsNaN(zero.DownwardFluxFraction));
+            Assert.True(double.IsNaN(zero.UpwardFluxFraction));
+            Assert.Equal(LVKDirections.UpDn, zero.Direction);
+        }
+
+        [Fact]
         public void Generators_BuildTheirDistributions()
         {
             var constant = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 15, 5, 100);
