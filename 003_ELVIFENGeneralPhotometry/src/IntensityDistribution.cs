@@ -2510,9 +2510,17 @@ namespace ELVIFEN.GeneralPhotometry
                 ELVIFEN.Tools.Data.Arrays.ArrayMultiply(distribution.DIntensities, 1 / factor, 5));
         }
 
+        /// <summary>
+        /// The number divided by each intensity; a zero intensity gives infinity.
+        /// </summary>
         public static IntensityDistribution operator /(double factor, IntensityDistribution distribution)
         {
-            return distribution / factor;
+            double[,] intensities = distribution.DIntensities;
+            return new IntensityDistribution(
+                distribution.CoordinateSystem,
+                new CircularAngleList(distribution.AzimuthAngles.ToArray()),
+                new AngleList(distribution.PolarAngles.ToArray()),
+                ELVIFEN.Tools.Data.Arrays.ArrayDivide(ELVIFEN.Tools.Data.Arrays.ArrayAdd(new double[intensities.GetLength(0), intensities.GetLength(1)], factor), intensities, false));
         }
 
         /// <summary>

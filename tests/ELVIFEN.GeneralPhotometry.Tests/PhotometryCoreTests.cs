@@ -148,6 +148,8 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             // arithmetic
             Assert.Equal(2 * flux, (tilted * 2).TotalFlux, 3);
             Assert.Equal(flux / 4, (tilted / 4).TotalFlux, 3);
+            var two = ConstantGenerator.GenerateIntensityDistribution(new CGammaSystem(), 15, 5, 2);
+            Assert.All((8 / two).DIntensities.Cast<double>(), i => Assert.Equal(4, i, 9));   // 8 / 2 cd in every direction
             Assert.Equal(2 * flux, (tilted + tilted).TotalFlux, 3);
             Assert.Equal(0, (tilted - tilted).DIntensities.Cast<double>().Max(), 9);
 
