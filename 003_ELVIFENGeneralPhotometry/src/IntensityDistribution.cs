@@ -1479,18 +1479,23 @@ namespace ELVIFEN.GeneralPhotometry
                     }
                     else if (this.InterpolationDegree == 4)
                     {
+                        // The outer two carry no weight at the grid angle, so past the ends
+                        // they wrap round instead of leaving the grid.
+                        int leftazimuthindex = (azimuthindex + this.AzimuthAngles.FullCount - 1) % this.AzimuthAngles.FullCount;
+                        int outerazimuthindex = (rightazimuthindex + 1) % this.AzimuthAngles.FullCount;
                         azimuthtuples = new Tuple<double, int>[]{
-                                    new Tuple<double, int>(this.AzimuthAngles[azimuthindex-1], azimuthindex-1),
-                                    new Tuple<double, int>(this.AzimuthAngles[azimuthindex], azimuthindex),
-                                    new Tuple<double, int>(this.AzimuthAngles[rightazimuthindex], rightazimuthindex),
-                                    new Tuple<double, int>(this.AzimuthAngles[rightazimuthindex+1], rightazimuthindex+1)
+                                    new Tuple<double, int>(this.AzimuthAngles.FullAngles[leftazimuthindex], leftazimuthindex),
+                                    new Tuple<double, int>(this.AzimuthAngles.FullAngles[azimuthindex], azimuthindex),
+                                    new Tuple<double, int>(this.AzimuthAngles.FullAngles[rightazimuthindex], rightazimuthindex),
+                                    new Tuple<double, int>(this.AzimuthAngles.FullAngles[outerazimuthindex], outerazimuthindex)
                                 };
                     }
                 }
                 if (anglefound_exactmatch_polar)
                 {
                     // Polar angles do not wrap. At the last polar angle the pair is shifted left
-                    // instead, giving [n-2, n-1].
+                    // instead, giving [n-2, n-1]; only the weightless outer two of a bicubic
+                    // scheme wrap round.
                     int polarindex = this.PolarAngles.GetIndex(angles.Item2);
                     int rightpolarindex = polarindex + 1;
                     if (rightpolarindex >= this.PolarAngles.Count)
@@ -1509,31 +1514,33 @@ namespace ELVIFEN.GeneralPhotometry
                     }
                     else if (this.InterpolationDegree == 4)
                     {
+                        int leftpolarindex = (polarindex + this.PolarAngles.Count - 1) % this.PolarAngles.Count;
+                        int outerpolarindex = (rightpolarindex + 1) % this.PolarAngles.Count;
                         polartuples = new Tuple<double, int>[]{
-                                    new Tuple<double, int>(this.PolarAngles[polarindex-1], polarindex-1),
+                                    new Tuple<double, int>(this.PolarAngles[leftpolarindex], leftpolarindex),
                                     new Tuple<double, int>(this.PolarAngles[polarindex], polarindex),
                                     new Tuple<double, int>(this.PolarAngles[rightpolarindex], rightpolarindex),
-                                    new Tuple<double, int>(this.PolarAngles[rightpolarindex+1], rightpolarindex+1)
+                                    new Tuple<double, int>(this.PolarAngles[outerpolarindex], outerpolarindex)
                                 };
                     }
                 }
 
                 if (azimuthtuples != null && polartuples != null)
                 {
-                    // The pair may have been shifted, so the requested angle is either its first
-                    // or its second element. The matching index is picked and the grid value is
-                    // returned directly, without interpolation.
+                    // The pair (or the four of a bicubic scheme) may have been shifted, so the
+                    // requested angle is not always the first element. The matching index is
+                    // picked and the grid value is returned directly, without interpolation.
                     int ai = azimuthtuples[0].Item2;
                     int pi = polartuples[0].Item2;
 
                     if (!(angles.Item1 == azimuthtuples[0].Item1))
                     {
-                        ai = azimuthtuples[1].Item2;
+                        ai = azimuthtuples.First(x => x.Item1 == angles.Item1).Item2;
                     }
 
                     if (!(angles.Item2 == polartuples[0].Item1))
                     {
-                        pi = polartuples[1].Item2;
+                        pi = polartuples.First(x => x.Item1 == angles.Item2).Item2;
                     }
 
 
@@ -1618,6 +1625,7 @@ namespace ELVIFEN.GeneralPhotometry
             catch (Exception ex)
             {
                 string msg = ex.Message;
+                throw;
             }
 
             return result;

@@ -4,6 +4,7 @@ using ELVIFEN.GeneralPhotometry;
 using ELVIFEN.GeneralPhotometry.Generators;
 using ELVIFEN.GeneralPhotometry.Goniometers;
 using ELVIFEN.GeneralPhotometry.Operators;
+using ELVIFEN.Tools.Math.Interpolations;
 using Xunit;
 
 namespace ELVIFEN.GeneralPhotometry.Tests
@@ -290,6 +291,31 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var grid = new double[,] { { 0, 0 }, { 20, 20 } };
             Assert.Equal(5, SpatialInterpolation.Bilinear(azimuths, new[] { 0.0, 10.0 }, grid, 355, 5), 9);
             Assert.Equal(10, azimuths[1]);
+        }
+
+        [Theory]
+        [InlineData(InterpolationMethods.BicubicLagrange)]
+        [InlineData(InterpolationMethods.BicubicHermite)]
+        public void Bicubic_AtTheFirstAndLastGridAngles(InterpolationMethods method)
+        {
+            // I = 100 + C + γ, off the poles (whose values are the mean over all C-planes)
+            var az = new CircularAngleList(0, 355, 5.0);
+            var pol = new AngleList(0, 180, 5.0);
+            var values = new double[az.FullCount, pol.Count];
+            for (int a = 0; a < az.FullCount; a++)
+                for (int p = 0; p < pol.Count; p++)
+                    values[a, p] = 100 + az.FullAngles[a] + pol[p];
+            var d = new IntensityDistribution(new CGammaSystem(), az, pol, values) { Interpolation = method };
+            Assert.Equal(112.5, d.InterpolateDirect(Tuple.Create(0.0, 12.5)), 9);
+            Assert.Equal(467.5, d.InterpolateDirect(Tuple.Create(355.0, 12.5)), 9);
+            Assert.Equal(470, d.InterpolateDirect(Tuple.Create(355.0, 15.0)), 9);
+            Assert.Equal(367.5, d.InterpolateDirect(Tuple.Create(92.5, 175.0)), 9);
+            Assert.Equal(100 + 177.5, d.InterpolateDirect(Tuple.Create(92.5, 0.0)), 9);
+            Assert.Equal(100 + 177.5 + 180, d.InterpolateDirect(Tuple.Create(92.5, 180.0)), 9);
+            // a C0-C180 symmetric distribution stores only C0…180, but the grid holds all C-planes
+            var sym = SymmetryOperators.Symmetrize(d, Symmetries.C0_C180);
+            sym.Interpolation = method;
+            Assert.Equal(sym.DIntensities[sym.AzimuthAngles.GetIndex(270), 3], sym.InterpolateDirect(Tuple.Create(270.0, 15.0)), 9);
         }
 
         [Fact]
