@@ -1667,15 +1667,15 @@ namespace ELVIFEN.GeneralPhotometry
             double bottom = polarIndex - polarLeft;
 
             /* Extract a subarray around the targeted cell */
-            int[,][] indizes = new int[InterpolationDegree, InterpolationDegree][];
+            int[,][] indizes = new int[2, 2][];
             // Unit-spaced coordinates {0, 1} make the fractional parts the interpolation position.
             // For example, azimuthIndex 2.25 and polarIndex 5.5 use the cell at (2, 5) with
             // fractions 0.25 and 0.5.
             double[] angles = new double[] { 0, 1 };
 
-            for (int iaa = 0; iaa < InterpolationDegree; iaa++)
+            for (int iaa = 0; iaa < 2; iaa++)
             {
-                for (int ipa = 0; ipa < InterpolationDegree; ipa++)
+                for (int ipa = 0; ipa < 2; ipa++)
                 {
                     indizes[iaa, ipa] = new int[] { azimuthLeft + iaa, polarLeft + ipa };
                     // The last index has no right neighbour. The index is pulled back to the
@@ -1696,7 +1696,7 @@ namespace ELVIFEN.GeneralPhotometry
 
             double[,] fvalues = this.DIntensities.GetSubArray(indizes);
 
-            return this.InterpolationFunction(angles, angles, fvalues, left, bottom);
+            return SpatialInterpolation.Bilinear(angles, angles, fvalues, left, bottom);
 
         }
 

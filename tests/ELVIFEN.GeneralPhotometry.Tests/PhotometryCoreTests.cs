@@ -296,7 +296,7 @@ namespace ELVIFEN.GeneralPhotometry.Tests
         [Theory]
         [InlineData(InterpolationMethods.BicubicLagrange)]
         [InlineData(InterpolationMethods.BicubicHermite)]
-        public void Bicubic_AtTheFirstAndLastGridAngles(InterpolationMethods method)
+        public void Bicubic_AtTheGridEndsAndAtGridIndices(InterpolationMethods method)
         {
             // I = 100 + C + γ, off the poles (whose values are the mean over all C-planes)
             var az = new CircularAngleList(0, 355, 5.0);
@@ -316,6 +316,8 @@ namespace ELVIFEN.GeneralPhotometry.Tests
             var sym = SymmetryOperators.Symmetrize(d, Symmetries.C0_C180);
             sym.Interpolation = method;
             Assert.Equal(sym.DIntensities[sym.AzimuthAngles.GetIndex(270), 3], sym.InterpolateDirect(Tuple.Create(270.0, 15.0)), 9);
+            // interpolation at fractional grid indices is bilinear whatever the scheme: C 12.5°, γ 17.5°
+            Assert.Equal(130, d.BilinearInterpolateIndizes(2.5, 3.5), 9);
         }
 
         [Fact]
