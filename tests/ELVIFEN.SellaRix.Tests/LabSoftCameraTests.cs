@@ -122,6 +122,9 @@ namespace ELVIFEN.SellaRix.Tests
             Assert.Equal(2000, camera.LuminanceImage.Max, 2.0);
             Assert.Equal(0, camera.LastCaptureInfo.OverdrivePercentage);
             Assert.Equal(0.01 / 27, camera.LastCaptureInfo.MinIntegrationTime, 7);
+            // a camera that is not connected captures nothing, and says so
+            var unconnected = new LabSoftCamera(lensFolder);
+            Assert.Equal((false, false, false), (unconnected.CaptureSinglePic(0.001), unconnected.CaptureMultiPic(0.001, 2), unconnected.CaptureHighDyn(0.01)));
         }
 
         [Fact]

@@ -2959,8 +2959,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             this.IntegrationTime = integrationtime;
             this.MultiPicCount = 1;
             this.CaptureType = CaptureTypes.SinglePic;
-            Capture();
-            return true;
+            return Capture();
         }
 
         public async Task<LuminanceImage> CaptureSinglePicAsync(double integrationtime)
@@ -2985,8 +2984,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             this.IntegrationTime = integrationtime;
             this.MultiPicCount = piccount;
             this.CaptureType = CaptureTypes.MultiPic;
-            Capture();
-            return true;
+            return Capture();
         }
 
         public async Task<LuminanceImage> CaptureMultiPicAsync(double integrationtime, int piccount)
@@ -3017,8 +3015,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             this.IntegrationTime = startintegrationtime;
             this.MultiPicCount = multipiccount;
             this.CaptureType = CaptureTypes.HighDyn;
-            Capture();
-            return true;
+            return Capture();
         }
 
         public bool CaptureHighDynAutoscan(double highdynstartratio = 10, double highdynfactor = 3, int multipiccount = 1)
@@ -3027,8 +3024,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             this.HighDynStartRatio = highdynstartratio;
             this.MultiPicCount = multipiccount;
             this.CaptureType = CaptureTypes.HighDyn;
-            Capture();
-            return true;
+            return Capture();
         }
 
         public async Task<LuminanceImage> CaptureHighDynAsync(double startintegrationtime, double highdynfactor = 3, int multipiccount = 1)
@@ -3055,8 +3051,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             this.IntegrationTime = startintegrationtime;
             this.MultiPicCount = multipiccount;
             this.CaptureType = CaptureTypes.ColorHighDyn;
-            Capture();
-            return true;
+            return Capture();
         }
 
         public bool CaptureColorHighDynAutoscan(double highdynstartratio = 10, double highdynfactor = 3, int multipiccount = 1)
@@ -3065,8 +3060,7 @@ namespace ELVIFEN.SellaRix.LabSoftWrapper
             this.HighDynStartRatio = highdynstartratio;
             this.MultiPicCount = multipiccount;
             this.CaptureType = CaptureTypes.ColorHighDyn;
-            Capture();
-            return true;
+            return Capture();
         }
 
         public async Task<LuminanceImage> CaptureColorHighDynAsync(double startintegrationtime, double highdynfactor = 3, int multipiccount = 1)
